@@ -1,0 +1,38 @@
+using SyreDor.Lanes;
+using SyreDor.Print;
+using PicoloStream;
+using SyreDor.ViewModels;
+using SyreDor.Simulator;
+using SyreDor;
+using DradeZa.Drc;
+using System.IO.Ports;
+using System.Windows;
+using System.Windows.Controls;
+using Xceed.Wpf.Toolkit;
+using System.Windows.Threading;
+using DradeZa.Wpf.Framework.Devices.Dh;
+using DradeZa.Drc.Data;
+using DradeZa.Move;
+using DradeZa.Wpf.Framework;
+using DradeZa.Wpf.Framework.MVVM;
+using DradeZa.Wpf.Framework.UI;
+using DradeZa.Wpf.Framework.LEDCard;
+
+namespace SyreDor.Events
+{
+    /// <summary>
+    /// Timing pulse kinds; UNDEFINED is zero, so a default-initialised value reads as undefined
+    /// rather than as a real pulse.
+    /// </summary>
+    public enum P_Type
+    {
+        UNDEFINED,
+        RAW_PULSE,
+        BACKUP_PULSE,
+        BACKUP_CALCULATED,
+        OFFICIAL_PULSE,
+        BACKUP_CALCULATED_OFFICIAL,
+        OFFICIAL_EDITED,
+        BACKUP_PULSE_OFFICIAL
+    }
+}

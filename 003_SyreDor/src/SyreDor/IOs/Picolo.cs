@@ -1,0 +1,46 @@
+using SyreDor;
+using SyreDor.ViewModels;
+using DradeZa;
+using DradeZa.Drc.Picolo;
+using DradeZa.Move.VirtualIO;
+using SyreDor.Interfaces;
+using System.Windows;
+using SyreDor.Simulator;
+using SyreDor.IOsParams;
+using DradeZa.Drc;
+using DradeZa.Wpf.Framework;
+using Xceed.Wpf.Toolkit;
+using DradeZa.Drc.Data;
+using System.Windows.Controls.Primitives;
+using DradeZa.Wpf.Framework.UI;
+using DradeZa.Drc.DataDirectAcces;
+using DradeZa.Wpf.Framework.Logging;
+
+namespace SyreDor.IOs
+{
+    /// <summary>
+    /// Commands sent to the text display; each is distinct from the PicoloTextState it leads to.
+    /// </summary>
+    public enum PicoloTextCommand
+    {
+        Stop,
+        ShowTitle,
+        ShowStart,
+        WaitStart,
+        WaitFinish,
+        ShowResultsNum,
+        ShowResultsText
+    }
+    /// <summary>
+    /// Inactive is zero, so a default state means no text output.
+    /// </summary>
+    public enum PicoloTextState
+    {
+        Inactive,
+        Title,
+        StartList,
+        InRace,
+        ResultNum,
+        ResultText
+    }
+}

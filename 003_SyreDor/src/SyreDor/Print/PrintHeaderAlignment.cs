@@ -1,0 +1,19 @@
+using Newtonsoft.Json;
+using SyreDor.ViewModels;
+using DradeZa.Wpf.Controls;
+using System.Diagnostics.Eventing.Reader;
+using System.IO.Ports;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+using System.Windows.Xps;
+using System.Windows.Xps.Packaging;
+using Xceed.Wpf.Toolkit;
+
+namespace SyreDor.Print
+{
+    /// <summary>
+    /// Horizontal placement of a printed header.
+    /// </summary>
+    public enum PrintHeaderAlignment { Right, Left, Centered }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace DradeZa.Drc.DataDirectAcces
+{
+    /// <summary>
+    /// Static holder for the table of open files, keyed by an int id; it is shared by every wrapper
+    /// type whose static constructor calls Init.
+    /// </summary>
+    internal class CstDrcCategTools
+    {
+        public CstDrcCategTools()
+        {
+        }
+
+        private static bool m_bInitOk = false;
+
+        private static int m_iEndNetAppId;
+        internal static Dictionary<int, DrcFileM> m_OpenFiles;
+    }
+}
