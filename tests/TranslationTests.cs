@@ -1,0 +1,34 @@
+using System.IO;
+using DradeZa.Quantum.Translation;
+using Xunit;
+
+namespace SyreDor.Tests
+{
+    public class TranslationTests
+    {
+        [Fact]
+        public void ChosenLanguageTranslatesByKeyFallsBackAndSavesMissingEntries()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "Lang.FR"), new[] { "LangName = \"Francais\"", "// a comment", "Hello = \"Bonjour\"", "Multi = \"un\\ndeux\"" });
+            File.WriteAllLines(Path.Combine(folder, "Lang.DE"), new[] { "LangName = \"Deutsch\"", "Hello = \"Hallo\"" });
+
+            TranslationManager manager = TranslationManager.Instance;
+            manager.LanguageFilesFolder = folder;
+            Assert.Contains("Francais", manager.Languages);
+            Assert.Contains("Deutsch", manager.Languages);
+
+            manager.CurrentLanguage = "Francais";
+            Assert.Equal("Bonjour", TranslateProvider.GetTranslation("Hello", "Hello there"));
+            Assert.Equal("un\ndeux", TranslateProvider.GetTranslation("Multi", "x"));
+            Assert.False(TranslateProvider.GetTranslation("Absent_Key", "Default_text", out string text));
+            Assert.Equal("Default_text", text);
+
+            manager.CurrentLanguage = "Deutsch";   // switching saves the missing entries of the old language
+            string[] missing = File.ReadAllLines(Path.Combine(folder, "Lang.FR.Missing"));
+            Assert.Contains("Absent_Key = \"Default_text\"", missing);
+            Assert.Equal("Hallo", TranslateProvider.GetTranslation("Hello", "x"));
+        }
+    }
+}
