@@ -11,7 +11,7 @@ namespace DradeZa.Quantum.UILib.BaseControl
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Threading;
-    using Wpf.Framework.UI;
+    using Helpers;
 
     /// <summary>
     /// Interaction logic for ClockLabel.xaml

@@ -28,7 +28,10 @@ namespace DradeZa.Quantum.UILib.BaseControl
         {
             Normal,
             Important,
-            Error
+            Error,
+            Black = Normal,
+            ColorBlack = Normal,
+            ColorRed = Important
         }
 
         #region Delegate
@@ -306,7 +309,7 @@ namespace DradeZa.Quantum.UILib.BaseControl
             Clear_Click(null, null);
         }
 
-        public void Addline(string txtValue, PrinterColorEnum prtColor, bool sendToTimer)
+        public void Addline(string txtValue, PrinterColorEnum prtColor = PrinterColorEnum.Normal, bool sendToTimer = true)
         {
             // Invoke blocks the caller until the line is shown, saved and sent.
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new PrintAddLineDelegate(AddLineDispatcher), txtValue, prtColor, sendToTimer);

@@ -29,7 +29,9 @@ namespace DradeZa.Quantum.UILib.BaseView
             PrinterTitle,
             Home,
             LicenseText,
-			LicenseColor
+			LicenseColor,
+            HomeMenuName,
+            PrinterTab
         };
 
         public enum DictionaryColorEnum
@@ -37,7 +39,8 @@ namespace DradeZa.Quantum.UILib.BaseView
 			StDictionary,
 			OmegaDictionary,
 			AltalioDictionary,
-			SyrarexDictionary
+			SyrarexDictionary,
+			WhiteMat
 		} ;
 
 		#region variables

@@ -3,11 +3,8 @@ using DradeZa.Quantum.UILib.Attributes;
 namespace DradeZa.Quantum.UILib.Class
 {
     using BaseView;
-    using Wpf.Framework.Log;
     using Quantum.Core;
     using Wpf.Framework.BusinessObjects;
-    using Wpf.Framework.Commands;
-    using Wpf.Framework.UI.Localization;
 
     // Base namespaces
 

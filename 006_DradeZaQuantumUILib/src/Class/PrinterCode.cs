@@ -23,8 +23,18 @@ namespace DradeZa.Quantum.UILib.Class
         /// ToPCRs232 is skipped in PrintPaper; only ToTimerRs232 sends lines to the timer's port.
         /// </summary>
         ToPCRs232,
-        ToTimerRs232
+        ToTimerRs232,
+        UsbOptional
     }
 
     #endregion
+
+    /// <summary>
+    /// Turns a printer line into the text a given printer model needs, its control codes
+    /// included.
+    /// </summary>
+    public abstract class PrinterCode
+    {
+        public abstract string BuildString(string txtLine, StPrinter.PrinterColorEnum prtColor);
+    }
 }

@@ -1,6 +1,6 @@
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.Class;
-using DradeZa.Wpf.Framework.UI;
+using DradeZa.Quantum.UILib.Helpers;
 
 
 namespace DradeZa.Quantum.UILib.GenericView

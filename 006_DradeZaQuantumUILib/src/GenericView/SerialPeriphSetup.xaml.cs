@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using DrcIF = DradeZa.DrcInterface;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.BaseControl;

@@ -3,9 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using DradeZa.Wpf.Framework.Common;
-using DradeZa.Wpf.Framework.Controls.TransparentButton;
-using DorroTra.Properties;
 
 namespace DradeZa.Quantum.UILib.GenericView
 {

@@ -228,6 +228,30 @@ namespace DradeZa.Quantum.UILib.GenericView
             TriggerButtonStoryBoard2(WaitingForPulse);
         }
 
+        /// <summary>
+        /// Arms, or on the next click cancels, a synchronization on the next pulse of the chosen
+        /// input: the timer then takes the typed time. Index 0 of the combo is input 1, ID 0.
+        /// </summary>
+        private void btnPulseSynchro_Click(object sender, RoutedEventArgs e)
+        {
+            if(!WaitingForPulse)
+            {
+                if(cbxInputNr.SelectedIndex < 0) return;
+                StTime daytime = new StTime(2);
+                daytime.FromString(tbTimePulse.Text, "Wrong time format");
+                Synchro.OnTimerSynchronized += Synchro_OnTimerSynchronized;
+                Synchro.PulseSynchronization((TfInputID)cbxInputNr.SelectedIndex, daytime);
+                WaitingForPulse = true;
+            }
+            else
+            {
+                Synchro.OnTimerSynchronized -= Synchro_OnTimerSynchronized;
+                Synchro.CancelSynchronization();
+                WaitingForPulse = false;
+            }
+            TriggerButtonStoryBoard(WaitingForPulse);
+        }
+
         private void StUserControl_Loaded(object sender, RoutedEventArgs e)
         {
             GpsTime = "no GPS\nconnection";
