@@ -2,8 +2,6 @@
 using System;
 using System.Runtime.InteropServices;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.DrcInterface.InterfaceDrv;
-using DradeZa.DrcInterface.InterfaceWrapper;
 using DradeZa.Drc.Data.QuantumAQ;
 
 #pragma warning disable 169
@@ -17,7 +15,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     /// <summary>
     /// Content an indexer of <see cref="Id2sCstPoolConfigOneLane"/>
     /// </summary>
-    internal class D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_PoolConfig_Lanes : DrcIndexsHandle, IDrcHandleFixInternUse
+    internal partial class D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_PoolConfig_Lanes : DrcIndexsHandle, IDrcHandleFixInternUse
         , IDrcMap<ulong, Id2sCstPoolConfigOneLane>, IDrcMvvmObsInternUse<MvvmCstPoolConfigOneLane>
     {
         internal    D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
@@ -32,7 +30,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             m_hPosIEnum = 0; NewIndexs(Parent, this);
         }
         public virtual Id2sCstPoolConfigOneLane this[ulong lwKey]
-        {
+        { get { return GetItem(lwKey); }
             set 
             {
 
@@ -40,7 +38,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         }
 
         public virtual Id2sCstPoolConfigOneLane this[uint hPosM]
-        {
+        { get { return GetItem(hPosM); }
             set 
             {
             
@@ -179,7 +177,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     //==============================================================================
     #region D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_PoolConfig
 
-    internal class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_PoolConfig : DrcIndexsList, IDrcHandleFixInternUse
+    internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_PoolConfig : DrcIndexsList, IDrcHandleFixInternUse
         , IDrcObjInternal,        System.IEquatable<Id2sCstPoolConfig>, Id2sCstPoolConfig
     {
         internal    D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
@@ -257,7 +255,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     //==============================================================================
     #region D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_CompetitorId
 
-    internal class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_CompetitorId : DrcIndexsList, IDrcHandleFixInternUse
+    internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_CompetitorId : DrcIndexsList, IDrcHandleFixInternUse
         , IDrcObjInternal, System.IEquatable<Id2sCstCompetitorsIds>, Id2sCstCompetitorsIds
     {
         internal    D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
@@ -336,7 +334,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     //==============================================================================    
     #region D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_CompetitorId
 
-    internal class D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_CompetitorId : DrcIndexsHandle, IDrcHandleFixInternUse
+    internal partial class D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_CompetitorId : DrcIndexsHandle, IDrcHandleFixInternUse
         , IDrcMap<ulong, Id2sCstCompetitorsIds>, IDrcMvvmObsInternUse<MvvmCstCompetitorsIds>
     {
         internal    D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
@@ -351,7 +349,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             m_hPosIEnum = 0; NewIndexs(Parent, this);
         }
         public virtual Id2sCstCompetitorsIds this[ulong lwKey]
-        {
+        { get { return GetItem(lwKey); }
             set 
             {
 
@@ -359,7 +357,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         }
 
         public virtual Id2sCstCompetitorsIds this[uint hPosM]
-        {
+        { get { return GetItem(hPosM); }
             set 
             {
             
@@ -718,7 +716,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     //==============================================================================
     #region D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_Laps
 
-    internal class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_Laps : DrcIndexsList, IDrcHandleFixInternUse
+    internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_Laps : DrcIndexsList, IDrcHandleFixInternUse
         , IDrcObjInternal,		System.IEquatable<Id2sCstCompOneLap>, Id2sCstCompOneLap
     {
         internal    D2oQuantumAQ_FT_RACES_ScheduleEntries    m_pObjM;

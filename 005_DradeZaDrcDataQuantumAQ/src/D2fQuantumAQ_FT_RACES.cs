@@ -3,7 +3,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core.AppServices;
+using static CppVectDel;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {

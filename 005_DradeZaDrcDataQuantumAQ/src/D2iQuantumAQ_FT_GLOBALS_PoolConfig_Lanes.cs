@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
@@ -29,14 +28,14 @@ namespace DradeZa.Drc.Data.QuantumAQ
 
         // Indexer
         public virtual Id2sCstPoolConfigOneLane this[ulong lwKey]
-        {
+        { get { return GetItem(lwKey); }
             set
             {
             }
         }
         // Indexer
         public virtual Id2sCstPoolConfigOneLane this[uint hPosM]
-        {
+        { get { return GetItem(hPosM); }
             set
             {
             }

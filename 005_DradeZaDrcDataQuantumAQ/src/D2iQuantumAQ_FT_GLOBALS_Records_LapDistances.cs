@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core.AppServices;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
@@ -35,7 +34,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     /// <summary>
     /// The setter is empty; assigning through this indexer does nothing.
     /// </summary>
-    public new virtual Id2sCstRecordLapDistance this [UInt32 I1] { set { } }
+    public new virtual Id2sCstRecordLapDistance this [UInt32 I1] { get { return GetItem(I1); } set { } }
     public virtual MvvmCstRecordLapDistance GetMvvmInstance(DrcBaseDataWrapper parent, UInt32 I1, UInt32 I2, UInt32 I3, UInt32 I4)
     {
       return(new MvvmCstRecordLapDistance(this[I1],parent));

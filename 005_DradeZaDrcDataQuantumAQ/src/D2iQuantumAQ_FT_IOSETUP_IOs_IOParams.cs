@@ -30,10 +30,10 @@ namespace DradeZa.Drc.Data.QuantumAQ
     }
 
     public virtual Id2sCstIOSetupParam this[string csKey]
-    { set { } }
+    { get { return GetItem(csKey); } set { } }
 
     public virtual Id2sCstIOSetupParam this[uint hPosM]
-    { set { } }
+    { get { return GetItem(hPosM); } set { } }
 
     public virtual MvvmCstIOSetupParam GetMvvmInstance(DrcBaseDataWrapper parent,
       UInt32 i1,UInt32 i2,UInt32 i3,UInt32 i4)

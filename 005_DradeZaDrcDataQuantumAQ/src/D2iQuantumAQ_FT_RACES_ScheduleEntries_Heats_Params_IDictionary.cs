@@ -49,7 +49,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         /// interface have no effect.
         /// </summary>
         public virtual Id2sCstString this[string csKey]
-        {
+        { get { return GetItem(csKey); }
             set
             {
 
@@ -62,7 +62,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         /// Setter by handle that also ignores the value.
         /// </summary>
         public virtual Id2sCstString this[uint hPosM]
-        {
+        { get { return GetItem(hPosM); }
             set
             {
             }

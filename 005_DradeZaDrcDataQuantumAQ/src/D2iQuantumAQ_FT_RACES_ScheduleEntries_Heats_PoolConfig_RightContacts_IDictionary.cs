@@ -50,7 +50,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         /// have no effect.
         /// </summary>
         public virtual Id2sCstOneContact this[ulong lwKey]
-        {
+        { get { return GetItem(lwKey); }
             set
             {
 
@@ -63,7 +63,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         /// Setter by handle that also ignores the value.
         /// </summary>
         public virtual Id2sCstOneContact this[uint hPosM]
-        {
+        { get { return GetItem(hPosM); }
             set
             {
             }

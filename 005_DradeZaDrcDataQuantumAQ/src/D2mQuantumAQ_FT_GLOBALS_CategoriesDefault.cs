@@ -7,11 +7,10 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Common;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
-    internal class D2mQuantumAQ_FT_GLOBALS_CategoriesDefault : DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, IEquatable<Id2sCstCategory>, Id2sCstCategory
+    internal partial class D2mQuantumAQ_FT_GLOBALS_CategoriesDefault : DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, IEquatable<Id2sCstCategory>, Id2sCstCategory
     {
         /** Common **/
         internal D2oQuantumAQ_FT_GLOBALS_CategoriesDefault m_pObjM;
@@ -135,8 +134,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
             // object.
             NewIndexs(null, this);
         }
-        public virtual Id2sCstCategory this[UInt64 lwKey] { set { } }
-        public virtual Id2sCstCategory this[UInt32 hPosM] { set { } }
+        public virtual Id2sCstCategory this[UInt64 lwKey] { get { return GetItem(lwKey); } set { } }
+        public virtual Id2sCstCategory this[UInt32 hPosM] { get { return GetItem(hPosM); } set { } }
         /// <summary>
         /// Wraps the item at position i1. i2 to i4 are unused at depth 0.
         /// </summary>

@@ -2,14 +2,13 @@ using System;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core.AppServices;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
 /// <summary>
 ///  CstQuantumAQFT_GLOBALSRecordsLapDistances to D2 handle.
 /// </summary>
-  internal class D2mQuantumAQ_FT_GLOBALS_Records_LapDistances : DrcIndexsList,IDrcHandleFixInternUse,IDrcObjInternal,IEquatable<Id2sCstRecordLapDistance>,Id2sCstRecordLapDistance
+  internal partial class D2mQuantumAQ_FT_GLOBALS_Records_LapDistances : DrcIndexsList,IDrcHandleFixInternUse,IDrcObjInternal,IEquatable<Id2sCstRecordLapDistance>,Id2sCstRecordLapDistance
   {
     /// <summary>
     /// Leaf handle over the lap-distance members of a native record, reached through the owning

@@ -2,14 +2,13 @@ using System;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core.AppServices;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
 /// <summary>
 ///  CstQuantumAQFT_GLOBALSRecordsLapTimes to D2 handle.
 /// </summary>
-  internal class D2mQuantumAQ_FT_GLOBALS_Records_LapTimes : DrcIndexsList,IDrcHandleFixInternUse,IDrcObjInternal,IEquatable<Id2sCstRecordLapTime>,Id2sCstRecordLapTime
+  internal partial class D2mQuantumAQ_FT_GLOBALS_Records_LapTimes : DrcIndexsList,IDrcHandleFixInternUse,IDrcObjInternal,IEquatable<Id2sCstRecordLapTime>,Id2sCstRecordLapTime
   {
     /// <summary>
     /// Leaf handle over the lap-time members of a native record, reached through the owning record

@@ -7,11 +7,10 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Common;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
-    internal class D2mQuantumAQ_FT_GLOBALS_StylesDefault : DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, IEquatable<Id2sCstStyle>, Id2sCstStyle
+    internal partial class D2mQuantumAQ_FT_GLOBALS_StylesDefault : DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, IEquatable<Id2sCstStyle>, Id2sCstStyle
     {
         /** Common **/
         internal D2oQuantumAQ_FT_GLOBALS_StylesDefault m_pObjM;
@@ -123,8 +122,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
             // Called after every field is set so that index creation sees a complete object.
             NewIndexs(null, this);
         }
-        public virtual Id2sCstStyle this[UInt64 lwKey] { set { } }
-        public virtual Id2sCstStyle this[UInt32 hPosM] { set { } }
+        public virtual Id2sCstStyle this[UInt64 lwKey] { get { return GetItem(lwKey); } set { } }
+        public virtual Id2sCstStyle this[UInt32 hPosM] { get { return GetItem(hPosM); } set { } }
         /// <summary>
         /// Only i1 selects the item. The other indices are ignored here.
         /// </summary>

@@ -8,7 +8,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     /// Member-level view of one default IO setup parameter. It follows the same index-slot rules as
     /// the pool-event member view: equality is by reference, and depth is 0.
     /// </summary>
-    internal class D2mQuantumAQ_FT_IOSETUP_IODefaultTypeParams : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstIOSetupParam>, Id2sCstIOSetupParam
+    internal partial class D2mQuantumAQ_FT_IOSETUP_IODefaultTypeParams : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstIOSetupParam>, Id2sCstIOSetupParam
     {
         internal D2oQuantumAQ_FT_IOSETUP_IODefaultTypeParams m_pObjM;
         internal unsafe CstQuantumAQFT_IOSETUPIODefaultTypeParams* m_pObj;

@@ -6,7 +6,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
   /// <summary>
   /// The top-level entry view for one IO. Its position comes from index row 0.
   /// </summary>
-  internal class D2mQuantumAQ_FT_IOSETUP_IOs : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstIOSetupOneEntry>, Id2sCstIOSetupOneEntry
+  internal partial class D2mQuantumAQ_FT_IOSETUP_IOs : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstIOSetupOneEntry>, Id2sCstIOSetupOneEntry
   {
     internal D2oQuantumAQ_FT_IOSETUP_IOs m_pObjM;
     internal unsafe CstQuantumAQFT_IOSETUPIOs* m_pObj;

@@ -6,7 +6,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
   /// <summary>
   /// A level-1 entry view over an IOs record. Its position is read from the second index-table row.
   /// </summary>
-  internal class D2mQuantumAQ_FT_IOSETUP_IOs_IOParams : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstIOSetupParam>,  Id2sCstIOSetupParam
+  internal partial class D2mQuantumAQ_FT_IOSETUP_IOs_IOParams : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstIOSetupParam>,  Id2sCstIOSetupParam
   {
     internal D2oQuantumAQ_FT_IOSETUP_IOs m_pObjM;
     internal unsafe CstQuantumAQFT_IOSETUPIOs* m_pObj;

@@ -4,7 +4,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 	/// Heat parameter member, one level deeper than the entry parameters, so its handles sit at
 	/// depth 2.
 	/// </summary>
-	internal class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_Params : DradeZa.Drc.DataDirectAcces.DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, global::System.IEquatable<Id2sCstString>, Id2sCstString
+	internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_Params : DradeZa.Drc.DataDirectAcces.DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, global::System.IEquatable<Id2sCstString>, Id2sCstString
 	{
 		internal DradeZa.Drc.Data.QuantumAQ.D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
 

@@ -4,7 +4,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 	/// Member of a schedule entry at depth 1 of the index chain; it holds the native entry pointer
 	/// but not its lifetime.
 	/// </summary>
-	internal class D2mQuantumAQ_FT_RACES_ScheduleEntries_Params : DradeZa.Drc.DataDirectAcces.DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, global::System.IEquatable<Id2sCstString>, Id2sCstString
+	internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries_Params : DradeZa.Drc.DataDirectAcces.DrcIndexsList, DradeZa.Drc.DataDirectAcces.IDrcHandleFixInternUse, DradeZa.Drc.DataDirectAcces.IDrcObjInternal, global::System.IEquatable<Id2sCstString>, Id2sCstString
 	{
 		internal DradeZa.Drc.Data.QuantumAQ.D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
 

@@ -160,7 +160,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             get
             {
                 // Looks the lane up by position on the owning configuration object.
-                return  m_pObjM.Lanes[hPosM];
+                return GetItem(hPosM);
             }
 
             set

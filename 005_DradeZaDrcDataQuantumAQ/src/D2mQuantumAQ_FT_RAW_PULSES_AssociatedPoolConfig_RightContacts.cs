@@ -161,7 +161,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             get
             {
                 // Looks the contact up by position on the owning configuration object.
-                return  m_pObjM.RightContacts[hPosM];
+                return GetItem(hPosM);
             }
 
             set

@@ -12,7 +12,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
     /// index slots inherited from DrcIndexsList. Equality is by reference only, so two views of the
     /// same record are never equal.
     /// </summary>
-    internal class D2mQuantumAQ_FT_RAW_PULSES_PoolEvents : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstPoolEventsOnePulse>, Id2sCstPoolEventsOnePulse
+    internal partial class D2mQuantumAQ_FT_RAW_PULSES_PoolEvents : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstPoolEventsOnePulse>, Id2sCstPoolEventsOnePulse
     {
         internal D2oQuantumAQ_FT_RAW_PULSES_PoolEvents m_pObjM;
         internal unsafe CstQuantumAQFT_RAW_PULSESPoolEvents* m_pObj;

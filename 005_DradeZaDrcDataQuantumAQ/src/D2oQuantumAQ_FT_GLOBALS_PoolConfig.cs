@@ -4,11 +4,10 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
-    internal class D2oQuantumAQ_FT_GLOBALS_PoolConfig : DrcIndexsList, Id2oCstPoolConfig, IEquatable<Id2sCstPoolConfig>
+    internal partial class D2oQuantumAQ_FT_GLOBALS_PoolConfig : DrcIndexsList, Id2oCstPoolConfig, IEquatable<Id2sCstPoolConfig>
     {
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool Equals(Id2sCstPoolConfig other)

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Common;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
@@ -43,8 +42,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
             // table is built for this object.
             NewIndexs(null, this);
         }
-        public virtual Id2sCstRound this[UInt64 lwKey] { set { } }
-        public virtual Id2sCstRound this[UInt32 hPosM] { set { } }
+        public virtual Id2sCstRound this[UInt64 lwKey] { get { return GetItem(lwKey); } set { } }
+        public virtual Id2sCstRound this[UInt32 hPosM] { get { return GetItem(hPosM); } set { } }
         /// <summary>
         /// Only i1 is used, as the position of the item to wrap. The other index values are ignored
         /// at this depth.

@@ -72,7 +72,7 @@ internal partial class D2oQuantumAQ_FT_IOSETUP_IODefaultTypeParams : DrcIndexsHa
   }
 
   public virtual Id2sCstIOSetupParam this[uint I1]
-  {
+  { get { return GetItem(I1); }
     set
     {
     }

@@ -73,14 +73,14 @@ internal partial class D2oQuantumAQ_FT_IOSETUP_IOs : DrcIndexsHandle, IDrcObjMap
   /// Keyed by a 64-bit key. The handle indexer below addresses the same entries by position handle.
   /// </summary>
   public virtual Id2sCstIOSetupOneEntry this[ulong lwKey]
-  {
+  { get { return GetItem(lwKey); }
     set
     {
     }
   }
 
   public virtual Id2sCstIOSetupOneEntry this[uint hPosM]
-  {
+  { get { return GetItem(hPosM); }
     set
     {
     }

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core.AppServices;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
@@ -39,8 +38,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
     /// Both setters are empty, so assigning through either indexer changes nothing; entries are
     /// read through the base indexers.
     /// </summary>
-    public new virtual Id2sCstScheduleOneEntry this [String csKey] { set {} }
-    public new virtual Id2sCstScheduleOneEntry this [UInt32 hPosM] { set {} }
+    public new virtual Id2sCstScheduleOneEntry this [String csKey] { get { return GetItem(csKey); } set {} }
+    public new virtual Id2sCstScheduleOneEntry this [UInt32 hPosM] { get { return GetItem(hPosM); } set {} }
     public virtual MvvmCstScheduleOneEntry GetMvvmInstance(DrcBaseDataWrapper parent, UInt32 i1, UInt32 i2, UInt32 i3, UInt32 i4)
     {
       // Only i1 is used to look up the entry; i2 to i4 are ignored at this depth.

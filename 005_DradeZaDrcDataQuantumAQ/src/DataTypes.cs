@@ -16,7 +16,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 // DradeZa.Drc.Data.QuantumAQ.D2oQuantumAQ_FT_GLOBALS_Records class
 // Container object class
 
-internal class D2oQuantumAQ_FT_GLOBALS_Records : DrcIndexsHandle, IDrcObjMap<String,Id2sCstRecordEntry>, IDrcMvvmObsInternUse<MvvmCstRecordEntry>
+internal partial class D2oQuantumAQ_FT_GLOBALS_Records : DrcIndexsHandle, IDrcObjMap<String,Id2sCstRecordEntry>, IDrcMvvmObsInternUse<MvvmCstRecordEntry>
 {
     private ObjectChangedEventHandler m_ObjectChanged;
     internal DrcObjectHelper m_pObjHelp;
@@ -45,12 +45,12 @@ internal class D2oQuantumAQ_FT_GLOBALS_Records : DrcIndexsHandle, IDrcObjMap<Str
     }
 
     public virtual Id2sCstRecordEntry this[String csKey] // Dico Index 1
-    {
+    { get { return GetItem(csKey); }
         set
         {}
     }
     public virtual Id2sCstRecordEntry this[UInt32 hPosM] // Dico Index 1
-    {
+    { get { return GetItem(hPosM); }
         set
         {}
     }
@@ -234,7 +234,7 @@ internal class D2oQuantumAQ_FT_GLOBALS_Records : DrcIndexsHandle, IDrcObjMap<Str
 
 // DradeZa.Drc.Data.QuantumAQ.D2mQuantumAQ_FT_GLOBALS_Records class
 
-internal class D2mQuantumAQ_FT_GLOBALS_Records : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstRecordEntry>, Id2sCstRecordEntry
+internal partial class D2mQuantumAQ_FT_GLOBALS_Records : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstRecordEntry>, Id2sCstRecordEntry
 {
     internal D2oQuantumAQ_FT_GLOBALS_Records m_pObjM;
     internal unsafe CstQuantumAQFT_GLOBALSRecords* m_pObj;
@@ -327,7 +327,7 @@ internal class D2mQuantumAQ_FT_GLOBALS_Records : DrcIndexsList, IDrcHandleFixInt
 // DradeZa.Drc.Data.QuantumAQ.D2iQuantumAQ_FT_GLOBALS_Records_LapTimes class
 // Sub-Container object class
 
-internal class D2iQuantumAQ_FT_GLOBALS_Records_LapTimes : DrcIndexsHandle, IDrcHandleFixInternUse, IDrcArray<Id2sCstRecordLapTime>, IDrcMvvmObsInternUse<MvvmCstRecordLapTime>
+internal partial class D2iQuantumAQ_FT_GLOBALS_Records_LapTimes : DrcIndexsHandle, IDrcHandleFixInternUse, IDrcArray<Id2sCstRecordLapTime>, IDrcMvvmObsInternUse<MvvmCstRecordLapTime>
 {
     internal D2oQuantumAQ_FT_GLOBALS_Records m_pObjM;
     internal unsafe CstQuantumAQFT_GLOBALSRecords* m_pObj;
@@ -349,7 +349,7 @@ internal class D2iQuantumAQ_FT_GLOBALS_Records_LapTimes : DrcIndexsHandle, IDrcH
         m_iForeachEnd=-1;
     }
     public virtual Id2sCstRecordLapTime this[UInt32 I1] // Liste Index 1
-    {
+    { get { return GetItem(I1); }
         set
         {}
     }
@@ -554,7 +554,7 @@ internal class D2iQuantumAQ_FT_GLOBALS_Records_LapTimes : DrcIndexsHandle, IDrcH
 // DradeZa.Drc.Data.QuantumAQ.D2oQuantumAQ_FT_GLOBALS_Parameters class
 // Container object class
 
-internal class D2oQuantumAQ_FT_GLOBALS_Parameters : DrcIndexsHandle, IDrcObjMap<String,Id2sCstSetupParam>, IDrcMvvmObsInternUse<MvvmCstSetupParam>
+internal partial class D2oQuantumAQ_FT_GLOBALS_Parameters : DrcIndexsHandle, IDrcObjMap<String,Id2sCstSetupParam>, IDrcMvvmObsInternUse<MvvmCstSetupParam>
 {
     private ObjectChangedEventHandler m_ObjectChanged;
     internal DrcObjectHelper m_pObjHelp;
@@ -580,12 +580,12 @@ internal class D2oQuantumAQ_FT_GLOBALS_Parameters : DrcIndexsHandle, IDrcObjMap<
     }
 
     public virtual Id2sCstSetupParam this[String csKey] // Dico Index 1
-    {
+    { get { return GetItem(csKey); }
         set
         {}
     }
     public virtual Id2sCstSetupParam this[UInt32 hPosM] // Dico Index 1
-    {
+    { get { return GetItem(hPosM); }
         set
         {}
     }
@@ -758,7 +758,7 @@ internal class D2oQuantumAQ_FT_GLOBALS_Parameters : DrcIndexsHandle, IDrcObjMap<
 
 // DradeZa.Drc.Data.QuantumAQ.D2mQuantumAQ_FT_GLOBALS_Parameters class
 
-internal class D2mQuantumAQ_FT_GLOBALS_Parameters : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstSetupParam>, Id2sCstSetupParam
+internal partial class D2mQuantumAQ_FT_GLOBALS_Parameters : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstSetupParam>, Id2sCstSetupParam
 {
     internal D2oQuantumAQ_FT_GLOBALS_Parameters m_pObjM;
     internal unsafe CstQuantumAQFT_GLOBALSParameters* m_pObj;
@@ -848,7 +848,7 @@ internal class D2mQuantumAQ_FT_GLOBALS_Parameters : DrcIndexsList, IDrcHandleFix
 
 // DradeZa.Drc.Data.QuantumAQ.D2mQuantumAQ_FT_GLOBALS_StatusDefaults class
 
-internal class D2mQuantumAQ_FT_GLOBALS_StatusDefaults : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstStatus>, Id2sCstStatus
+internal partial class D2mQuantumAQ_FT_GLOBALS_StatusDefaults : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstStatus>, Id2sCstStatus
 {
     internal D2oQuantumAQ_FT_GLOBALS_StatusDefaults m_pObjM;
     internal unsafe CstQuantumAQFT_GLOBALSStatusDefaults* m_pObj;

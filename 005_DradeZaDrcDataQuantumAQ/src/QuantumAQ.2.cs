@@ -32,14 +32,14 @@ namespace DradeZa.Drc.Data.QuantumAQ
 		}
 
 		public virtual Id2sCstStatus this[ulong lwKey]
-		{
+		{ get { return GetItem(lwKey); }
 			set
 			{
 			}
 		}
 
 		public virtual Id2sCstStatus this[uint hPosM]
-		{
+		{ get { return GetItem(hPosM); }
 			set
 			{
 			}
@@ -233,18 +233,18 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			}
 		}
 	}
-	internal class D2mQuantumAQ_FT_GLOBALS_RoundsDefault_TextMap : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstString>, Id2sCstString
+	internal partial class D2mQuantumAQ_FT_GLOBALS_RoundsDefault_TextMap : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstString>, Id2sCstString
 	{
 		internal D2oQuantumAQ_FT_GLOBALS_RoundsDefault m_pObjM;
 
 		internal unsafe CstQuantumAQFT_GLOBALSRoundsDefault* m_pObj;
 
-		public override int NbMember => base.m_NbMember;
+		public virtual int NbMember => base.m_NbMember;
 
 		/// <summary>
 		/// This member's position is taken from the second level of the index chain.
 		/// </summary>
-		public override uint IEnumCurrentPos => base.m_Indexs[1].m_iI1;
+		public virtual uint IEnumCurrentPos => base.m_Indexs[1].m_iI1;
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool Equals(Id2sCstString other)
@@ -252,12 +252,12 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return this == other;
 		}
 
-		public override int GetDeep()
+		public virtual int GetDeep()
 		{
 			return 1;
 		}
 
-		public override uint GetHandleOrIndex(int deep, int index)
+		public virtual uint GetHandleOrIndex(int deep, int index)
 		{
 			DrcIndexsHandle[] indexs = m_Indexs;
 			if (indexs != null && indexs.Length > deep)
@@ -282,7 +282,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return 0u;
 		}
 
-		public override void SetHandleOrIndex(int deep, int index, uint oldValue, uint newValue)
+		public virtual void SetHandleOrIndex(int deep, int index, uint oldValue, uint newValue)
 		{
 			DrcIndexsHandle[] indexs = m_Indexs;
 			if (indexs != null && indexs.Length > deep)
@@ -341,14 +341,14 @@ namespace DradeZa.Drc.Data.QuantumAQ
 		}
 
 		public virtual Id2sCstString this[ulong lwKey]
-		{
+		{ get { return GetItem(lwKey); }
 			set
 			{
 			}
 		}
 
 		public virtual Id2sCstString this[uint hPosM]
-		{
+		{ get { return GetItem(hPosM); }
 			set
 			{
 			}
@@ -751,18 +751,18 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			}
 		}
 	}
-	internal class D2mQuantumAQ_FT_GLOBALS_RoundsDefault : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstRound>, Id2sCstRound
+	internal partial class D2mQuantumAQ_FT_GLOBALS_RoundsDefault : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstRound>, Id2sCstRound
 	{
 		internal D2oQuantumAQ_FT_GLOBALS_RoundsDefault m_pObjM;
 
 		internal unsafe CstQuantumAQFT_GLOBALSRoundsDefault* m_pObj;
 
-		public override int NbMember => base.m_NbMember;
+		public virtual int NbMember => base.m_NbMember;
 
 		/// <summary>
 		/// The root level of the chain holds this round's position.
 		/// </summary>
-		public override uint IEnumCurrentPos => base.m_Indexs[0].m_iI1;
+		public virtual uint IEnumCurrentPos => base.m_Indexs[0].m_iI1;
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public virtual bool Equals(Id2sCstRound other)
@@ -770,12 +770,12 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return this == other;
 		}
 
-		public override int GetDeep()
+		public virtual int GetDeep()
 		{
 			return 0;
 		}
 
-		public override uint GetHandleOrIndex(int deep, int index)
+		public virtual uint GetHandleOrIndex(int deep, int index)
 		{
 			DrcIndexsHandle[] indexs = m_Indexs;
 			if (indexs != null && indexs.Length > deep)
@@ -800,7 +800,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return 0u;
 		}
 
-		public override void SetHandleOrIndex(int deep, int index, uint oldValue, uint newValue)
+		public virtual void SetHandleOrIndex(int deep, int index, uint oldValue, uint newValue)
 		{
 			DrcIndexsHandle[] indexs = m_Indexs;
 			if (indexs != null && indexs.Length > deep)

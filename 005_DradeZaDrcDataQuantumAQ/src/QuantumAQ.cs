@@ -267,7 +267,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return new D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_Laps.D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_Laps_Enumerator(this);
 		}
 	}
-	internal class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstCompOneLane>, Id2sCstCompOneLane
+	internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstCompOneLane>, Id2sCstCompOneLane
 	{
 		internal D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
 
@@ -543,7 +543,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return new D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults.D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_LaneResults_Enumerator(this);
 		}
 	}
-	internal class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstCompOneHeat>, Id2sCstCompOneHeat
+	internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries_Heats : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstCompOneHeat>, Id2sCstCompOneHeat
 	{
 		internal D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
 
@@ -813,7 +813,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return new D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats.D2iQuantumAQ_FT_RACES_ScheduleEntries_Heats_Enumerator(this);
 		}
 	}
-	internal class D2mQuantumAQ_FT_RACES_ScheduleEntries : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstScheduleOneEntry>, Id2sCstScheduleOneEntry
+	internal partial class D2mQuantumAQ_FT_RACES_ScheduleEntries : DrcIndexsList, IDrcHandleFixInternUse, IDrcObjInternal, IEquatable<Id2sCstScheduleOneEntry>, Id2sCstScheduleOneEntry
 	{
 		internal D2oQuantumAQ_FT_RACES_ScheduleEntries m_pObjM;
 

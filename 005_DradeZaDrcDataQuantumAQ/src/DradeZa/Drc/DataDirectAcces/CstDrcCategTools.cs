@@ -14,6 +14,21 @@ namespace DradeZa.Drc.DataDirectAcces
 
         private static bool m_bInitOk = false;
 
+        /// <summary>
+        /// Allocates the table of open files once; every later call finds it in place.
+        /// </summary>
+        internal static void Init()
+        {
+            lock (typeof(CstDrcCategTools))
+            {
+                if (!m_bInitOk)
+                {
+                    m_OpenFiles = new Dictionary<int, DrcFileM>();
+                    m_bInitOk = true;
+                }
+            }
+        }
+
         private static int m_iEndNetAppId;
         internal static Dictionary<int, DrcFileM> m_OpenFiles;
     }
