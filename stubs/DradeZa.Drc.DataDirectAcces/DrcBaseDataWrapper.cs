@@ -120,11 +120,14 @@ namespace DradeZa.Drc.DataDirectAcces
             if (!TryParse(s, stTimePrecision)) throw new FormatException("DrcBaseDataWrapper.Parse: invalid text for " + MemberName);
         }
 
-        public virtual bool TryParse(string s, StPrecision stTimePrecision = StPrecision.Default)
+        /// <summary>Reads a value from its text, or a record / collection from its XML (see ToString).</summary>
+        public bool TryParse(string s, StPrecision stTimePrecision = StPrecision.Default)
         {
             try
             {
-                FromXml(XElement.Parse(s), stTimePrecision);
+                IDrcValue v = this as IDrcValue;
+                if (v != null) v.BoxedValue = FromText(v.ValueType, s, stTimePrecision);
+                else FromXml(XElement.Parse(s), stTimePrecision);
                 return true;
             }
             catch (Exception ex) when (ex is FormatException || ex is System.Xml.XmlException || ex is InvalidCastException || ex is ArgumentException || ex is OverflowException)
@@ -133,9 +136,13 @@ namespace DradeZa.Drc.DataDirectAcces
             }
         }
 
-        public virtual string ToString(string format, IFormatProvider formatProvider)
+        public string ToString(string format, IFormatProvider formatProvider = null)
         {
-            return ToXml(XmlName).ToString();
+            IDrcValue v = this as IDrcValue;
+            if (v == null) return ToXml(XmlName).ToString();
+            object value = v.BoxedValue;
+            IFormattable f = value as IFormattable;
+            return f != null ? f.ToString(format, formatProvider) : (value == null ? string.Empty : value.ToString());
         }
 
         public void SaveAsXml(string csFullPath)
@@ -143,11 +150,16 @@ namespace DradeZa.Drc.DataDirectAcces
             File.WriteAllText(csFullPath, ToXml(XmlName).ToString());
         }
 
-        public void CheckParentCollection(CheckParentCmd cmd)
+        /// <summary>Counts the readers walking the collection (begin / end commands); false when an end has no begin.</summary>
+        public bool CheckParentCollection(CheckParentCmd cmd)
         {
-            // Counts the readers walking the collection; commands come in begin/end pairs.
             if (cmd == CheckParentCmd.WantRead) System.Threading.Interlocked.Increment(ref m_ReadCount);
-            else if (cmd == CheckParentCmd.ReleaseRead && System.Threading.Interlocked.Decrement(ref m_ReadCount) < 0) m_ReadCount = 0;
+            else if (cmd == CheckParentCmd.ReleaseRead && System.Threading.Interlocked.Decrement(ref m_ReadCount) < 0)
+            {
+                m_ReadCount = 0;
+                return false;
+            }
+            return true;
         }
 
         internal string XmlName
@@ -155,9 +167,16 @@ namespace DradeZa.Drc.DataDirectAcces
             get { string n = MemberName; return string.IsNullOrEmpty(n) ? GetType().Name.Split('`')[0] : n; }
         }
 
-        internal abstract XElement ToXml(string name);
+        internal virtual XElement ToXml(string name)
+        {
+            return new XElement(name, ToText(((IDrcValue)this).BoxedValue));
+        }
 
-        internal abstract void FromXml(XElement element, StPrecision precision);
+        internal virtual void FromXml(XElement element, StPrecision precision)
+        {
+            IDrcValue v = (IDrcValue)this;
+            v.BoxedValue = FromText(v.ValueType, element.Value, precision);
+        }
 
         /// <summary>Raises PropertyChanged here and tells the parent that this member changed.</summary>
         internal void RaisePropertyChanged(string propertyName)

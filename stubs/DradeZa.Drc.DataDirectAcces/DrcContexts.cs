@@ -66,13 +66,11 @@ namespace DradeZa.Drc.DataDirectAcces
     /// <summary>A context over one root object of a file.</summary>
     public class DrcGenericDataContext<T> : ADrcContext
     {
-        internal T m_Root;
-
         /// <summary>args: the factory of the root, then the data mode, MVVM notification, DRC notification, auto-commit.</summary>
         public override void Initialize(params object[] args)
         {
-            m_Root = ((GetMvvmObjForDC<T>)args[0])();
-            DrcBaseDataWrapper w = m_Root as DrcBaseDataWrapper ?? (DrcBaseDataWrapper)(m_Root as dynamic)?.Data;
+            T root = ((GetMvvmObjForDC<T>)args[0])();
+            DrcBaseDataWrapper w = root as DrcBaseDataWrapper ?? (DrcBaseDataWrapper)(root as dynamic)?.Data;
             if (w != null)
             {
                 w.SetDrcDataMode((DrcDataMode)args[1], (bool)args[2], (bool)args[3], (bool)args[4]);

@@ -2,6 +2,7 @@
 // (DradeZa.Drc.DataDirectAcces): the storage side the generated D2 classes implement, the hooks
 // of the MVVM extensions, member descriptions, events and the kernel exception.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -100,15 +101,14 @@ namespace DradeZa.Drc.DataDirectAcces
         void OnCollectionChange();
     }
 
-    public interface IMvvmPartialMap<K, V>
+    public interface IMvvmPartialMap<K, V> : IList
     {
         dynamic Data { get; }
         V this[K key] { get; }
     }
 
-    public interface IMvvmPartialArray<V>
+    public interface IMvvmPartialArray<V> : IMvvmPartialArray1D<V>
     {
-        dynamic Data { get; }
     }
 
     public interface IMvvmPartialArray1D<T>

@@ -36,15 +36,15 @@ namespace DradeZa.Drc.DataDirectAcces
                 lock (m_Sync)
                 {
                     m_Coll = value;
-                    Rebind(0);
+                    Rebind(0, true);
                 }
             }
         }
 
         public int Count { get { return m_Coll == null ? 0 : m_Coll.Count; } }
 
-        /// <summary>Keeps the proxies in line with the records from index 'from' on.</summary>
-        private void Rebind(int from)
+        /// <summary>Keeps the proxies in line with the records from index 'from' on; repoint binds them to the records again.</summary>
+        private void Rebind(int from, bool repoint = false)
         {
             int n = Count;
             if (m_Items.Count > n) m_Items.RemoveRange(n, m_Items.Count - n);
@@ -55,8 +55,7 @@ namespace DradeZa.Drc.DataDirectAcces
                 if (item == null) continue;
                 item.m_ObjectInfo = new DrcObjectInfo(i, i);
                 ADrcMvvmObject<I> proxy = item as ADrcMvvmObject<I>;
-                I rec = m_Coll[(uint)i];
-                if (proxy != null && !ReferenceEquals(proxy.m_DrcData, rec)) proxy.m_DrcData = rec;
+                if (repoint && proxy != null) proxy.m_DrcData = m_Coll[(uint)i];
             }
         }
 

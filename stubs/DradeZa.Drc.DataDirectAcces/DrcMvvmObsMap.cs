@@ -183,15 +183,10 @@ namespace DradeZa.Drc.DataDirectAcces
             return value != null;
         }
 
-        public bool TryGetValueLocked(K key, ref M value)
+        public bool TryGetValueLocked(K key, out M value)
         {
-            lock (m_Sync)
-            {
-                M found = Get(key, false);
-                if (found == null) return false;
-                value = found;
-                return true;
-            }
+            lock (m_Sync) value = Get(key, false);
+            return value != null;
         }
 
         public bool TryGetKey(M item, out K key)

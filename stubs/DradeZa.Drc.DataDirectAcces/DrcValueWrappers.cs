@@ -90,9 +90,10 @@ namespace DradeZa.Drc.DataDirectAcces
 
         public override void Cancel(bool useLocalValue = true)
         {
+            T old = m_LocalVal;
             Load(false);
             IsDirty = false;
-            Changed();
+            if (!EqualityComparer<T>.Default.Equals(old, m_LocalVal)) Changed();
         }
 
         public override void Clear()
@@ -119,39 +120,9 @@ namespace DradeZa.Drc.DataDirectAcces
             RaisePropertyChanged("Value");
         }
 
-        public override bool TryParse(string s, StPrecision stTimePrecision = StPrecision.Default)
-        {
-            try
-            {
-                Value = (T)FromText(typeof(T), s, stTimePrecision);
-                return true;
-            }
-            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is ArgumentException || ex is OverflowException)
-            {
-                return false;
-            }
-        }
-
-        public override string ToString(string format, IFormatProvider formatProvider = null)
-        {
-            object v = Value;
-            IFormattable f = v as IFormattable;
-            return f != null ? f.ToString(format, formatProvider) : (v == null ? string.Empty : v.ToString());
-        }
-
         public override string ToString()
         {
             return ToString(null, null);
-        }
-
-        internal override XElement ToXml(string name)
-        {
-            return new XElement(name, ToText(Value));
-        }
-
-        internal override void FromXml(XElement element, StPrecision precision)
-        {
-            Value = (T)FromText(typeof(T), element.Value, precision);
         }
     }
 
@@ -249,39 +220,9 @@ namespace DradeZa.Drc.DataDirectAcces
             RaisePropertyChanged("Value");
         }
 
-        public override bool TryParse(string s, StPrecision stTimePrecision = StPrecision.Default)
-        {
-            try
-            {
-                Value = (T)FromText(typeof(T), s, stTimePrecision);
-                return true;
-            }
-            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is ArgumentException || ex is OverflowException)
-            {
-                return false;
-            }
-        }
-
-        public override string ToString(string format, IFormatProvider formatProvider = null)
-        {
-            object v = Value;
-            IFormattable f = v as IFormattable;
-            return f != null ? f.ToString(format, formatProvider) : (v == null ? string.Empty : v.ToString());
-        }
-
         public override string ToString()
         {
             return ToString(null, null);
-        }
-
-        internal override XElement ToXml(string name)
-        {
-            return new XElement(name, ToText(Value));
-        }
-
-        internal override void FromXml(XElement element, StPrecision precision)
-        {
-            Value = (T)FromText(typeof(T), element.Value, precision);
         }
     }
 
