@@ -41,11 +41,13 @@ namespace DradeZa.Drc.DataDirectAcces
             m_Roots = new DrcBaseDataWrapper[nbRoots];
         }
 
-        /// <summary>Registers the MVVM proxy of root iRoot; a change of the root data reloads it.</summary>
+        /// <summary>Registers the MVVM proxy of root iRoot; a change of the root data reloads it. A later proxy of
+        /// the same root shares the first one's extension, so the root's extension is made once per file.</summary>
         protected void AddMvvmRoot(int iRoot, DrcBaseDataWrapper root, IDrcUpdatableObject data, DrcMemberInfo info)
         {
             root.m_RootName = info.Name;
             if (m_Roots[iRoot] == root) return;
+            if (m_Roots[iRoot] != null) { root.m_PartialExt = m_Roots[iRoot].m_PartialExt; return; }
             m_Roots[iRoot] = root;
             if (data != null) data.ObjectChanged += (sender, args) => root.ResetData();
         }
