@@ -13,7 +13,7 @@ namespace DradeZa.Drc
             "DLE", "DC1", "DC2", "DC3", "DC4", "NAK", "SYN", "ETB", "CAN", "EM", "SUB", "ESC", "FS", "GS", "RS", "US",
         };
 
-        public static string StringToSerMess(string text)
+        public static string StringToSerMess(this string text)
         {
             return Regex.Replace(text ?? "", @"\[([A-Z0-9]{2,3})\]", m =>
             {

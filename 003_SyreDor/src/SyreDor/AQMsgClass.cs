@@ -4,7 +4,8 @@ namespace SyreDor
     {
         SORT = 0,
         CLEAR_SORT = 1,
-        SELECT_CURRENT = 2
+        SELECT_CURRENT = 2,
+        OPEN_SELECTED_HEAT = 3
     }
 
     public enum RACE_CMD
@@ -12,7 +13,13 @@ namespace SyreDor
         OPEN = 0,
         OPEN_OFFLINE = 1,
         RESUME = 2,
-        CLOSE = 3
+        CLOSE = 3,
+        CLOSED = 4,
+        OPEN_HEAT = 5,
+        OPEN_ONLINE = 6,
+        OPEN_SIMULATED_OFFLINE = 7,
+        ROUND_SELECTED = 8,
+        SELECT_NEXT_ROUND = 9
     }
 
     public enum LTVM
@@ -25,6 +32,17 @@ namespace SyreDor
     {
         OPEN = 0,
         CLOSE = 1
+    }
+
+    public enum MeetCmd
+    {
+        LoadSucceeded = MEET_CMD.OPEN
+    }
+
+    public enum LapsModeFrom
+    {
+        Register = 0,
+        Unregister = 1
     }
 
     /// <summary>

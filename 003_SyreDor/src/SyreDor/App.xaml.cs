@@ -22,7 +22,6 @@ using DradeZa.Wpf.Framework.Services;
 using System.Diagnostics;
 using System.Management;
 using System.Threading;
-using DradeZa.Wpf.Controls;
 
 namespace SyreDor
 {

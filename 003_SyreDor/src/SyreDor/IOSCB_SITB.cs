@@ -16,6 +16,7 @@ using SyreDor.Views;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
+using DradeZa.Quantum.Core;
 using DradeZa.Quantum.UILib.Class;
 using DradeZa.Quantum.UILib.BaseView;
 
@@ -766,7 +767,7 @@ namespace SyreDor
 					le.Hcp = lc.LHandicap.Value;
 					le.Born = lc.CompetitorBirthYear.Value;
 					le.Time = lc.FinishTimeStr.Trim();
-					if (lc.GetCompetitorStatus() != CompetitorStatus.CompetitorInCompetition)
+					if (lc.GetCompetitorStatus() != CompetitorStatus.OK)
 						le.Stat = lc.StatusDescAbbrev.Value;
 					// For relays (more than one leg), the team name replaces both names, and one
 					// swimmer entry is added per leg, using an empty string when a leg has no
@@ -875,7 +876,7 @@ namespace SyreDor
 							le.Note = lc.RecordType.Value;
 						}
 						// A competitor gets either a rank or a status abbreviation, never both.
-						if (lc.GetCompetitorStatus() == CompetitorStatus.CompetitorInCompetition)
+						if (lc.GetCompetitorStatus() == CompetitorStatus.OK)
 							le.Rk = rank.ToString();
 						else
 							le.Stat = lc.StatusDescAbbrev.Value;

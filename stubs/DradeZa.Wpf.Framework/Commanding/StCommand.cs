@@ -21,7 +21,7 @@ namespace DradeZa.Wpf.Framework.Commanding
         /// <summary>
         /// Without a delegate the command can always run.
         /// </summary>
-        public Func<object, bool> CanExecuteDelegate { get; set; }
+        public Predicate<object> CanExecuteDelegate { get; set; }
 
         public event EventHandler CanExecuteChanged
         {

@@ -110,7 +110,7 @@ namespace SyreDor.Class
                 return;
             if (data.Type != IODType.RunningTime)
                 return;
-            IODSRunningTime runTime = data.Subtype;
+            IODSRunningTime runTime = (IODSRunningTime)data.Subtype;
             if (runTime == IODSRunningTime.AXISSPEED || runTime == IODSRunningTime.REALTIME)
             {
                 // clear module reception chrono

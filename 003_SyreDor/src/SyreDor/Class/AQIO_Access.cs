@@ -19,7 +19,11 @@ namespace SyreDor.Class
         Connecting = 3,
         Retrying = 4,
         Connected = 5,
-        Disconnecting = 6
+        Disconnecting = 6,
+        NotConnected = 7,
+        NoConfiguration = 8,
+        Error = 9,
+        Listening = 10
     }
 
     public enum CheckMethod
@@ -59,7 +63,8 @@ namespace SyreDor.Class
         TimingEvents = 22,
         Connection = 23,
         Parameters = 24,
-        HarnessCommand = 25
+        HarnessCommand = 25,
+        InterfaceIO = 26
     }
 
     public enum IODType
@@ -114,7 +119,9 @@ namespace SyreDor.Class
         TestPoolArmStart = 18,
         TestPoolDisarmStart = 19,
         LapPlusOne = 20,
-        MeetNew = 21
+        MeetNew = 21,
+        AC = ReactionTimeAtStart,
+        Split = WaitingForSplit
     }
 
     enum IODSRunningTime
@@ -129,6 +136,8 @@ namespace SyreDor.Class
         Resume = 7,
         RestartRunningTime = 8,
         StopRunningTime = 9,
+        AXISSPEED = 10,
+        REALTIME = 11
     }
 
     /// <summary>

@@ -52,7 +52,7 @@ namespace SyreDor.Class
         }
 
         //--------------------------------------
-        public void CreateMyPopup(object popupWnd, object parent, string commandName, bool modal = true)
+        public void CreateMyPopup(object popupWnd, object parent, string commandName = "", bool modal = true)
         {
             OnePopup op = new OnePopup();
             op.m_commandName = commandName;

@@ -11,7 +11,7 @@ using DradeZa.Wpf.Framework.BusinessObjects;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.Translation;
 using DradeZa.Quantum.UILib.BaseView;
-using DradeZa.Quantum.UILib.BaseControl.StPrinter;
+using static DradeZa.Quantum.UILib.BaseControl.StPrinter;
 using System.Text;
 using SyreDor.DataAccess;
 using SyreDor.ExtensionMethod;
@@ -125,10 +125,10 @@ namespace SyreDor.Class
 
         public void PrintOnAirChange()
         {
-            string mytiming = TranslateProvider.GetTranslation("BaseView_Main_TX");
+            string mytiming = TranslateProvider.GetTranslation("BaseView_Main_TX", "PRIMARY");
             if (!StTimerShell.NewTimer.IsMainTimer)
             {
-                mytiming = TranslateProvider.GetTranslation("BaseView_Backup_TX");
+                mytiming = TranslateProvider.GetTranslation("BaseView_Backup_TX", "SECONDARY");
             }
             string onairMsg = TranslateProvider.GetTranslation("PrinterMsg_ON_AIR_TX", "On Air");
             if (!StTimerShell.NewTimer.MainBackupSwitchPos)

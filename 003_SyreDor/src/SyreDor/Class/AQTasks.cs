@@ -8,8 +8,6 @@ using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Drc.Data.QuantumAQ;
 
 
-using DradeZa.Quantum.Data;
-using DradeZa.Quantum.Data.DataBase;
 
 
 namespace SyreDor.Class
@@ -70,6 +68,14 @@ namespace SyreDor.Class
                     DrcApp.Log(cs);
                 }
             }
+        }
+
+        /// <summary>
+        /// Short form: posted with the normal task mode, the sender standing as owner in the log.
+        /// </summary>
+        public void AQPostMessage(string messName, Int64 cmd, Int64 param, Object data, Object sender = null)
+        {
+            AQPostMessage(messName, cmd, param, data, sender, DrcCmd.Normal, messName, sender ?? this);
         }
 
         /// <summary>

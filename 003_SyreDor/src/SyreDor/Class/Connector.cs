@@ -20,6 +20,11 @@ namespace SyreDor.Class
 
         public static char SetupSeparator=';';
 
+        /// <summary>
+        /// Task mode of the processing of a received message.
+        /// </summary>
+        public const DradeZa.Drc.DrcCmd NetNewMessage = DradeZa.Drc.DrcCmd.Proc;
+
         internal int id;
         ConnectorState state;
         DateTime lastReceiveTime;

@@ -9,13 +9,11 @@ using SyreDor.ExtensionMethod;
 using SyreDor.Interfaces;
 using SyreDor.IOs;
 using SyreDor.IOsParams;
-using SyreDor.IPC;
 using SyreDor.ViewModels;
 using DradeZa.Drc;
 using DradeZa.Wpf.Framework;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Quantum.UILib.BaseView;
-using DradeZa.Wpf.Controls;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Quantum.Translation;
@@ -357,7 +355,7 @@ namespace SyreDor.Class
                     ShowImportProgress(pct);
                     foreach (MvvmExtCstCompOneHeat ht in ev.Heats)
                     {
-                        if (ht.ExtHeatStatus.Value == RacesStatus.Start)
+                        if (ht.ExtHeatStatus.Value == RacesStatus.Idle)
                             ht.ReorderLanes();
                         ShowImportProgress(pct);
                     }

@@ -1,10 +1,8 @@
-using SyreDor.Class.Setup;
 using SyreDor.DataAccess;
 using SyreDor.Events;
 using SyreDor.ExtensionMethod;
 using SyreDor.Interfaces;
 using SyreDor.IOsParams;
-using SyreDor.Properties;
 using SyreDor.ViewModels;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
@@ -12,7 +10,6 @@ using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.Translation;
 using DradeZa.Quantum.UILib.BaseView;
-using DradeZa.Quantum.UILib.Misc;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Wpf.Framework.UI;
 using System;

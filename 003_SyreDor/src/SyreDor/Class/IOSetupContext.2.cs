@@ -8,10 +8,7 @@ using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Drc.Data;
 
 
-using DradeZa.Quantum.Data;
-using DradeZa.Quantum.Data.DataBase;
 using SyreDor.DataAccess;
-using DradeZa.DataDirectAcces;
 
 
 namespace SyreDor.Class

@@ -5,14 +5,12 @@ using DradeZa.Quantum.Core;
 using SyreDor.Events;
 using SyreDor.DataAccess;
 using SyreDor.ViewModels;
-using SyreDor.Util;
 using System.Reflection;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using System.Security.AccessControl;
 using System.Diagnostics;
-using DorroTra.IOS;
 using System.Windows;
 
 namespace SyreDor.Class
@@ -459,7 +457,7 @@ namespace SyreDor.Class
             int i = 0;
             for (i = 0; i < DRCAccessIOSetupContextMgr.Instance.IOSetupContext.IOs.Count(); ++i)
             {
-                if (DRCAccessIOSetupContextMgr.Instance.IOSetupContext.IOs[i].MyIOSCB == this)
+                if (DRCAccessIOSetupContextMgr.Instance.IOSetupContext.IOs[(ulong)i].MyIOSCB == this)
                 {
                     myPos = i + 1;
                     break;

@@ -4,16 +4,12 @@ using SyreDor.IOs;
 using SyreDor.Simulator;
 using DradeZa.Drc;
 using DradeZa.Drc.Data;
-using DradeZa.Events;
-using DradeZa.Move;
 using DradeZa.Wpf.Framework;
-using DradeZa.Wpf.Framework.MVVM;
 using DradeZa.Wpf.Framework.UI;
 using System.Windows;
 using SyreDor.IOsParams;
 using Xceed.Wpf.Toolkit;
 using System.Windows.Controls;
-using SyreDor.Lanes;
 
 namespace SyreDor.Class
 {
@@ -48,5 +44,6 @@ namespace SyreDor.Class
         Unused,
         Waiting,
         Ok,
+        Abnormal
     }
 }

@@ -1,5 +1,4 @@
 using SyreDor.DataAccess;
-using DradeZa.Drc.Core;
 using DradeZa.Drc.Data.QuantumAQ;
 using System;
 using System.Collections.Generic;

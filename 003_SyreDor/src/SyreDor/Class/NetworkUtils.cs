@@ -11,7 +11,7 @@ namespace SyreDor.Class
         /// Returns the first IPv4 address of the first interface that is up, in system order, not a
         /// preferred adapter.
         /// </summary>
-        public static (IPAddress address,IPAddress mask) GetCurrentIpV4AndMask()
+        public static (IPAddress ip,IPAddress mask) GetCurrentIpV4AndMask()
         {
             // get list of all network interfaces
             var netInterfaces = NetworkInterface.GetAllNetworkInterfaces();

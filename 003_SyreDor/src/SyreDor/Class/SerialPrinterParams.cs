@@ -31,7 +31,7 @@ namespace SyreDor.Class
                 CurrentMeetGlobalsCtx.SetParameter(PRTSER_PARAMS.PRTSER_Enabled.ToString(), value.ToString());
                 // Besides saving the setting, this switches sending to the timer on or off at
                 // once.
-                DataAccess.AQPrinterAccess.Instance.fSendToTimer = value;
+                AQPrinterAccess.Instance.fSendToTimer = value;
             }
         }
     }

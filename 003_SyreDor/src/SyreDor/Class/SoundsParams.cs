@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using SyreDor.Devices;
 
 namespace SyreDor.Class
 {

@@ -1,5 +1,4 @@
 using DradeZa.Drc;
-using DradeZa.Drc.Core;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.UILib.BaseView;
@@ -9,11 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using SyreDor.DataAccess;
-using DradeZa.Drc.Data.QuantumAQ.Heat;
-using SyreDor.Devices;
 using System.Reflection;
-using DradeZa.Drc.Data.QuantumAQ.log;
-using DradeZa.Quantum.Core.Core;
 
 namespace SyreDor.Class
 {

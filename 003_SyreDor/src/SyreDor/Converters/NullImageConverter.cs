@@ -6,7 +6,6 @@ using System.Windows.Data;
 using SyreDor.Events;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Quantum.UILib.BaseView;
-using UILib;
 
 namespace SyreDor.Converters
 {

@@ -1,9 +1,6 @@
 using SyreDor.Class;
 using SyreDor.Events;
-using SyreDor.Properties;
 using SyreDor.Simulator;
-using SyreDor.UIModels;
-using Drc.Core.RemotePrinterServices;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
@@ -1091,7 +1088,7 @@ namespace SyreDor.DataAccess
             // object is created.
             if (!DrcFile.IsOpen())
             {
-                int rc = DrcFile.Open(DrcFileName.Value, "A1_0", "A2_0", "LF#", "Competitors", true);
+                int rc = DrcFile.Open(DrcFileName.Value, "A1_0", "A2_0", "LF#", "Competitors", true, null, 1024, 1024);
                 // A negative result from Open means failure, and the error code is carried in the
                 // exception message.
                 if (rc < 0)

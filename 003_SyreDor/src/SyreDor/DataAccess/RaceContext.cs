@@ -4,9 +4,9 @@ using System.Reflection;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.DataDirectAcces.OS;
 using DradeZa.Quantum.UILib.BaseView;
 using SyreDor.ViewModels;
+using SyreDor.Class;
 
 namespace SyreDor.DataAccess
 {

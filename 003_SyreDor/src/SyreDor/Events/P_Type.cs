@@ -1,6 +1,4 @@
-using SyreDor.Lanes;
 using SyreDor.Print;
-using PicoloStream;
 using SyreDor.ViewModels;
 using SyreDor.Simulator;
 using SyreDor;
@@ -10,13 +8,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Xceed.Wpf.Toolkit;
 using System.Windows.Threading;
-using DradeZa.Wpf.Framework.Devices.Dh;
 using DradeZa.Drc.Data;
-using DradeZa.Move;
 using DradeZa.Wpf.Framework;
-using DradeZa.Wpf.Framework.MVVM;
 using DradeZa.Wpf.Framework.UI;
-using DradeZa.Wpf.Framework.LEDCard;
 
 namespace SyreDor.Events
 {
@@ -33,6 +27,9 @@ namespace SyreDor.Events
         OFFICIAL_PULSE,
         BACKUP_CALCULATED_OFFICIAL,
         OFFICIAL_EDITED,
-        BACKUP_PULSE_OFFICIAL
+        BACKUP_PULSE_OFFICIAL,
+        Manual = OFFICIAL_EDITED,
+        Burel = OFFICIAL_PULSE,
+        BureLap = BACKUP_PULSE_OFFICIAL
     }
 }

@@ -5,8 +5,6 @@ using System.Windows;
 using SyreDor.Class;
 using SyreDor.DataAccess;
 using DradeZa.Drc;
-using DradeZa.Drc.Data.MeetSetup;
-using DradeZa.Quantum.UILib.Adapter;
 
 namespace SyreDor.ExtensionMethod
 {

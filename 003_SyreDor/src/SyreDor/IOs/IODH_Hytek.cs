@@ -7,9 +7,8 @@ using SyreDor.ViewModels;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Quantum.Settings;
 using DradeZa.Quantum.Translation;
-using DradeZa.Quantum.UILib;
+using BaseView = DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Wpf.Framework.UI;
@@ -253,7 +252,7 @@ namespace SyreDor.IOs
 					foreach(var ht in ev.Heats)
 					{
 						// Take only heat not started and which names are not expected
-						if (heatIdStr == ht.HeatId.Value && ht.ExtHeatStatus.Value == RacesStatus.NotStarted)
+						if (heatIdStr == ht.HeatId.Value && ht.ExtHeatStatus.Value == RacesStatus.Idle)
 							listToRemove.Add(ht);
 					}
 					// Removal waits until the inner loop is done, because ev.Heats cannot be

@@ -8,9 +8,10 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using SyreDor.Class;
+using SyreDor.DataAccess;
 using SyreDor.Interfaces;
 using DradeZa.Drc.Data.QuantumAQ;
-using DradeZa.Quantum.UILib;
+using BaseView = DradeZa.Quantum.UILib.BaseView;
 
 namespace SyreDor.IOs
 {
@@ -623,7 +624,7 @@ namespace SyreDor.IOs
 			// finishing lap.
 			if (lap == 0)
 			{
-				if (pulse.ContactType.Value == Contact.Platform || pulse.ContactType.Value == Contact.NoContact)
+				if (pulse.ContactType.Value == Contact.Platform || pulse.ContactType.Value == Contact.Invalid)
 					str += "\"R\";";  //Running
 				else if (pulse.ContactType.Value == Contact.Start)
 					str += "\"S\";";  // Start

@@ -648,7 +648,7 @@ namespace SyreDor.IOs
             // blank otherwise.
             if (lap == 0)
             {
-                if (pulse.ContactType.Value == Contact.Platform || pulse.ContactType.Value == Contact.None)
+                if (pulse.ContactType.Value == Contact.Platform || pulse.ContactType.Value == Contact.Invalid)
                     rankingStatus = "R";
                 else if (pulse.ContactType.Value == Contact.Start)
                     rankingStatus = "S";

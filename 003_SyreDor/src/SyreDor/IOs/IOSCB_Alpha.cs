@@ -123,7 +123,7 @@ namespace SyreDor.IOs
             // progress change arrives.
             iopu.LoopStatus.PropertyChanged += (s, a) =>
                 {
-                    if (iopu.LoopStatus.Value == IOPaging.LoopStatus.Stopped || iopu.LoopStatus.Value == IOPaging.LoopStatus.Finished)
+                    if (iopu.LoopStatus.Value == IOPaging.LoopStatus.Idle || iopu.LoopStatus.Value == IOPaging.LoopStatus.Finished)
                     {
                         Progressing.Value = false;
                     }
@@ -251,7 +251,7 @@ namespace SyreDor.IOs
         /// The parameters object is read-only from outside. Assigning it throws.
         /// </summary>
         public override object MyParamsObject { get { return Param; } set { throw new NotImplementedException(); } }
-        public Class.RaceContext RaceContext
+        public DataAccess.RaceContext RaceContext
         {
             // Falls back to the shared race context on first read and caches it.
             get { return m_RaceContext ?? (m_RaceContext = DRCAccessRace.Instance.RaceContext); }
@@ -607,7 +607,7 @@ namespace SyreDor.IOs
             int debug = 0;
             try
             {
-                if (iodata.Subtype == IODSCommand.REFRESH)
+                if ((IODSCommand)iodata.Subtype == IODSCommand.REFRESH)
                 {
                     // Results are shown for the results heat and every other mode for the online
                     // heat. The call then recurses with the current mode in place of REFRESH.
@@ -616,17 +616,17 @@ namespace SyreDor.IOs
                     OnSCBCommand(iodata);
                     return ; 
                 }
-                if (iodata.Subtype == IODSCommand.StopTestPattern)
+                if ((IODSCommand)iodata.Subtype == IODSCommand.StopTestPattern)
                 {
                     this.TestPatternStop();
                     return;
                 }
-                if (iodata.Subtype == IODSCommand.LanePresentation)
+                if ((IODSCommand)iodata.Subtype == IODSCommand.LanePresentation)
                 {
                     this.SendLanePresentation(iodata);
                     return;
                 }
-                if (iodata.Subtype == IODSCommand.Podium)
+                if ((IODSCommand)iodata.Subtype == IODSCommand.Podium)
                 {
                     this.SendPodium(iodata);
                     return;
@@ -794,7 +794,7 @@ namespace SyreDor.IOs
 									Boolean fStopRT = true; 
 									foreach (var laneInfo in iodata.Heat.LaneResults)
 									{
-										if (laneInfo.GetLaneStatus(displaySide) != LaneStatus.Finished && laneInfo.GetCompetitorStatus() == CompetitorStatus.None &&
+										if (laneInfo.GetLaneStatus(displaySide) != LaneStatus.Finished && laneInfo.GetCompetitorStatus() == CompetitorStatus.OK &&
 											laneInfo.CurrentLap.Value != iodata.Heat.LapsInfo.GetFinishLapInfo().Lap)
 										{
 											// This means that some others competitors have not finished yet. 

@@ -15,7 +15,6 @@ using SyreDor.Views;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Util;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.Translation;
 using DradeZa.Quantum.UILib;

@@ -1,19 +1,14 @@
 using System.Runtime.Remoting.Lifetime;
 using System.Windows.Threading;
 using SyreDor.Class;
-using SyreDor.DataWrapper;
-using SyreDor.DataWrapper.ComplaintHog;
 using SyreDor.Interfaces;
-using SyreDor.Model;
 using System.Dynamic;
 using System.Security.Policy;
 using System.Web;
 using Newtonsoft.Json;
 using System.Windows;
-using SyreDor.UILib;
 using SyreDor.Events;
 using System.Runtime.CompilerServices;
-using DradeZa.Wpf.Controls;
 using System.Linq.Expressions;
 
 namespace SyreDor.IOs
@@ -29,7 +24,10 @@ namespace SyreDor.IOs
             /// Being zero, scoreboard mode is what an unassigned SITB_Mode field holds.
             /// </summary>
             SCB_SITB = 0,
-            DH_Swimify = 1
+            SCB = SCB_SITB,
+            Quantum = SCB_SITB,
+            DH_Swimify = 1,
+            DH = DH_Swimify
         }
     }
 }

@@ -17,7 +17,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Timer = System.Timers.Timer;
 using System.Windows.Controls;
-using DradeZa.Wpf.Controls;
 using System.Reflection.Emit;
 
 namespace SyreDor.IOs
@@ -155,13 +154,13 @@ namespace SyreDor.IOs
 						//重新计时 取消残留的PrepareForStop等
 						if (iodata.Heat != null && iodata.Heat.GetStartTime() != null)
 						{
-							RestartRunningTime(0, 0);
+							RestartRunningTime(0, 0, null, null);
 						}
 						break;
 
 					case Class.IODSRunningTime.StopRunningTime:
 						//一组结束 取消残留的PrepareForStop等
-						StopRunningTime(0, 0);
+						StopRunningTime(0, 0, null, null);
 						break;
 				}
 			}

@@ -1,7 +1,5 @@
 using SyreDor.Class;
 using SyreDor.Interfaces;
-using DradeZa.Wpf.Device.Derived.Common;
-using DradeZa.Wpf.Device.Derived.Specific;
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
@@ -9,20 +7,12 @@ using System.Reflection;
 using System.Windows;
 using SyreDor.ExtensionMethod;
 using System.Diagnostics;
-using SyreDor.Page;
 using DradeZa.Drc;
 using DradeZa.Drc.Data;
-using DradeZa.Drc.Config.Network;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Helpers;
-using DradeZa.Drc.Log;
-using DradeZa.Drc.Log.PoolEvent;
 using DradeZa.Drc.Data.QuantumAQ;
-using DradeZa.Quantum.UILib.BaseModels;
 using DradeZa.Quantum.UILib.BaseView;
-using DradeZa.Wpf.Controls.Configuration;
 using System.Net.NetworkInformation;
-using DradeZa.Wpf.Controls.IO;
 
 namespace SyreDor.IOs
 {
@@ -36,7 +26,7 @@ namespace SyreDor.IOs
             int step = 0;
             try
             {
-                if (iodata.Subtype == IODSCommand.REFRESH)
+                if ((IODSCommand)iodata.Subtype == IODSCommand.REFRESH)
                 {
                     // Refresh resends the current state: results state takes the results heat, any
                     // other state the online heat. The recursive call then runs with Subtype set
@@ -45,15 +35,15 @@ namespace SyreDor.IOs
                     iodata.Subtype = IOState;
                     OnSCBCommand(iodata);
                 }
-                else if (iodata.Subtype == IODSCommand.StopTestPattern)
+                else if ((IODSCommand)iodata.Subtype == IODSCommand.StopTestPattern)
                 {
                     TestPatternStop();                    
                 }
-                else if (iodata.Subtype == IODSCommand.LanePresentation)
+                else if ((IODSCommand)iodata.Subtype == IODSCommand.LanePresentation)
                 {
                     SendLanePresentation(iodata);
                 }
-                else if (iodata.Subtype == IODSCommand.Podium)
+                else if ((IODSCommand)iodata.Subtype == IODSCommand.Podium)
                 {
                     SendPodium(iodata);
                 }

@@ -4,17 +4,11 @@ using System.Reflection;
 using System.Windows.Controls;
 using SyreDor.Class;
 using SyreDor.Interfaces;
-using SyreDor.PrintResults;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Quantum.Core;
-using DorroTra.Translation;
-using SyreDor.Configuration;
 using SyreDor.ViewModels;
-using SyreDor.Resources;
 using SyreDor.Converters;
-using DradeZa.Wpf.Controls;
-using SyreDor.Classes;
 using DradeZa.Quantum.UILib.BaseView;
 
 namespace SyreDor.IOs

@@ -1,8 +1,6 @@
 using SyreDor.Class;
-using SyreDor.Controls;
 using SyreDor.ExtensionMethod;
 using SyreDor.Interfaces;
-using SyreDor.ViewModel;
 using DorroTra;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
@@ -259,7 +257,7 @@ namespace SyreDor.IOs
                         if (AQUtils.CheckLimits(numLap, 0, mvvmLane.Laps.Count - 1))
                         {
                             iBranch = 10;
-                            StTime etCube = mvvmLane.GetLap(numLap).Time[0].Item.Value;
+                            var etCube = mvvmLane.GetLap(numLap).Time[0].Item.Value;
 
                             iBranch++;
 

@@ -6,20 +6,14 @@ using System.Reflection;
 using System.Timers;
 using SyreDor.Class;
 using SyreDor.ExtensionMethod;
-using SyreDor.FIT.Data.MvvmExtCst;
-using SyreDor.HtmlViewer;
 using SyreDor.Interfaces;
-using SyreDor.MvvmExtCst;
-using SyreDor.StaticData;
 using DradeZa.Drc;
 using DradeZa.Drc.Data;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Sequencer;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.Core;
 using DradeZa.Wpf.Framework.UI;
-using static SyreDor.Class.AQUITranslationHelper;
 
 namespace SyreDor.IOs
 {

@@ -119,7 +119,7 @@ namespace SyreDor.IOs
                 }
                 // Only competitors with an Ok status get a summary rank; the others show their
                 // abbreviated status in place of a rank.
-                if (l.GetCompetitorStatus() == CompetitorStatus.Ok)
+                if (l.GetCompetitorStatus() == CompetitorStatus.OK)
                 {
                     laneElem.Rk = l.SummaryRank.Value.ToString();
                 }
@@ -272,7 +272,7 @@ namespace SyreDor.IOs
                         {
                             laneElem.Note = l.RecordType.Value;
                         }
-                        if (l.GetCompetitorStatus() == CompetitorStatus.Ok)
+                        if (l.GetCompetitorStatus() == CompetitorStatus.OK)
                         {
                             // Here the rank is the heat rank, not the summary rank used on the
                             // summary pages.

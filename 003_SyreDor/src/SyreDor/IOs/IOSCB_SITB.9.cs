@@ -227,7 +227,7 @@ namespace SyreDor.IOs
             // Only a heat in Unknown status has its competitor ids zeroed before the new start
             // list is written; a heat in any other non-official status keeps ids that the new list
             // does not overwrite.
-            if (mvvmheat.ExtHeatStatus.Value == RacesStatus.Unknown)
+            if (mvvmheat.ExtHeatStatus.Value == RacesStatus.Idle)
             {
                 //Clear All results so they may be overwritten with a new start list
                 mvvmheat.ReorderLanes();

@@ -1,6 +1,5 @@
 using SyreDor.Class;
 using SyreDor.DataAccess;
-using SyreDor.Enums;
 using SyreDor.Events;
 using SyreDor.ExtensionMethod;
 using SyreDor.Interfaces;
@@ -8,7 +7,6 @@ using SyreDor.IOsParams;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.DrcApp;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.UILib.BaseView;
 using System;
@@ -27,7 +25,7 @@ namespace SyreDor.IOs
         {
             int step = 0;
 
-            IODSRaceEvent racetype = iodata.Subtype;
+            IODSRaceEvent racetype = (IODSRaceEvent)iodata.Subtype;
 
             if (racetype != IODSRaceEvent.AC && racetype != IODSRaceEvent.Split) return;
 

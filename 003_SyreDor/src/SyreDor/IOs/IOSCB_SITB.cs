@@ -7,24 +7,16 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using SyreDor.Class;
 using SyreDor.Converters;
-using SyreDor.DataObj;
-using SyreDor.Interface;
 using SyreDor.Interfaces;
 using SyreDor.IOsParams;
-using SyreDor.Router;
 using SyreDor.Views;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Struct;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.UILib.BaseView;
-using DradeZa.Quantum.UILib.BaseVM;
-using DradeZa.Quantum.UILib.BaseVM_CanvasLE;
-using DradeZa.Wpf.Controls;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Wpf.Framework.UI;
-using DradeZa.Quantum.UILib.HtmlEditor;
 
 namespace SyreDor.IOs
 {
@@ -42,11 +34,6 @@ namespace SyreDor.IOs
         IOPaging m_IOPaging;
         bool m_StopImportProcessHasBeenSet;
 
-        public enum SITB_Mode
-        {
-            SCB,
-            DH
-        };
         int CurrentProgressStep { get; set; }
         int MaxProgressValue { get; set; }
         int CurrentTestPattern { get; set; }
@@ -204,7 +191,7 @@ namespace SyreDor.IOs
             if (fRegister)
             {
                 RollingTime = null;
-                RollingTime.NewRollingTime(TfRtStartMode.Time, TfRtCountDirection.Countup, new StTime(DataType.Time, "0.00"), true, new StTime(DataType.Time, "0.1"), 1);
+                RollingTime.NewRollingTime(TfRtStartMode.Time, TfRtCountDirection.Countup, new StTime(2, "0.00"), true, new StTime(2, "0.1"), 1);
                 InitSerialPortRouting();
                 InitRollingTimeFrame();
                 AQKeyboard.AddMyAccellerators(sID, this);

@@ -27,7 +27,7 @@ namespace SyreDor.IOs
         /// <summary>
         /// Trigger that is handled here
         /// </summary>
-        public IO_RecordOutput.EVENTLIST MyTrig { get; set; } = null;
+        public IO_RecordOutput.EVENTLIST MyTrig { get; set; }
 
         /// <summary>
         /// Distance for the current heat

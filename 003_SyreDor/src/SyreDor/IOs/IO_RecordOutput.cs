@@ -12,11 +12,11 @@ using SyreDor.Class;
 using SyreDor.DataAccess;
 using SyreDor.Interfaces;
 using SyreDor.IOsParams;
+using SyreDor.ExtensionMethod;
 
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Utils.AutomaticMessagingDataExchange;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.Translation;
 using DradeZa.Quantum.UILib.BaseView;

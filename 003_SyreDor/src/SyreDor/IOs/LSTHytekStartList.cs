@@ -114,7 +114,7 @@ namespace SyreDor.IOs
 
             // Lanes are cleared only while the heat is still to be filled, so heats already in
             // progress keep their swimmers.
-            if (m_MyHeat.ExtHeatStatus.Value == RacesStatus.ToBeFilled)
+            if (m_MyHeat.ExtHeatStatus.Value == RacesStatus.Idle)
             {
                 m_MyHeat.HeatId.Value = HeatId.ToString();
                 m_MyHeat.SortId.Value = HeatId;

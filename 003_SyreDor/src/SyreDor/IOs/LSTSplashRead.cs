@@ -265,7 +265,7 @@ namespace SyreDor.IOs
                         {
                             // Only Ready heats are reordered. Heats already run keep their lane
                             // order.
-                            if (mvvmEventHeat.ExtHeatStatus.Value == RacesStatus.Ready)
+                            if (mvvmEventHeat.ExtHeatStatus.Value == RacesStatus.Idle)
                             {
                                 mvvmEventHeat.ReorderLanes();
                             }
@@ -352,7 +352,7 @@ namespace SyreDor.IOs
                                                 if (mvvmHeat.ExtHeatStatus.Value == RacesStatus.Official)
                                                     break;
 
-                                                if (mvvmHeat.ExtHeatStatus.Value == RacesStatus.Ready)
+                                                if (mvvmHeat.ExtHeatStatus.Value == RacesStatus.Idle)
                                                 {
                                                     // update competitor and do reorder play safe
                                                     mvvmHeat.ReorderLanes();
@@ -372,7 +372,7 @@ namespace SyreDor.IOs
                                                 {
                                                     foreach (SplashXmlEntry splashLaneEntry in splashXmlHeat.Entries)
                                                     {
-                                                        MvvmExtCstCompOneLane mvvmLane = mvvmHeat.LaneResults.FirstOrDefault(l => l.Lane.Value == splashLaneEntry.lane);
+                                                        MvvmExtCstCompOneLane mvvmLane = mvvmHeat.LaneResults.FirstOrDefault(l => l.Lane.Value == (int)splashLaneEntry.lane);
                                                         // An entry with zero athletes is not a single
                                                         // swimmer, so it takes the team path below. A null
                                                         // Athletes list throws here.

@@ -12,7 +12,6 @@ using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Drc;
 using System.Xml.Serialization;
 
-using DradeZa.Quantum.Core.ViewModel.Dialog;
 using SyreDor.Class;
 using System.Globalization;
 

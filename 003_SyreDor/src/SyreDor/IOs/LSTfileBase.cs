@@ -9,7 +9,6 @@ using System.Threading;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib;
 using SyreDor.Interfaces;
-using DradeZa.Quantum.Configuration;
 namespace SyreDor.IOs
 {
     /// <summary>

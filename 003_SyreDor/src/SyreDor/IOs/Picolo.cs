@@ -1,8 +1,6 @@
 using SyreDor;
 using SyreDor.ViewModels;
 using DradeZa;
-using DradeZa.Drc.Picolo;
-using DradeZa.Move.VirtualIO;
 using SyreDor.Interfaces;
 using System.Windows;
 using SyreDor.Simulator;
@@ -14,7 +12,6 @@ using DradeZa.Drc.Data;
 using System.Windows.Controls.Primitives;
 using DradeZa.Wpf.Framework.UI;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Wpf.Framework.Logging;
 
 namespace SyreDor.IOs
 {
@@ -29,7 +26,12 @@ namespace SyreDor.IOs
         WaitStart,
         WaitFinish,
         ShowResultsNum,
-        ShowResultsText
+        ShowResultsText,
+        Timeout = ShowTitle,
+        After2Sec = ShowStart,
+        After3Sec = WaitStart,
+        After5Sec = ShowResultsNum,
+        After6Sec = ShowResultsText
     }
     /// <summary>
     /// Inactive is zero, so a default state means no text output.

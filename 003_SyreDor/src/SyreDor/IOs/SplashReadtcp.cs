@@ -12,7 +12,6 @@ using SyreDor.ViewModels;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.DrcServiceResults;
 using DradeZa.Quantum.UILib.BaseView;
 
 namespace SyreDor.IOs
@@ -448,7 +447,7 @@ namespace SyreDor.IOs
             {
               // Only heats without a status get their lanes reordered. Heats that have started or
               // ended keep their lanes.
-              if (heat.ExtHeatStatus.Value == RacesStatus.NoStatus)
+              if (heat.ExtHeatStatus.Value == RacesStatus.Idle)
               {
                 heat.ReorderLanes();
               }
@@ -528,7 +527,7 @@ namespace SyreDor.IOs
                       // For heats without a status, all lane competitor ids are set to 0 before
                       // the entries are applied. Lanes absent from the message therefore end up
                       // empty.
-                      if (mvvmHeat.ExtHeatStatus.Value == RacesStatus.NoStatus)
+                      if (mvvmHeat.ExtHeatStatus.Value == RacesStatus.Idle)
                       {
                         mvvmHeat.ReorderLanes();
 
@@ -546,7 +545,7 @@ namespace SyreDor.IOs
                         foreach (SplashXmlEntry entry in heat.Entries)
                         {
                           MvvmExtCstCompOneLane mvvmLane =
-                            mvvmHeat.LaneResults.FirstOrDefault(l => l.Lane.Value == entry.lane);
+                            mvvmHeat.LaneResults.FirstOrDefault(l => l.Lane.Value == (int)entry.lane);
                           int nba = entry.Athletes.Count();
                           if (mvvmLane != null)
                           {

@@ -5,7 +5,7 @@ using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Quantum.Translation;
 using System.ComponentModel;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
-using static SyreDor.IOs.IOSCB_SITBParams;
+using static SyreDor.IOsParams.IOSCB_SITBParams;
 
 
 namespace SyreDor.IOsParams

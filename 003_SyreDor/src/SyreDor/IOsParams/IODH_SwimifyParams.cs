@@ -6,7 +6,7 @@ using DradeZa.Quantum.Translation;
 using System;
 using System.ComponentModel;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
-using static SyreDor.IOs.IOSCB_SITBParams;
+using static SyreDor.IOsParams.IOSCB_SITBParams;
 
 
 namespace SyreDor.IOsParams

@@ -5,14 +5,10 @@ using System.Windows;
 
 using SyreDor.Class;
 using SyreDor.IOs;
-using SyreDor.IOsControl;
-using SyreDor.Resources.Localization;
 using SyreDor.Views;
 using SyreDor.Views.Configuration.IOSetup;
 
 using DradeZa.Drc.Data.QuantumAQ;
-using DradeZa.Wpf.Controls;
-using DradeZa.Wpf.Framework.Utilities;
 
 namespace SyreDor.IOsParams
 {

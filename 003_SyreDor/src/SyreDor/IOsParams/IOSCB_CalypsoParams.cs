@@ -404,7 +404,7 @@ namespace SyreDor.IOsParams
             {
                 // The value is stored without an immediate save. It is pushed live to the
                 // scoreboard through SendLuminosity, without restarting the IO.
-                Parent.SetParameter(GENERICSCB.Luminosity.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.Luminosity.ToString(), value.ToString(), false);
 
                 // We need to update the memory of the calypso
                 // If the IO is started we send the changes to the SCB
@@ -462,7 +462,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.SplitTimeHoldTime.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.SplitTimeHoldTime.ToString(), value.ToString(), false);
 
             }
         }
@@ -480,7 +480,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.PageHoldTime.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.PageHoldTime.ToString(), value.ToString(), false);
             }
         }
 
@@ -502,7 +502,7 @@ namespace SyreDor.IOsParams
                 // The getter does not clamp, so a value written to the store by other means is
                 // returned as it is.
                 int l = AQUtils.Limits<int>(value, 1, 12);
-                Parent.SetParameter(GENERICSCB.NbLinesPerPage.ToString(), l.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.NbLinesPerPage.ToString(), l.ToString(), false);
             }
         }
 
@@ -520,7 +520,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.SwitchToResultsOnOfficial.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.SwitchToResultsOnOfficial.ToString(), value.ToString(), false);
             }
         }
 
@@ -543,7 +543,7 @@ namespace SyreDor.IOsParams
                 // description.
                 value = AQUtils.Limits(value, -1.0, 15);
 
-                Parent.SetParameter(GENERICSCB.ResultsHoldTime.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.ResultsHoldTime.ToString(), value.ToString(), false);
 
             }
         }
@@ -562,7 +562,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.EventHeatOnLineNo.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.EventHeatOnLineNo.ToString(), value.ToString(), false);
             }
         }
 
@@ -580,7 +580,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.ResultsShiftDown.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.ResultsShiftDown.ToString(), value.ToString(), false);
             }
         }
 
@@ -598,7 +598,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.ShowReactionTimes.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.ShowReactionTimes.ToString(), value.ToString(), false);
             }
         }
 
@@ -664,7 +664,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.ShowLaneNbOnZeroDotZero.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.ShowLaneNbOnZeroDotZero.ToString(), value.ToString(), false);
 
             }
         }
@@ -678,7 +678,7 @@ namespace SyreDor.IOsParams
             }
             set
             {
-                Parent.SetParameter(GENERICSCB.ReplaceRankOrLane10With.ToString(), value.ToString(), saveWhenSet: false);
+                Parent.SetParameter(GENERICSCB.ReplaceRankOrLane10With.ToString(), value.ToString(), false);
 
             }
         }

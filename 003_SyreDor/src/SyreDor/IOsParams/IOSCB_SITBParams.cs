@@ -35,6 +35,9 @@ namespace SyreDor.IOsParams
             LeaderFinishes,
             LastArrival,
             LeavingTheRace,
+            ReactionTime,
+            FirstSplit,
+            NSplit
         }
         public enum GENERICSCB
         {

@@ -1,6 +1,4 @@
 using DradeZa.Drc;
-using DradeZa.Move;
-using DradeZa.Move.VirtualIO;
 using System;
 using System.Net.Sockets;
 using System.Windows;
@@ -81,6 +79,7 @@ namespace SyreDor.Interfaces
             /// <summary>
             /// Import swimmers, meet information, start list and setup only one preliminary or heat race. Entire schedule is required in order to find best suitable setup
             /// </summary>
-            ImportOneHeat
+            ImportOneHeat,
+            ImportOneMeetCurrentTimes
     }
 }

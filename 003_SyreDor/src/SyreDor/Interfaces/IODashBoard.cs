@@ -1,5 +1,4 @@
 using DradeZa;
-using DradeZa.Move.VirtualIO;
 using System;
 using SyreDor.ViewModels;
 using SyreDor.Interfaces;
@@ -9,8 +8,6 @@ using System.Windows;
 using System.Net.Sockets;
 using DradeZa.Drc;
 using System.IO.Ports;
-using DradeZa.Drc.UdpIO;
-using DradeZa.Drc.VirtualIO;
 using DradeZa.Wpf.Framework;
 using Xceed.Wpf.Toolkit;
 using System.Collections.ObjectModel;
@@ -18,7 +15,6 @@ using DradeZa.Drc.Data;
 using System.Windows.Controls.Primitives;
 using DradeZa.Wpf.Framework.UI;
 using DradeZa.Drc.DataDirectAcces;
-using SyreDor.Lanes;
 using Newtonsoft.Json;
 
 namespace SyreDor.Interfaces

@@ -1,7 +1,5 @@
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Move;
-using DradeZa.Move.VirtualIO;
 using System.Net.Sockets;
 using System.Windows;
 using SyreDor.IOs;

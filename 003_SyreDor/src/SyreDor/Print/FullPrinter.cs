@@ -162,7 +162,7 @@ namespace SyreDor.Print
 				m_fStartList = false;
 				// Before the start only a start list makes sense, and it overrides any summary
 				// request.
-				if ((HeatForPrint.ExtHeatStatus.Value == RacesStatus.NotWarmedUp) || (HeatForPrint.ExtHeatStatus.Value == RacesStatus.WaitingForStart))
+				if ((HeatForPrint.ExtHeatStatus.Value == RacesStatus.Idle) || (HeatForPrint.ExtHeatStatus.Value == RacesStatus.WaitingForStart))
 				{
 					m_fSummary = false; // It's not possible to print summary and start list at the same time
 					m_fStartList = true;
@@ -703,7 +703,7 @@ namespace SyreDor.Print
 								{
 									// Times are printed only for competitors with OK status, so
 									// disqualified or absent lanes show no time.
-									if (singleLane.Laps.Count > 0 && lapLast.OfficialTimePulse != null && lapLast.OfficialTimePulse.NetTime.Value != null && lapLast.GetLaneParent().GetCompetitorStatus() == CompetitorStatuses.OK)
+									if (singleLane.Laps.Count > 0 && lapLast.OfficialTimePulse != null && lapLast.OfficialTimePulse.NetTime.Value != null && lapLast.GetLaneParent().GetCompetitorStatus() == CompetitorStatus.OK)
 									{
 										txt.Text = lapLast.OfficialTimePulse.NetTime.Value.AQFormated();
 									}
@@ -718,7 +718,7 @@ namespace SyreDor.Print
 							case 3:
 								if (singleLane.Laps.Count > 0 && lapLast.BackupTimesPulse != null &&
 									lapLast.BackupTimesPulse.NetTime.Value != null &&
-									lapLast.GetLaneParent().GetCompetitorStatus() == CompetitorStatuses.OK)
+									lapLast.GetLaneParent().GetCompetitorStatus() == CompetitorStatus.OK)
 								{
 									txt.Text = lapLast.BackupTimesPulse.NetTime.Value.AQFormated().Trim();
 									int iBoardCount = HeatForPrint.PoolConfig.GetNbBx(HeatForPrint.LapsInfo.GetFinishLapInfo().Side);
@@ -1197,7 +1197,7 @@ namespace SyreDor.Print
 									TextBlock timetxt = new TextBlock(new Run(""));
 
 									MvvmExtCstCompOneLap lapTime = singleLane.GetLap(TPrintLapInfo.heatLap);
-									if (lapTime.PlatformTimePulse != null && lapTime.PlatformTimePulse.NetTime.Value != null && lapTime.GetLaneParent().GetCompetitorStatus() == CompetitorStatuses.OK)
+									if (lapTime.PlatformTimePulse != null && lapTime.PlatformTimePulse.NetTime.Value != null && lapTime.GetLaneParent().GetCompetitorStatus() == CompetitorStatus.OK)
 									{
 										timetxt.Text = lapTime.PlatformTimePulse.NetTime.Value.AQDeltaFormated();
 									}
@@ -1221,7 +1221,7 @@ namespace SyreDor.Print
 								{
 									TextBlock timetxt = new TextBlock(new Run(""));
 									MvvmExtCstCompOneLap lapTime = singleLane.GetLap(TPrintLapInfo.heatLap);
-									if (lapTime.OfficialTimePulse != null && lapTime.OfficialTimePulse.NetTime.Value != null && lapTime.GetLaneParent().GetCompetitorStatus() == CompetitorStatuses.OK)
+									if (lapTime.OfficialTimePulse != null && lapTime.OfficialTimePulse.NetTime.Value != null && lapTime.GetLaneParent().GetCompetitorStatus() == CompetitorStatus.OK)
 									{
 										timetxt.Text = lapTime.OfficialTimePulse.NetTime.Value.AQFormated().Trim();
 										Contact contactType = lapTime.OfficialTimePulse.ContactType.Value;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using SyreDor.ViewModels;
-using DradeZa.Wpf.Controls;
 using System.Diagnostics.Eventing.Reader;
 using System.IO.Ports;
 using System.Windows;

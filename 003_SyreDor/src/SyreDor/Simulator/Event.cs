@@ -1,9 +1,6 @@
 using System;
 
 using DradeZa.Drc;
-using DradeZa.DrcInterface;
-using DradeZa.DrcInterface.Generic;
-using DradeZa.TimeService;
 using DradeZa.Quantum.Core;
 using DradeZa.Drc.Data.QuantumAQ;
 using System.Windows;

@@ -3,7 +3,7 @@ using SyreDor.DataAccess;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Quantum.Core;
-using DradeZa.Quantum.UILib;
+using BaseView = DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Wpf.Framework;
 using System;

@@ -1,4 +1,6 @@
+using DradeZa.Quantum.UILib.Helpers;
 using SyreDor.Class;
+using SyreDor.DataAccess;
 
 using DradeZa.Drc.Data.QuantumAQ;
 using System;
@@ -18,7 +20,7 @@ namespace SyreDor.ViewModels
     /// </summary>
     public class AddSwimmerFormViewModel : DradeZa.Wpf.Framework.ViewModel.ViewModelBase, INotifyPropertyChanged
     {
-        private SyreDor.Class.RaceContext m_RaceContext;
+        private RaceContext m_RaceContext;
         private ObservableCollection<MvvmExtCstCompetitor> m_FilteredCompetitors;
 
         #region Helpers

@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System;
 using DradeZa.Quantum.UILib.BaseView;
 

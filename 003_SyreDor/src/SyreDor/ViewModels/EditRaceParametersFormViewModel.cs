@@ -4,7 +4,6 @@ using DradeZa.Drc.DataDirectAcces;
 using SyreDor.Class;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Wpf.Framework.ViewModel;
-using SyreDor.CtxViewModels;
 using DradeZa.Wpf.Framework.Commanding;
 using System.Collections.ObjectModel;
 using System.Reflection;

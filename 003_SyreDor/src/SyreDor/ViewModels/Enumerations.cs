@@ -4,19 +4,14 @@ using SyreDor.IOs;
 using SyreDor.Simulator;
 using DradeZa.Drc;
 using DradeZa.Drc.Data;
-using DradeZa.Events;
-using DradeZa.Move;
 using DradeZa.Wpf.Framework;
-using DradeZa.Wpf.Framework.MVVM;
 using DradeZa.Wpf.Framework.UI;
 using System.Windows;
 using System.Windows.Controls;
-using DradeZa.Wpf.Framework.Logging;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.IOsParams;
 using Xceed.Wpf.Toolkit;
 using Newtonsoft.Json.Linq;
-using ST.Translation;
 
 namespace SyreDor.ViewModels
 {
@@ -31,7 +26,34 @@ namespace SyreDor.ViewModels
         IO = 2,
         PoolConfig = 3,
         PoolTest = 4,
-        Timing = 5
+        Timing = 5,
+        RACE_TAB_MEET = Meet,
+        LapsTiming = Timing
+    }
+
+    public enum MeetGlobalsCtxSelectedTab
+    {
+        Team = RaceTabs.Settings
+    }
+
+    public enum TWNewParamsTabDisplay
+    {
+        TwWaitingParametersPage = RaceTabs.Settings
+    }
+
+    /// <summary>
+    /// Pool test side filter, by the index of its selector.
+    /// </summary>
+    public enum Side
+    {
+        Left,
+        Right,
+        Both
+    }
+
+    public enum DRCMeetTables
+    {
+        RECORDS = RaceTabs.Settings
     }
     /// <summary>
     /// Three scoreboard slots come before three data-handling slots, numbered 0 to 5 in that order.

@@ -514,7 +514,7 @@ namespace SyreDor.ViewModels
 		private void OnLeaveView(long dummy1, long dummy2, object param1, object param2)
 		{
 			RegisterMyDrcMessages(fRegister: false);
-			AQKeyboard.RemoveMyAccellerators(this, fOnlyMine: true);
+			AQKeyboard.RemoveMyAccellerators(this, true);
 		}
 
 		/// <summary>
@@ -732,7 +732,7 @@ namespace SyreDor.ViewModels
 							pulseModifyViewModel.AddOnePulse(mvvmExtCstPoolEventsOnePulse);
 						}
 					}
-					AQPopupsAccess.Instance.CreateMyPopup(pulseModifyView, eventsView, "", fFocus: true);
+					AQPopupsAccess.Instance.CreateMyPopup(pulseModifyView, eventsView, "", true);
 					break;
 				}
 				}

@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System.Reflection;
 
 using DradeZa.Wpf.Framework.UI;

@@ -28,7 +28,6 @@ using DradeZa.Quantum.Translation;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.Helpers;
 using System.Windows.Media.TextFormatting;
-using SyreDor.FINA.ViewModel;
 using StTimerShell = DradeZa.Quantum.UILib.BaseView.StTimerShell;
 
 namespace SyreDor.ViewModels
@@ -801,7 +800,7 @@ namespace SyreDor.ViewModels
 				TimeTableViewModel vm = Misc.GetFromDictionnary("TimeTableViewModel") as TimeTableViewModel;
 				if (vm != null && CurrentlyViewedHeat.Value!=null)
 				{
-					AQTasksAccess.Instance.AQPostMessage(DRCMsg.TIMETABLE_CMD.ToString(), (long)TIMETABLE_CMD.OPEN_SELECTED_HEAT, 0, 
+					AQTasksAccess.Instance.AQPostMessage(DRCMsg.TIMETABLE_CMD.ToString(), (long)TT_CMD.OPEN_SELECTED_HEAT, 0, 
 						CurrentlyViewedHeat.Value, this, DrcCmd.SHARED, MethodBase.GetCurrentMethod().Name, this, DebugCategory.None);
 				}
 			}
@@ -991,11 +990,11 @@ namespace SyreDor.ViewModels
 								{
 									if (l.Rank.Value == 1) //  lane is 1st (first rank) in race results
 									{
-										MvvmExtCstCompOneLap o =
+										MvvmExtCstCompOneLap finishLap =
 											l.GetLap(CurrentlyViewedHeat.Value.LapsInfo.GetFinishLapInfo().Lap);
-										if (o != null)
+										if (finishLap != null)
 										{
-											MvvmExtCstPoolEventsOnePulse p = o.OfficialTimePulse;
+											MvvmExtCstPoolEventsOnePulse p = finishLap.OfficialTimePulse;
 											if (p != null)
 											{
 												l.RecordType.Value = CurrentlyViewedHeat.Value.CheckForBrokenRecord(p);

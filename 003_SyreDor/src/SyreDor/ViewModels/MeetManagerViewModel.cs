@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,7 +9,6 @@ using System.Reflection;
 using System.Threading;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Systems;
 using DradeZa.Wpf.Framework.Commanding;
 using SyreDor.Class;
 using SyreDor.DataAccess;
@@ -16,14 +16,12 @@ using SyreDor.Views;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Wpf.Framework.Services;
 using DradeZa.Wpf.Framework.UI;
-using DradeZa.Wpf.Framework.Utilities;
 using DradeZa.Wpf.Framework.ViewModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Data;
 using DradeZa.Drc.Data.QuantumAQ;
-using DradeZa.Drc.Commons;
 using DradeZa.Quantum.UILib.Class;
 using DradeZa.Quantum.Translation;
 
@@ -581,7 +579,7 @@ namespace SyreDor.ViewModels
                 {
                     // The meet is closed before its folder is deleted, so its DRC files are
                     // released first.
-                    AQTasksAccess.Instance.AQPostMessage(DRCMsg.MEET_CMD.ToString(), (long)QuantumAQMeetAction.Close, 0, this.DWSelectedMeetInLB.Value, null, DrcCmd.DRC_CMD_Nothing, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
+                    AQTasksAccess.Instance.AQPostMessage(DRCMsg.MEET_CMD.ToString(), (long)MEET_CMD.CLOSE, 0, this.DWSelectedMeetInLB.Value, null, DrcCmd.DRC_CMD_Nothing, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
                     SetDefaultMeet();
                     Directory.Delete(this.DWSelectedMeetInLB.Value.Path.Value, true);
                     // A short pause after the delete before the folders are listed again.
@@ -599,7 +597,7 @@ namespace SyreDor.ViewModels
                     if (e.Message.Contains("being used by another process"))
                     {
                         //In this case we register directory for being deleted later
-                        AQTasksAccess.Instance.AQPostMessage(DRCMsg.MEET_CMD.ToString(), (long)QuantumAQMeetAction.Close, 0, this.DWSelectedMeetInLB.Value, null, DrcCmd.DRC_CMD_Nothing, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
+                        AQTasksAccess.Instance.AQPostMessage(DRCMsg.MEET_CMD.ToString(), (long)MEET_CMD.CLOSE, 0, this.DWSelectedMeetInLB.Value, null, DrcCmd.DRC_CMD_Nothing, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
                         QuantumAQMeetDeleteAccess.Instance.MeetDelete.Directories2Delete.Add(this.DWSelectedMeetInLB.Value.Path.Value);
                         QuantumAQMeetDeleteAccess.Instance.SaveOptions(MeetsDirectory + "\\Meet2Delete.xml");
                         UpdateMeetsList();
@@ -692,7 +690,7 @@ namespace SyreDor.ViewModels
             EnableMeetGroupBox.Value = false;
             DradeZa.Quantum.UILib.BaseView.StTimerShell.Shell.ChangeWindowTitle("Quantum AQ: " + m_CurrentMeet.Name.Value);
             LangInterface.UpdateDefaultLists(DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx, false, false, false, false, false);
-            AQTasksAccess.Instance.AQPostMessage(DRCMsg.MEET_CMD.ToString(), (long)QuantumAQMeetAction.Open, 0, m_CurrentMeet, null, DrcCmd.DRC_CMD_Nothing, MethodInfo.GetCurrentMethod().Name, this);
+            AQTasksAccess.Instance.AQPostMessage(DRCMsg.MEET_CMD.ToString(), (long)MEET_CMD.OPEN, 0, m_CurrentMeet, null, DrcCmd.DRC_CMD_Nothing, MethodInfo.GetCurrentMethod().Name, this);
             AreActionEnabled.Value = true;
             EnableMeetGroupBox.Value = false;
             AQSoundAccess.Instance.Init();
@@ -718,7 +716,7 @@ namespace SyreDor.ViewModels
             }
             IOData tData = new IOData(null, IODType.RaceEvent, IODSRaceEvent.MeetClosed);
             AQTasksAccess.Instance.AQSendMessage(DRCMsg.IO_DATA.ToString(), 0, 0, tData, this, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
-            AQTasksAccess.Instance.AQSendMessage(DRCMsg.MEET_CMD.ToString(), (long)QuantumAQMeetAction.Close, 0, m_CurrentMeet, null, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
+            AQTasksAccess.Instance.AQSendMessage(DRCMsg.MEET_CMD.ToString(), (long)MEET_CMD.CLOSE, 0, m_CurrentMeet, null, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
 
             
             // Race entries and the pool configuration must be unregistered before the globals

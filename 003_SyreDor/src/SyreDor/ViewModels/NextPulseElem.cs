@@ -3,9 +3,7 @@ using System;
 using DradeZa.Drc;
 using DradeZa.Quantum.Core;
 
-using DradeZa.Wpf.Controls.Controls;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Quantum.Core.Gen;
 using DradeZa.Quantum.UILib.BaseView;
 
 

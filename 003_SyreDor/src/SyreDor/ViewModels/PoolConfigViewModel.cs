@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using SyreDor.Class;
 using SyreDor.DataAccess;
 using DradeZa.Drc;
@@ -16,7 +17,6 @@ using System.Windows;
 using System.Windows.Media;
 using DorroTra;
 using DradeZa.Wpf.Framework.UI;
-using DradeZa.Drc.Translation;
 using DradeZa.Quantum.Translation;
 using DradeZa.Wpf.Framework.Services;
 using Colors = System.Windows.Media.Colors;
@@ -379,7 +379,7 @@ namespace SyreDor.ViewModels
             {
                 foreach (MvvmExtCstCompOneHeat heat in schedule.Heats)
                 {
-                    if (heat.ExtHeatStatus.Value == TFExtHeatStatusFct.Scheduled)
+                    if (heat.ExtHeatStatus.Value == RacesStatus.Idle)
                         CurrentMeetGlobalsContext.PoolConfig.CopyTo(heat.PoolConfig);
                 }
             }

@@ -12,7 +12,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Reflection;
-using UI = DradeZa.Wpf.Framework.UI;
+using UI = DradeZa.Quantum.UILib.Helpers;
 
 
 namespace SyreDor.ViewModels

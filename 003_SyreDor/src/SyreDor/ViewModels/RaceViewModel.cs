@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System;
 using System.Reflection;
 
@@ -10,18 +11,12 @@ using System.Printing;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Timing;
 using DradeZa.Wpf.Framework.ViewModel;
 using DradeZa.Quantum.UILib.Class;
 using DradeZa.Quantum.Core;
-using DradeZa.Quantum.UILib.Wpf;
 using DradeZa.Wpf.Framework;
 
-using SyreDor.Config;
 using SyreDor.DataAccess;
-using SyreDor.Models;
-using SyreDor.Models.Interface;
-using SyreDor.Models.WpfModels;
 using SyreDor.Class;
 using SyreDor.Views;
 using System.Management;

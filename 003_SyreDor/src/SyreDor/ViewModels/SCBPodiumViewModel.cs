@@ -1,5 +1,4 @@
 using SyreDor.Class;
-using SyreDor.ExtensionMethods;
 using SyreDor.ViewModels;
 using System;
 using System.Collections.ObjectModel;
@@ -8,14 +7,11 @@ using System.Reflection;
 using System.Windows.Data;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Core;
 using DradeZa.Quantum.Translation;
 using System.Windows;
-using DradeZa.Quantum.Core.Globals;
 using DradeZa.Quantum.UILib.Helpers;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Drc.Data;
-using DradeZa.Drc.Data.Extensions;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Wpf.Framework.ViewModel;
 

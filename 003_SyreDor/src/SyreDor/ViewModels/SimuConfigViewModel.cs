@@ -10,14 +10,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using ST_RaceLib.InterfaceClasses;
 using DradeZa.Drc;
 using DradeZa.Wpf.Framework.ViewModel;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Wpf.Framework.Commanding;
 using SyreDor.DataAccess;
-using DradeZa.DrcInterface.API;
 using DradeZa.Quantum.UILib.Helpers;
 using DradeZa.Drc.Data.QuantumAQ;
 using System.Windows.Forms;
@@ -33,7 +31,7 @@ namespace SyreDor.ViewModels
         ICollectionView m_FilesListInSelectedDirView;
         ICollectionView m_FolderListInSelectedDirView;
 
-		SyreDor.Class.RaceContext m_RaceContext;
+		SyreDor.DataAccess.RaceContext m_RaceContext;
 
 		public ObservableCollection<string> TestScriptFiles { get; private set; }
         String m_CurrentWorkingDir = Directory.GetCurrentDirectory() + "\\Simu";
@@ -401,7 +399,7 @@ namespace SyreDor.ViewModels
 
                 SimulationFileRandomInfo = SimuManager.Instance.Simulator.RandomOn.ToString();
 
-                if (SimuManager.Instance.Simulator.StartSide == SIM_ENUM_TYPE.SIM_SIDE_LEFT)
+                if (SimuManager.Instance.Simulator.StartSide == HASide.Left)
                     SimulationFileSideInfo.Value = "Left";
                 else
                     SimulationFileSideInfo.Value = "Right";

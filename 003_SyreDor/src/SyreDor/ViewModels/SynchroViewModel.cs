@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,30 +17,17 @@ using System.Diagnostics;
 using Microsoft.Win32;
 
 using DradeZa.Drc;
-using DradeZa.WPF.Framework.Logging;
 using DradeZa.Wpf.Framework.UI;
 using DradeZa.Wpf.Framework.ViewModel;
-using DradeZa.Wpf.Controls.Controls;
-using DradeZa.Wpf.Controls.Controls.DataGrid;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Wpf.Framework;
 using DradeZa.Quantum.Core;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Quantum.Core.Gen;
 using Newtonsoft.Json;
-using DradeZa.Wpf.Controls.Controls.ControlsInternal.Controls;
 using DradeZa.Quantum.UILib.BaseView;
 
-using DradeZa.WPF.Framework.MessageBox;
 using SyreDor.DataAccess;
 using SyreDor.Class;
-using SyreDor.UserCtrl;
-using SyreDor.Windows;
-using SyreDor.WindowsEx142;
-using SyreDor.WindowsEx460;
-using SyreDor.Messages;
-using SyreDor.Messages.Files;
-using SyreDor.Drc;
 
 
 namespace SyreDor.ViewModels

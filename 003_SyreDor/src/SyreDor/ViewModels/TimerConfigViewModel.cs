@@ -7,21 +7,14 @@ using System.Runtime.ExceptionServices;
 using System.Security;
 using SyreDor.Class;
 using SyreDor.DataAccess;
-using SyreDor.FileLoader;
 using Registry = Microsoft.Win32.Registry;
-using SyreDor.Forms;
 using SyreDor.Views;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.Data.QuantumAQ.DrcdConfig;
 using DradeZa.Quantum.Core;
-using DradeZa.Quantum.Core.CommonCtx;
-using DradeZa.Quantum.Core.Comm;
-using DradeZa.Quantum.Service.ComService;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.Helpers;
-using DradeZa.Quantum.UILib.ComService;
 using DradeZa.Wpf.Framework.UI;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Wpf.Framework.ViewModel;
@@ -53,7 +46,7 @@ namespace SyreDor.ViewModels
         {
             // do not do bindings under design mode
             // this leads to performance problems under VS2010
-            if (DradeZa.Wpf.Framework.UI.DesignModeHelper.IsInDesignModeStatic)
+            if (DesignModeHelper.IsInDesignModeStatic)
             {
                 return;
             }

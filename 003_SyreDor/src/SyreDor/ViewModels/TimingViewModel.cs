@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -289,7 +290,7 @@ namespace SyreDor.ViewModels
 			StartTime.Value = "";
 
 			IOData ioData = new IOData(CurrentHeat.Value, IODType.RunningTime, IODSRunningTime.EnterRace);
-			AQTasksAccess.Instance.AQPostMessage(DradeZa.Drc.DRCMsg.IO_DATA.ToString(), 0, 0, ioData, this);
+			AQTasksAccess.Instance.AQPostMessage(DRCMsg.IO_DATA.ToString(), 0, 0, ioData, this);
 
 			// A newly opened heat is always armed at once. Resume does the opposite and disarms,
 			// so that the start of an interrupted race is kept.
@@ -395,7 +396,7 @@ namespace SyreDor.ViewModels
 
 			//Send running info to clocks
 			IOData ioData = new IOData(heat, IODType.RunningTime, IODSRunningTime.Resume);
-			AQTasksAccess.Instance.AQPostMessage(DradeZa.Drc.DRCMsg.IO_DATA.ToString(), 0, 0, ioData, this);
+			AQTasksAccess.Instance.AQPostMessage(DRCMsg.IO_DATA.ToString(), 0, 0, ioData, this);
 
 			ArmDisarmStart(false);
 
@@ -1140,7 +1141,7 @@ namespace SyreDor.ViewModels
 			}
 
 			// Other Contacts than Start
-			if (!CurrentHeat.Value.LaneResults.ContainsKey(pulse.Lane.Value))
+			if (!CurrentHeat.Value.LaneResults.ContainsKey((ulong)pulse.Lane.Value))
 			{
 				AQDebugAccess.Instance.DebugMessage(DebugCategory.Race, "TimingViewModel - OnPulseReceived Warning pulse received outside the bounds of the poolconfig (lane {0})", pulse.Lane.Value);
 				return;

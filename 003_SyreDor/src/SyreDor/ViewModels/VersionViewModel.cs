@@ -1,11 +1,10 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using DradeZa.Drc.Data;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.DataDirectAcces.TypeWrapper;
-using DradeZa.Drc.Interfaces.Data;
 using DradeZa.Util;
 using DradeZa.Wpf.Framework.ViewModel;
 using System.Windows;

@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 namespace SyreDor.Views
 {
     using DradeZa.Quantum.UILib;
@@ -6,7 +7,6 @@ namespace SyreDor.Views
     using System.Windows;
     using SyreDor.ViewModels;
     using System.Windows.Controls;
-    using DradeZa.Quantum.Core.Qbase.Utils;
 
     /// <summary>
     /// Interaction logic for AddRaceFormView.xaml

@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using DradeZa.Quantum.UILib.Class;
 using DradeZa.Wpf.Framework.UI;
 using SyreDor.ViewModels;

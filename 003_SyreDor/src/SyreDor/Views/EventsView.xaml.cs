@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using System.Windows.Input;
 using SyreDor.ViewModels;
 using DradeZa.Quantum.UILib.BaseView;

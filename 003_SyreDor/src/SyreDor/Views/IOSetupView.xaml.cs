@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using SyreDor.ViewModels;
-using SyreDor.ViewModels.TabletsViewModel;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.Class;
 

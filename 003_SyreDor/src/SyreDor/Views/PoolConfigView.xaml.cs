@@ -1,5 +1,5 @@
+using DradeZa.Quantum.UILib.Helpers;
 using SyreDor.ViewModels;
-using SyreDor.ViewModels.TabletsViewModel;
 using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.Class;
 using DradeZa.Wpf.Framework.UI;

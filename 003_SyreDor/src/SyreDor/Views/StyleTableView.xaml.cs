@@ -1,3 +1,4 @@
+using DradeZa.Quantum.UILib.Helpers;
 using SyreDor.ViewModels;
 using DradeZa.Quantum.UILib.Class;
 using DradeZa.Wpf.Framework.UI;

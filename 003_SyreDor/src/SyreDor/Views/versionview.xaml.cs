@@ -1,6 +1,6 @@
+using DradeZa.Quantum.UILib.Helpers;
 using SyreDor.ViewModels;
 using DradeZa.Quantum.UILib.Class;
-using DradeZa.Quantum.UILib.Controls;
 using DradeZa.Wpf.Framework.UI;
 
 namespace SyreDor.Views

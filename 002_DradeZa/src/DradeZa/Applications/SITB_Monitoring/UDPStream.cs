@@ -5,11 +5,9 @@ namespace DradeZa.Applications.SITB_Monitoring {
     using System.Net.Sockets;
     using System.Threading.Tasks;
     using System.Diagnostics;
-    using DradeZa.DrcInterface;
     using System.Linq;
     using SyreDor.IOs;
     using DradeZa.Drc;
-    using Wpf.Drc;
     using System.Windows;
 
     /// <summary>
@@ -34,6 +32,8 @@ namespace DradeZa.Applications.SITB_Monitoring {
         private const int MaxMessageLength = 0xFFFF;
         private byte[] ReceiveBuffer;
         private bool UDPRunning;
+        internal int PortNbMaster { get { return m_portNbMaster; } }
+        internal int PortNbKeypad { get { return m_portNbKeypad; } }
         internal string BroadcastIP {
             get {
                 if (m_BroadcastIP == null)

@@ -9,28 +9,19 @@ using SyreDor.IOs;
 using SyreDor.Simulator;
 using DradeZa.Drc.Data.QuantumAQ;
 using Newtonsoft.Json;
-using DradeZa.Drc.Picolo;
 using DradeZa.Wpf;
-using DradeZa.Move.VirtualIO;
-using DradeZa.Drc.VirtualIO;
 using System.Printing;
-using ST.Translation;
 using DradeZa.Wpf.Framework.UI;
-using DradeZa.Wpf.Framework.Logging;
 using SyreDor.Events;
 using Newtonsoft.Json.Converters;
 using SyreDor.IOsParams;
 using System.Windows.Controls.Primitives;
-using DradeZa.Drc.UdpIO;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
     using SyreDor.Events;
-    using DradeZa.Drc.Picolo;
 
-    using DradeZa.Drc.UdpIO;
 
-    using DradeZa.Move.VirtualIO;
     using DradeZa.Wpf.Framework;
     using PPosition = Point;
     using PSize = Size;
@@ -69,6 +60,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
         AllFinishesLeft,
         AllFinishesRight,
         AllStartLeft,
-        AllStartRight
+        AllStartRight,
+        FinishesLeftAuto,
+        OneHAFinishesLeftOtherRight
     }
 }

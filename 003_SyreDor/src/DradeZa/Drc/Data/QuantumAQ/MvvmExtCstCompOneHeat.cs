@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using QuantumAQ.SharedDefs;
 using SyreDor;
 using SyreDor.Class;
 using SyreDor.DataAccess;
@@ -12,7 +11,6 @@ using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Quantum.Core;
 using DradeZa.Quantum.Translation;
-using DradeZa.Quantum.UILib.BaseView.DataContexts;
 using DradeZa.Wpf.Framework;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Wpf.Framework.Services;
@@ -1555,7 +1553,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 var withoutDSQList = LaneResults.Where(lane => lane.CurrentLap.Value >= 0 && lane.GetLap(lane.CurrentLap.Value).Rank.Value != 0 && lane.GetLap(lane.CurrentLap.Value).Time[0].Item != null).OrderBy(lane => lane.GetLap(lane.CurrentLap.Value).Rank.Value).ToList();
                 var dnfList = LaneResults.Where(lane => lane.StatusId.Value == (int)CompetitorStatus.DNF);
                 var dsqList = LaneResults.Where(lane => lane.StatusId.Value == (int)CompetitorStatus.DSQ);
-                var scratchList = LaneResults.Where(lane => lane.StatusId.Value == (int)CompetitorStatus.Scratch);
+                var scratchList = LaneResults.Where(lane => lane.StatusId.Value == (int)CompetitorStatus.DNS);
                 withoutDSQList.AddRange(dnfList);
                 withoutDSQList.AddRange(dsqList);
                 withoutDSQList.AddRange(scratchList);
@@ -2855,7 +2853,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             {
                 laneStatus = nextLapInfo.Side == HASide.Left ? LeftFirstLaneStatus : RightFirstLaneStatus;
 
-                if (laneStatus.Value != LaneStatus.Undefined)
+                if (laneStatus.Value != LaneStatus.Unknown)
                 {
                     if (nextLapInfo.IsFinish)
                     {

@@ -2,7 +2,6 @@ namespace DradeZa.Drc.Data.QuantumAQ
 {
 	#region namespaces
 	using DradeZa.Drc;
-	using DradeZa.Drc.Data.Base;
 	using DradeZa.Drc.DataDirectAcces;
 	using System;
 	using System.Collections.Concurrent;

@@ -1,4 +1,3 @@
-using Id2sCstCompOneLap = DradeZa.Drc.Data.QuantumAQ.MvvmSw.C1MvvmId.Id2sCstCompOneLap;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {
@@ -12,7 +11,6 @@ namespace DradeZa.Drc.Data.QuantumAQ
 	using System.ComponentModel;
 	using SyreDor.DataAccess;
 	using SyreDor.Events;
-	using SyreDor.Resources;
 	using SyreDor.Views;
 	using SyreDor.ViewModels;
 	using System.Collections.Generic;
@@ -23,7 +21,6 @@ namespace DradeZa.Drc.Data.QuantumAQ
 	using DradeZa.Quantum.UILib.BaseView;
 	using DradeZa.Quantum.UILib.Class;
 	using DradeZa.Wpf.Framework.ViewModel;
-	using DradeZa.Quantum.UILib.BaseViewModel;
 
 	public sealed class MvvmExtCstCompOneLap : IMvvmPartialExtInterface
 	{

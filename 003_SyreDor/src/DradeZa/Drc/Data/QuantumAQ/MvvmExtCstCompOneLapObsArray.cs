@@ -15,9 +15,7 @@ using System.Collections.Specialized;
 using System.Linq;
 
 using DradeZa;
-using DradeZa.Utilities;
 using DradeZa.Drc;
-using DradeZa.Drc.Core;
 using DradeZa.Drc.DataDirectAcces;
 
 namespace DradeZa.Drc.Data.QuantumAQ

@@ -316,7 +316,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         {
           // The same value variable is reused by ref on every pass. A missing key would leave the
           // previous item in it.
-          Data.TryGetValueLocked(keys[i], ref value);
+          Data.TryGetValueLocked(keys[i], out value);
           if (value.m_PartialExt == null) { value.m_PartialExt = new MvvmExtCstCompetitor(value, this); }
           yield return value.m_PartialExt as MvvmExtCstCompetitor;
         }

@@ -387,7 +387,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 					// Keys are read by index against the count taken before the loop, so the key
 					// list has to stay the same length while enumeration runs; the Check calls
 					// bracketing the loop surround the whole walk.
-					Data.TryGetValueLocked( dataKeys[i], ref candidate );
+					Data.TryGetValueLocked( dataKeys[i], out candidate );
 					if( candidate.m_PartialExt == null ) candidate.m_PartialExt = new MvvmExtCstCompetitorsIds( candidate, this );
 					yield return candidate.m_PartialExt as MvvmExtCstCompetitorsIds;
 				}

@@ -7,7 +7,6 @@ namespace DradeZa.Drc.Data.QuantumAQ
     using System.Collections.Specialized;
     using System.ComponentModel;
     using DradeZa.Drc.DataDirectAcces;
-    using DradeZa.Drc.DataDirectAcces.Qi;
     using DradeZa;
     using System.Collections.Generic;
 

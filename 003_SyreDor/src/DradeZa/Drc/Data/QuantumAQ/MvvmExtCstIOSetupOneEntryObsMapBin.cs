@@ -11,7 +11,6 @@ using System.Linq;
 using System.Windows;
 using Microsoft.CSharp.RuntimeBinder;
 using DradeZa.Drc;
-using DradeZa.Drc.Core;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Drc.Data.QuantumAQ;
 #endregion

@@ -407,7 +407,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 for (int i = 0; i < count; i++)
                 {
                     MvvmCstIOSetupParam val = null;
-                    Data.TryGetValueLocked(keys[i], ref val);
+                    Data.TryGetValueLocked(keys[i], out val);
                     if (val.m_PartialExt == null)
                     {
                         val.m_PartialExt = new MvvmExtCstIOSetupParam(val, this);

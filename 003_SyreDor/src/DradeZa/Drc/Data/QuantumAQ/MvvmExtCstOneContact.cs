@@ -9,9 +9,6 @@ using Microsoft.Win32;
 using DradeZa;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Drc.DataDirectAcces.ErrorNotification;
-using DradeZa.Drc.DataDirectAcces.ErrorNotification.MessageFactory;
-using DradeZa.Drc.Core;
 using System.Collections.Specialized;
 
 namespace DradeZa.Drc.Data.QuantumAQ

@@ -9,7 +9,6 @@ using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Drc.Data.QuantumAQ;
 using SyreDor;
 using SyreDor.Class;
-using SyreDor.Resources;
 using DradeZa.Quantum.Core;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -1403,7 +1402,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 
     public static TfInputID GetStartInputID(StartId id)
     {
-      return id == StartId.Start1 ? (TfInputID)0 : (TfInputID)1;
+      return id == StartId.ST1 ? (TfInputID)0 : (TfInputID)1;
     }
 
     public static HAId GetHaIdFromInputId(int inputId, Boolean fTFTS)

@@ -11,7 +11,6 @@ using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Wpf.Framework.Commanding;
-using DradeZa.Quantum.Core.Drc;
 using System.Collections.Specialized;
 
 namespace DradeZa.Drc.Data.QuantumAQ

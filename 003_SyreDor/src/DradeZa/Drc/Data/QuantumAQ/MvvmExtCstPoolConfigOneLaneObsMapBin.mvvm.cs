@@ -587,7 +587,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 for(int i=0; i<n; i++)
                 {
                     MvvmCstPoolConfigOneLane monObs = null;
-                    Data.TryGetValueLocked(keys[i], ref monObs);
+                    Data.TryGetValueLocked(keys[i], out monObs);
                     // Assumes every listed key still resolves to a record; a null here throws
                     // NullReferenceException.
                     if(monObs.m_PartialExt == null)

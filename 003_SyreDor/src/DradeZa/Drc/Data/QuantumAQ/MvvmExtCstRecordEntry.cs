@@ -4,10 +4,8 @@ using System.Collections.ObjectModel;
 
 
 using SyreDor;
-using SyreDor.PrinterSetting;
 
 using DradeZa.Drc;
-using DradeZa.SwQuantum;
 
 using SyreDor.ExtensionMethod;
 using System.Xml.Serialization;

@@ -309,7 +309,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 for (int i = 0; i < listCount; i++)
                 {
 					var obj = default(MvvmCstRecordEntry);
-					Data.TryGetValueLocked(keys[i], ref obj);
+					Data.TryGetValueLocked(keys[i], out obj);
 					if (obj.m_PartialExt == null) obj.m_PartialExt = new MvvmExtCstRecordEntry(obj, this);
 					MvvmExtCstRecordEntry objExt = obj.m_PartialExt as MvvmExtCstRecordEntry;
 					yield return objExt;

@@ -10,7 +10,6 @@ using DradeZa.Drc;
 using System.Collections.Specialized;
 using System.Windows.Media;
 using DradeZa.Drc.DataDirectAcces;
-using static DradeZa.Drc.Dump;
 using WpfColor = System.Windows.Media.Color;
 using DradeZa.Drc.Data.QuantumAQ;
 using System.Linq;

@@ -1,16 +1,13 @@
 using SyreDor;
 using SyreDor.Class;
-using SyreDor.Config;
 using SyreDor.DataAccess;
 using SyreDor.ViewModels;
 using SyreDor.Views;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Drc.Data.QuantumAQ;
-using DradeZa.Drc.Views;
-using DradeZa.ST_UniTime.TimingModuleInterface;
 using DradeZa.Quantum.Translation;
-using DradeZa.Quantum.UILib;
+using BaseView = DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Wpf.Framework;
 using DradeZa.Wpf.Framework.Commanding;
 using DradeZa.Wpf.Framework.UI;
@@ -63,7 +60,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             get
             {
                 // With no heats this gives false, so an empty entry is never in progress.
-                return Heats.Any(h => h.ExtHeatStatus.Value != RacesStatus.None);
+                return Heats.Any(h => h.ExtHeatStatus.Value != RacesStatus.Idle);
             }
         }
 
@@ -589,11 +586,11 @@ namespace DradeZa.Drc.Data.QuantumAQ
             var finishTimeList = finishedAthletesList.ToList();
             // Lanes with status DSQ, then DNS, then DNF come after the finishers with no summary
             // rank set; a lane that matches both sets can appear twice.
-            IEnumerable<MvvmExtCstCompOneLane> blockedAthletesHSList = result.Where(lane => lane.StatusId.Value == (uint)MvvmExtCstCompOneLane.CompetitorStatus.DSQ);
+            IEnumerable<MvvmExtCstCompOneLane> blockedAthletesHSList = result.Where(lane => lane.StatusId.Value == (uint)CompetitorStatus.DSQ);
             finishTimeList.AddRange(blockedAthletesHSList);
-            IEnumerable<MvvmExtCstCompOneLane> blockedAthletesSCList = result.Where(lane => lane.StatusId.Value == (uint)MvvmExtCstCompOneLane.CompetitorStatus.DNS);
+            IEnumerable<MvvmExtCstCompOneLane> blockedAthletesSCList = result.Where(lane => lane.StatusId.Value == (uint)CompetitorStatus.DNS);
             finishTimeList.AddRange(blockedAthletesSCList);
-            IEnumerable <MvvmExtCstCompOneLane> blockedAthletesSToList = result.Where(lane => lane.StatusId.Value == (uint)MvvmExtCstCompOneLane.CompetitorStatus.DNF);
+            IEnumerable <MvvmExtCstCompOneLane> blockedAthletesSToList = result.Where(lane => lane.StatusId.Value == (uint)CompetitorStatus.DNF);
             finishTimeList.AddRange(blockedAthletesSToList);
             return finishTimeList;
         }

@@ -9,9 +9,6 @@ using BaseT = System.Int32;
 using DrcT = System.String;
 using PublicT = System.String;
 
-using Data.Quantum;
-using Data.Quantum.MVVM;
-using ST_DRCInterface;
 
 
 

@@ -14,7 +14,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 	/// created lazily and cached in the entry's m_PartialExt, so repeated lookups of the same key
 	/// return the same extension object.
 	/// </summary>
-	public sealed class MvvmExtCstSetupParamObsMapString : IMvvmPartialExtInterface, ICollection<MvvmExtCstSetupParam>, IMvvmPartialMap<string, MvvmExtCstSetupParam>
+	public sealed class MvvmExtCstSetupParamObsMapString : IMvvmPartialExtInterface, ICollection<MvvmExtCstSetupParam>, IMvvmPartialMap<string, MvvmExtCstSetupParam>, IList, ICollection
 	{
 		// custom storage.
 		List<DrcBaseDataWrapper> m_CustomsDW;

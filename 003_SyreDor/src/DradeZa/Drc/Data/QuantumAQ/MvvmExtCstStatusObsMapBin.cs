@@ -453,7 +453,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                                     
                     // This is the locked lookup variant. The item is used without a null check, so
                     // every listed key must still resolve.
-                    Data.TryGetValueLocked (keyList[i], ref itemCst);
+                    Data.TryGetValueLocked (keyList[i], out itemCst);
                     if (itemCst.m_PartialExt == null)
                         itemCst.m_PartialExt = new MvvmExtCstStatus (itemCst, this);
                     MvvmExtCstStatus itemMvvm = itemCst.m_PartialExt as MvvmExtCstStatus;

@@ -415,7 +415,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 {
                     // TryGetValueLocked reads while the parent collection is already in a read, so
                     // it does not take the lock again.
-                    MvvmCstString dw = null; Data.TryGetValueLocked(keys[i], ref dw);
+                    MvvmCstString dw = null; Data.TryGetValueLocked(keys[i], out dw);
                     if ((dw.m_PartialExt == null)) { dw.m_PartialExt = new MvvmExtCstString(dw, this); }
                     MvvmExtCstString item = (dw.m_PartialExt as MvvmExtCstString);
                     yield return item;

@@ -10,7 +10,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using DradeZa.Drc.DataDirectAcces;
 using DradeZa.Drc;
-using DradeZa.Wpf.Threading;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {

@@ -6,15 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using DradeZa.Drc;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Wpf.Framework.Core;
-using DradeZa.Drc.Cst;
-using CST = DradeZa.Drc.Cst;
-using RACEASSIST_MODE = DradeZa.Drc.Cst.Id2sCstRaceAssistMode;
-using LANE_ASSIGN_MODE = DradeZa.Drc.Cst.Id2sCstAutoLaneAssignmentMode;
-using RACEASSIST_FLAG = DradeZa.Drc.Cst.Id2sCstRaceAssistFlag;
-using STU_SEPARATION = DradeZa.Drc.Cst.Id2sCstSeparated;
-using AR_NEXT_LINE_DIR = DradeZa.Drc.Cst.Id2sCstArNextLineDirection;
-using STU_RELAY = DradeZa.Drc.Cst.Id2sCstStuProgress;
 using System.Collections.Concurrent;
 
 namespace DradeZa.Drc.Data.QuantumAQ

@@ -1,7 +1,5 @@
 using DradeZa.Drc;
-using DradeZa.Drc.Cst;
 using DradeZa.Drc.DataDirectAcces;
-using DradeZa.Wpf.Framework.Core;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -10,16 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Input;
-using CST = DradeZa.Drc.Cst;
-using RACEASSIST_MODE = DradeZa.Drc.Cst.Id2sCstRaceAssistMode;
-using LANE_ASSIGN_MODE = DradeZa.Drc.Cst.Id2sCstAutoLaneAssignmentMode;
-using RACEASSIST_FLAG = DradeZa.Drc.Cst.Id2sCstRaceAssistFlag;
-using STU_SEPARATION = DradeZa.Drc.Cst.Id2sCstSeparated;
-using AR_NEXT_LINE_DIR = DradeZa.Drc.Cst.Id2sCstArNextLineDirection;
-using STU_RELAY = DradeZa.Drc.Cst.Id2sCstStuProgress;
 using DorroTra;
-using STU_RELAY_CHANGE = DradeZa.Drc.Cst.Id2sCstStuRelayChange;
-using HML = DradeZa.Drc.Cst.Id2sCstHumanMachineLang;
 
 namespace DradeZa.Drc.Data.QuantumAQ
 {

@@ -1,3 +1,4 @@
+using SyreDor;
 using SyreDor.Class;
 using SyreDor.DataAccess;
 using SyreDor.Events;
