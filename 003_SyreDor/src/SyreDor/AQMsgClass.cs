@@ -39,10 +39,13 @@ namespace SyreDor
         LoadSucceeded = MEET_CMD.OPEN
     }
 
+    /// <summary>
+    /// LAPS_TIMING_VIEW_MODE sent by the laps view: viewing a heat offline, or following the live one.
+    /// </summary>
     public enum LapsModeFrom
     {
-        Register = 0,
-        Unregister = 1
+        Register = LTVM.OFFLINE,
+        Unregister = LTVM.ONLINE
     }
 
     /// <summary>

@@ -212,6 +212,10 @@ namespace SyreDor.ViewModels
                 if (heat == null)
                     return;
                 SelectHeat(heat);
+                // The heat timed so far stops being the current one.
+                MvvmExtCstCompOneHeat previous = TimingEventsManager.Instance.CurrentHeat;
+                if (previous != null && previous != heat)
+                    previous.SetCurrentHeat(false);
                 RACE_CMD cmd = heat.ExtHeatStatus.Value == RacesStatus.Started ? RACE_CMD.RESUME : RACE_CMD.OPEN_HEAT;
 
                 AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.OPEN_ONLINE, 0, heat, this);

@@ -43,15 +43,23 @@ namespace DradeZa.Applications.SITB_Monitoring
     {
         public string Type { get; set; }
         public string Content { get; set; }
+        public SITB_MsgBase Message { get; set; }
+
+        /// <summary>The SITB messages, each naming its type code in its "Msg" field.</summary>
+        private static readonly Type[] s_MessageTypes =
+        {
+            typeof(SITBMsg_KeepAlive), typeof(SITBMsg_RT), typeof(SITBMsg_FrameSelect), typeof(SITBMsg_Start),
+            typeof(SITBMsg_LiveEvent), typeof(SITBMsg_StartList), typeof(SITBMsg_ResultList), typeof(SITBMsg_SummaryList),
+            typeof(SITBMsg_Podium), typeof(SITBMsg_LanePresentation), typeof(SITBMsg_HeatOfficial), typeof(SITBMsg_Schedule),
+            typeof(SITBMsg_AskSchedule), typeof(SITB_PoolTest)
+        };
 
         public static ReceivedFrame Decode(byte[] body)
         {
             string json = Encoding.UTF8.GetString(body);
-            Type type = typeof(SITB_MsgBase).Assembly.GetTypes()
-                .Where(t => t.IsSubclassOf(typeof(SITB_MsgBase)) && t.GetConstructor(System.Type.EmptyTypes) != null)
-                .FirstOrDefault(t => json.Contains("\"Msg\":\"" + t.GetProperty("Msg")?.GetValue(Activator.CreateInstance(t)) + "\""));
+            Type type = s_MessageTypes.FirstOrDefault(t => json.Contains("\"Msg\":\"" + t.GetProperty("Msg").GetValue(Activator.CreateInstance(t)) + "\""));
             SITB_MsgBase msg = type == null ? null : SITB_MsgBase.Extract(json, type);
-            return new ReceivedFrame { Type = msg == null ? "?" : type.Name, Content = msg == null ? json : msg.ToString() };
+            return new ReceivedFrame { Type = msg == null ? "?" : type.Name, Content = msg == null ? json : msg.ToString(), Message = msg };
         }
     }
 }

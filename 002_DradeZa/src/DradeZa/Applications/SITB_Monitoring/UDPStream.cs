@@ -105,8 +105,8 @@ namespace DradeZa.Applications.SITB_Monitoring {
                             // raise event with new message
                             this.MessageReceived?.Invoke(this, msg);
                         }
-                        // RBOffset is not reset after a message, so body bytes arriving before the
-                        // next start byte append to the previous content.
+                        // wait for the next start byte
+                        this.RBOffset = -1;
                         continue;
                     }
                     if(this.RBOffset < 0) {
