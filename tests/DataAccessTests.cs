@@ -1,0 +1,281 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using DradeZa.Drc.Data.QuantumAQ;
+using DradeZa.Drc.DataDirectAcces;
+using SyreDor.Class;
+using SyreDor.DataAccess;
+using Xunit;
+
+namespace SyreDor.Tests
+{
+    [CollectionDefinition("DRC data access")]
+    public class DrcDataAccessCollection : ICollectionFixture<DrcDataAccessFixture>
+    {
+    }
+
+    /// <summary>
+    /// The program's data-access singletons over a temp data folder. Their constructors read
+    /// App.DRCSwimmingDataFolder, and App (a WPF Application) can't load under Mono: each one is
+    /// set up here as its constructor does, then used through its own API.
+    /// </summary>
+    public sealed class DrcDataAccessFixture : IDisposable
+    {
+        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "SyreDorAccess" + Guid.NewGuid().ToString("N"));
+
+        public DrcDataAccessFixture()
+        {
+            Directory.CreateDirectory(Folder);
+
+            DRCAccessGlobals globals = New<DRCAccessGlobals>();
+            Set(typeof(DRCAccessGlobals), globals, "GlobalsDrcFileName", new CustomDataWrapper<string>(Path.Combine(Folder, "Globals"), null));
+            Set(typeof(DRCAccessGlobals), globals, "GlobalsDrcFile", new MvvmExtQuantumAQFT_GLOBALS());
+            globals.OpenGlobals();
+            Set(typeof(DRCAccessGlobals), globals, "CurrentMeetDrcFileName", new CustomDataWrapper<string>());
+            Install(globals);
+
+            DRCAccessRace races = New<DRCAccessRace>();
+            Set(typeof(DRCAccessRaceTemp), races, "DrcFileName", new CustomDataWrapper<string>(Path.Combine(Folder, "DRCRaces.data"), null));
+            Set(typeof(DRCAccessRaceTemp), races, "DrcFile", new MvvmExtQuantumAQFT_RACES());
+            races.Open();
+            Install(races);
+
+            DRCAccessCompetitors competitors = New<DRCAccessCompetitors>();
+            Set(typeof(DRCAccessCompetitors), competitors, "DrcFileName", new CustomDataWrapper<string>());
+            Set(typeof(DRCAccessCompetitors), competitors, "DrcFile", new MvvmExtQuantumAQFT_COMPETITORS());
+            competitors.DrcFileName.PropertyChanged += (sender, args) => { competitors.Open(); };
+            competitors.DrcFileName.Value = Path.Combine(Folder, "DRCCompetitors");
+            Install(competitors);
+        }
+
+        public void Dispose()
+        {
+            DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx = null;
+            var globalsFile = (MvvmExtQuantumAQFT_GLOBALS)typeof(DRCAccessGlobals).GetProperty("GlobalsDrcFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DRCAccessGlobals.Instance);
+            globalsFile.Data.UnLoad();
+            globalsFile.Data.Dispose();
+            DRCAccessRace.Instance.RaceContext = null;
+            DRCAccessCompetitors.Instance.CompetitorsContext = null;
+            foreach (Type t in new[] { typeof(DRCAccessGlobals), typeof(DRCAccessRace), typeof(DRCAccessCompetitors) })
+                t.GetField("m_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Directory.Delete(Folder, true);
+        }
+
+        private static T New<T>() where T : ADrcContextManager
+        {
+            T manager = (T)FormatterServices.GetUninitializedObject(typeof(T));
+            typeof(ADrcContextManager).GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(manager, null);
+            return manager;
+        }
+
+        private static void Set(Type declaring, object target, string property, object value)
+        {
+            declaring.GetProperty(property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        private static void Install<T>(T manager)
+        {
+            typeof(T).GetField("m_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
+        }
+    }
+
+    /// <summary>
+    /// The data jobs through the program's own data access (DRCAccessGlobals / GlobalsContext,
+    /// DRCAccessRace / RaceContext, DRCAccessCompetitors / CompetitorsContext, the pulse file of
+    /// TimingEvents) on the engine stand-in.
+    /// </summary>
+    [Collection("DRC data access")]
+    public class DataAccessTests
+    {
+        private readonly DrcDataAccessFixture m_Data;
+
+        public DataAccessTests(DrcDataAccessFixture data)
+        {
+            m_Data = data;
+        }
+
+        private string NewPath(string name)
+        {
+            string dir = Path.Combine(m_Data.Folder, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, name);
+        }
+
+        [Fact]
+        public void MeetTimingParameterIsReadBackAfterTheMeetFileIsReopened()
+        {
+            DRCAccessGlobals access = DRCAccessGlobals.Instance;
+            string meet = NewPath("Globals");
+            int shared = access.GlobalsCtx.TimingParams.ReactionHalfWindow;
+            try
+            {
+                access.ChangeDrcFile(meet);
+                access.CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow = shared + 7;
+                access.CurrentMeetGlobalsCtx = null;
+                Assert.Same(access.GlobalsCtx, access.CurrentMeetGlobalsCtx);
+
+                access.ChangeDrcFile(meet);
+                Assert.Equal(shared + 7, access.CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow);
+                Assert.Equal(shared, access.GlobalsCtx.TimingParams.ReactionHalfWindow);
+            }
+            finally
+            {
+                access.CurrentMeetGlobalsCtx = null;
+            }
+        }
+
+        [Fact]
+        public void AbsentParameterIsReadWithItsDefaultAndKeptWithIt()
+        {
+            DRCAccessGlobals access = DRCAccessGlobals.Instance;
+            try
+            {
+                access.ChangeDrcFile(NewPath("Globals"));
+                GlobalsContext ctx = access.CurrentMeetGlobalsCtx;
+                Assert.False(ctx.Params.ContainsKey("H10Absent"));
+
+                Assert.Equal(42, ctx.GetParameter("H10Absent", 42));
+                Assert.Equal("42", ctx.Params["H10Absent"].Value.Value);
+                Assert.Equal(42, ctx.GetParameter("H10Absent", 5));
+            }
+            finally
+            {
+                access.CurrentMeetGlobalsCtx = null;
+            }
+        }
+
+        /// <summary>
+        /// The race file and its context as DRCAccessRace.ChangeDrcFile opens and initializes them
+        /// (that method itself names App, which can't load under Mono).
+        /// </summary>
+        private static RaceContext OpenRaces(string path, out MvvmExtQuantumAQFT_RACES file)
+        {
+            file = new MvvmExtQuantumAQFT_RACES();
+            Assert.True(file.Open(path, "A1_0", "A2_1", "LF#", "Races", true, null, 1024, 1024) >= 0);
+            var ctx = new RaceContext();
+            ctx.Initialize(file, path, false);
+            return ctx;
+        }
+
+        private static void CloseRaces(RaceContext ctx, MvvmExtQuantumAQFT_RACES file)
+        {
+            ctx.ScheduleEntries = null;
+            ctx.Dispose();
+            file.Data.UnLoad();
+            file.Data.Dispose();
+        }
+
+        /// <summary>
+        /// Races through RaceContext; their heats through the race's record proxy, as the program's
+        /// own heat object (MvvmExtCstCompOneHeat) builds a WPF collection view when made.
+        /// </summary>
+        [Fact]
+        public void RacesAndHeatsCreatedByGetOrCreateAreReadBackInKeyOrder()
+        {
+            string path = NewPath("DRCRaces.data");
+            RaceContext ctx = OpenRaces(path, out MvvmExtQuantumAQFT_RACES file);
+            ctx.CreateScheduleEntry("02-1").RaceId.Value = "02";
+            MvvmExtCstScheduleOneEntry race = ctx.CreateScheduleEntry("01-1");
+            race.RaceId.Value = "01";
+            race.Data.Heats["2"].HeatId.Value = "2";
+            race.Data.Heats["1"].HeatId.Value = "1";
+            ctx.ScheduleEntries.Save(DrcCommitFlags.All);
+            CloseRaces(ctx, file);
+
+            ctx = OpenRaces(path, out file);
+            try
+            {
+                Assert.Equal(new[] { "01-1", "02-1" }, ctx.ScheduleEntries.Keys.ToArray());
+                Assert.Equal(new[] { "01", "02" }, ctx.ScheduleEntries.Select(r => r.RaceId.Value).ToArray());
+                Assert.Equal(new[] { "1", "2" }, ctx.GetOneRace("01-1").Data.Heats.Select(h => h.HeatId.Value).ToArray());
+                Assert.Empty(ctx.GetOneRace("02-1").Data.Heats);
+                Assert.Null(ctx.GetOneHeat("01-1", "3"));
+                Assert.Null(ctx.GetOneRace("03-1"));
+            }
+            finally
+            {
+                CloseRaces(ctx, file);
+            }
+        }
+
+        [Fact]
+        public void CompetitorCreatedAndNamedIsReadBackAfterTheFileIsReopened()
+        {
+            DRCAccessCompetitors access = DRCAccessCompetitors.Instance;
+            string file = NewPath("DRCCompetitors");
+            try
+            {
+                access.ChangeDrcFile(file);
+                MvvmExtCstCompetitor competitor = access.CompetitorsContext.CreateOneCompetitor();
+                competitor.Name.Value = "Smith";
+                access.CompetitorsContext.Competitors.Save(DrcCommitFlags.All);
+                access.CompetitorsContext = null;
+
+                access.ChangeDrcFile(file);
+                MvvmExtCstCompetitor readBack = access.CompetitorsContext.Competitors.Single();
+                Assert.Equal(1, readBack.CompetitorId.Value);
+                Assert.Equal("Smith", readBack.Name.Value);
+            }
+            finally
+            {
+                access.ChangeDrcFile(Path.Combine(m_Data.Folder, "DRCCompetitors"));
+            }
+        }
+
+        [Fact]
+        public void NewCompetitorTakesTheFirstFreeId()
+        {
+            DRCAccessCompetitors access = DRCAccessCompetitors.Instance;
+            try
+            {
+                access.ChangeDrcFile(NewPath("DRCCompetitors"));
+                CompetitorsContext ctx = access.CompetitorsContext;
+                ctx.CreateOneCompetitor();
+                ctx.CreateOneCompetitor();
+                ctx.CreateOneCompetitor();
+                Assert.True(ctx.Competitors.Remove(2UL));
+
+                Assert.Equal(2, ctx.CreateOneCompetitor().CompetitorId.Value);
+                Assert.Equal(4, ctx.CreateOneCompetitor().CompetitorId.Value);
+            }
+            finally
+            {
+                access.ChangeDrcFile(Path.Combine(m_Data.Folder, "DRCCompetitors"));
+            }
+        }
+
+        /// <summary>
+        /// The pulse file as TimingEvents opens it, stored and removed as AddRawPulse and
+        /// RemoveBackupPulseDRC do (TimingEvents itself reads a WPF type in its constructor).
+        /// </summary>
+        [Fact]
+        public void PulseStoredInThePulseFileIsCountedAndRemoved()
+        {
+            var file = new MvvmExtQuantumAQFT_RAW_PULSES();
+            Assert.True(file.Open(NewPath("Evt-1-1-1"), "A1_0", "A2_0", "LF#", "PoolEvents", true, null, 1024, 1024) >= 0);
+            try
+            {
+                MvvmExtCstPoolEventsOnePulseObsMapBin pulses = file.MyPoolEventMvvmTree;
+                MvvmExtCstPoolEventsOnePulse first = pulses.CreateNewPulse();
+                first.Lane.Value = 3;
+                MvvmExtCstPoolEventsOnePulse second = pulses.CreateNewPulse();
+                Assert.NotEqual(first.SeqID.Value, second.SeqID.Value);
+                Assert.Equal(2, pulses.Count);
+                Assert.Equal(3, pulses[first.SeqID.Value].Lane.Value);
+
+                Assert.True(pulses.Remove((ulong)first.SeqID.Value));
+                Assert.Equal(1, pulses.Count);
+                Assert.False(pulses.ContainsKey(first.SeqID.Value));
+                Assert.True(pulses.ContainsKey(second.SeqID.Value));
+            }
+            finally
+            {
+                file.MyPoolEventMvvmTree = null;
+                file.Data.UnLoad();
+                file.Data.Dispose();
+            }
+        }
+    }
+}
