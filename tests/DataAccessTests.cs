@@ -11,21 +11,17 @@ using Xunit;
 
 namespace SyreDor.Tests
 {
-    [CollectionDefinition("DRC data access")]
-    public class DrcDataAccessCollection : ICollectionFixture<DrcDataAccessFixture>
-    {
-    }
-
     /// <summary>
     /// The program's data-access singletons over a temp data folder. Their constructors read
     /// App.DRCSwimmingDataFolder, and App (a WPF Application) can't load under Mono: each one is
-    /// set up here as its constructor does, then used through its own API.
+    /// set up here as its constructor does, then used through its own API. Users are in the
+    /// collection "DRCAccessGlobals" with the other tests that set these statics.
     /// </summary>
-    public sealed class DrcDataAccessFixture : IDisposable
+    internal sealed class DataAccessSingletons : IDisposable
     {
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "SyreDorAccess" + Guid.NewGuid().ToString("N"));
 
-        public DrcDataAccessFixture()
+        public DataAccessSingletons()
         {
             Directory.CreateDirectory(Folder);
 
@@ -86,14 +82,14 @@ namespace SyreDor.Tests
     /// DRCAccessRace / RaceContext, DRCAccessCompetitors / CompetitorsContext, the pulse file of
     /// TimingEvents) on the engine stand-in.
     /// </summary>
-    [Collection("DRC data access")]
-    public class DataAccessTests
+    [Collection("DRCAccessGlobals")]
+    public class DataAccessTests : IDisposable
     {
-        private readonly DrcDataAccessFixture m_Data;
+        private readonly DataAccessSingletons m_Data = new DataAccessSingletons();
 
-        public DataAccessTests(DrcDataAccessFixture data)
+        public void Dispose()
         {
-            m_Data = data;
+            m_Data.Dispose();
         }
 
         private string NewPath(string name)
@@ -266,9 +262,8 @@ namespace SyreDor.Tests
                 Assert.Equal(3, pulses[first.SeqID.Value].Lane.Value);
 
                 Assert.True(pulses.Remove((ulong)first.SeqID.Value));
-                Assert.Equal(1, pulses.Count);
                 Assert.False(pulses.ContainsKey(first.SeqID.Value));
-                Assert.True(pulses.ContainsKey(second.SeqID.Value));
+                Assert.Equal(second.SeqID.Value, Assert.Single(pulses).SeqID.Value);
             }
             finally
             {

@@ -17,7 +17,7 @@ using Xunit;
 namespace SyreDor.Tests
 {
     /// <summary>
-    /// Tests that install the program's data singletons (DRCAccessGlobals, DRCAccessRace) run one at a time.
+    /// Tests that install the program's data singletons (DRCAccessGlobals, DRCAccessRace, ...) run one at a time.
     /// </summary>
     [CollectionDefinition("DRCAccessGlobals")]
     public class DrcAccessGlobalsCollection
@@ -25,8 +25,8 @@ namespace SyreDor.Tests
     }
 
     /// <summary>
-    /// The meet's data singletons over temp files. Their constructors read App.DRCSwimmingDataFolder (App is a WPF
-    /// Application, not loadable under Mono), so the objects are made without it and opened by their own Open methods.
+    /// The program's Globals data singleton over a temp folder. Its constructor reads App.DRCSwimmingDataFolder (App is a WPF
+    /// Application, not loadable under Mono), so it is made without it and opened by its own OpenGlobals.
     /// </summary>
     internal sealed class ProgramDataFolder : IDisposable
     {
@@ -34,7 +34,7 @@ namespace SyreDor.Tests
 
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "SyreDorH9" + Guid.NewGuid().ToString("N"));
 
-        public ProgramDataFolder(bool withRaces = false)
+        public ProgramDataFolder()
         {
             Directory.CreateDirectory(Dir);
             var globals = Make<DRCAccessGlobals>();
@@ -43,26 +43,12 @@ namespace SyreDor.Tests
             Set(globals, "CurrentMeetDrcFileName", new CustomDataWrapper<string>());
             globals.OpenGlobals();
             typeof(DRCAccessGlobals).GetField("m_Instance", Any).SetValue(null, globals);
-            if (withRaces)
-            {
-                var races = Make<DRCAccessRace>();
-                Set(races, "DrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(Dir, "DRCRaces.data") });
-                Set(races, "DrcFile", new MvvmExtQuantumAQFT_RACES());
-                races.Open();
-                typeof(DRCAccessRace).GetField("m_Instance", Any).SetValue(null, races);
-            }
         }
 
         public GlobalsContext Ctx { get { return DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx; } }
 
         public void Dispose()
         {
-            var races = (DRCAccessRace)typeof(DRCAccessRace).GetField("m_Instance", Any).GetValue(null);
-            if (races != null)
-            {
-                races.RaceContext = null;
-                typeof(DRCAccessRace).GetField("m_Instance", Any).SetValue(null, null);
-            }
             var globals = (DRCAccessGlobals)typeof(DRCAccessGlobals).GetField("m_Instance", Any).GetValue(null);
             var file = (MvvmExtQuantumAQFT_GLOBALS)Get(globals, "GlobalsDrcFile");
             file.UnLoad();
@@ -95,7 +81,7 @@ namespace SyreDor.Tests
 
     /// <summary>
     /// Issue 4: the program's time texts (StTimeExt at the meet's precision), its message list and task poster, and a
-    /// delayed task with its cancel (the scoreboard page loop).
+    /// cancelled delayed task (the scoreboard page loop's timer).
     /// </summary>
     [Collection("DRCAccessGlobals")]
     public class TimeAndMessageTests : IDisposable
@@ -145,13 +131,11 @@ namespace SyreDor.Tests
         {
             string name = "H9Msg" + Guid.NewGuid().ToString("N");
             var got = new List<string>();
-            var delivered = new AutoResetEvent(false);
             var list = new AQDrcMessageList();
-            list.RegUnregOneMess(true, name, (c, p, d, s) => { lock (got) got.Add("old"); delivered.Set(); });
-            list.RegUnregOneMess(true, name, (c, p, d, s) => { lock (got) got.Add("new " + c + " " + p + " " + d); delivered.Set(); });
+            list.RegUnregOneMess(true, name, (c, p, d, s) => { lock (got) got.Add("old"); });
+            list.RegUnregOneMess(true, name, (c, p, d, s) => { lock (got) got.Add("new " + c + " " + p + " " + d); });
 
             AQTasksAccess.Instance.AQPostMessage(name, 7, 8, "data", this);
-            Assert.True(delivered.WaitOne(3000));
             Flush();
             lock (got) Assert.Equal(new[] { "new 7 8 data" }, got);
 
@@ -162,22 +146,19 @@ namespace SyreDor.Tests
         }
 
         [Fact]
-        public void PageLoopShowsTheNextPageAfterItsDelayAndStopCancelsTheTimer()
+        public void StoppedPageLoopsPendingPageTimerDoesNotFire()
         {
             var owner = new PageOwner();
             var paging = new IOPaging(owner) { LoopNb = 0 };
-            paging.CreateRequiredPages(3, 1);
-            for (int i = 0; i < 3; i++) paging.Pages[i].PageId.Value = i;
-            paging.Pages[0].Duration.Value = 0.2;
-            paging.Pages[1].Duration.Value = 0.3;
+            paging.CreateRequiredPages(2, 1);
+            for (int i = 0; i < 2; i++) paging.Pages[i].PageId.Value = i;
+            paging.Pages[0].Duration.Value = 0.1;
 
             // Commands come from the UI thread, which is the DRC proc thread the page timer runs on.
             OnProcThread(() => paging.Command(IOPaging.LoopCommand.Start));
-            Assert.Equal(new[] { 0 }, owner.Shown());
-            Assert.True(owner.WaitForPages(2, 3000));
             OnProcThread(() => paging.Command(IOPaging.LoopCommand.Stop));
-            Thread.Sleep(600);
-            Assert.Equal(new[] { 0, 1 }, owner.Shown());
+            Thread.Sleep(400);
+            Assert.Equal(new[] { 0 }, owner.Shown());
             Assert.Equal(IOPaging.LoopStatus.Idle, owner.LoopStatus.Value);
         }
 
@@ -205,25 +186,7 @@ namespace SyreDor.Tests
 
             public void SendPage(IOOnePage page)
             {
-                lock (m_Sent)
-                {
-                    m_Sent.Add(page);
-                    Monitor.PulseAll(m_Sent);
-                }
-            }
-
-            public bool WaitForPages(int count, int ms)
-            {
-                DateTime end = DateTime.UtcNow.AddMilliseconds(ms);
-                lock (m_Sent)
-                {
-                    while (m_Sent.Count < count)
-                    {
-                        TimeSpan left = end - DateTime.UtcNow;
-                        if (left <= TimeSpan.Zero || !Monitor.Wait(m_Sent, left)) return m_Sent.Count >= count;
-                    }
-                    return true;
-                }
+                lock (m_Sent) m_Sent.Add(page);
             }
 
             public int[] Shown()

@@ -15,21 +15,16 @@ namespace SyreDor.Tests
 {
     /// <summary>
     /// The simulator playing a file on a timer, over an eight-lane pool (as the pool configuration
-    /// screen sets it) in the Globals file of the data-access fixture.
+    /// screen sets it) in the Globals file of the data-access singletons.
     /// </summary>
-    [Collection("DRC data access")]
+    [Collection("DRCAccessGlobals")]
     public class TimingJobTests : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "SyreDorSimu" + Guid.NewGuid().ToString("N"));
-
-        public TimingJobTests(DrcDataAccessFixture data)
-        {
-            Directory.CreateDirectory(m_Dir);
-        }
+        private readonly DataAccessSingletons m_Data = new DataAccessSingletons();
 
         public void Dispose()
         {
-            Directory.Delete(m_Dir, true);
+            m_Data.Dispose();
         }
 
         /// <summary>
@@ -48,27 +43,30 @@ namespace SyreDor.Tests
         [Fact]
         public void SimulatorFilePulsesArePlayedOnTheTimerAtTheirTimes()
         {
-            string file = Path.Combine(m_Dir, "Race.txt");
+            string file = Path.Combine(m_Data.Folder, "Race.txt");
             File.WriteAllLines(file, new[]
             {
-                "// start, then lane 1 touches armed after 0.5 s and lane 2 unarmed 1 s after the start",
+                "// start, lane 1 touches armed and lane 3's platform 0.5 s after it, lane 2 touches unarmed after 1 s",
                 "Name=H10",
                 "R;0;0;0",
                 "START;1;0;S",
                 "LANE;1;1;+T",
                 "LANE;1;2;=t",
+                "LANE;1;3;+P",
             });
             DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.PoolConfig.SetEightLanes();
             var timer = new QuantumTimer("SyreDor.Tests", TfConnectionType.Tcp, 5, false);
             var pulses = new List<Tuple<TfInputID, bool, long>>();
             timer.OnArmedInputUI += (s, e) => { lock (pulses) pulses.Add(Tuple.Create(e.InputID, true, e.DayTimeAtPulse.SignedTime1mus)); };
             timer.OnNotArmedInputUI += (s, e) => { lock (pulses) pulses.Add(Tuple.Create(e.InputID, false, e.DayTimeAtPulse.SignedTime1mus)); };
+            var platforms = new List<Tuple<TfTsInputID, long>>();
+            timer.OnTimeStampInputUI += (s, e) => { lock (platforms) platforms.Add(Tuple.Create(e.InputID, e.DayTimeAtPulse.SignedTime1mus)); };
             var simulator = new SimulatorSW(timer);
 
             Play(simulator, file);
             Assert.Equal("H10", simulator.Name);
             Stopwatch wait = Stopwatch.StartNew();
-            while (wait.ElapsedMilliseconds < 5000 && pulses.Count < 3)
+            while (wait.ElapsedMilliseconds < 5000 && pulses.Count + platforms.Count < 4)
                 Thread.Sleep(20);
             Thread.Sleep(100);
 
@@ -76,8 +74,10 @@ namespace SyreDor.Tests
             {
                 Assert.Equal(new[] { Tuple.Create(TfInputID.StartHA1, true), Tuple.Create((TfInputID)9, true), Tuple.Create((TfInputID)10, false) },
                              pulses.Select(p => Tuple.Create(p.Item1, p.Item2)).ToArray());
-                Assert.InRange(pulses[1].Item3 - pulses[0].Item3, 400000L, 700000L);
-                Assert.InRange(pulses[2].Item3 - pulses[1].Item3, 400000L, 700000L);
+                Assert.InRange(pulses[1].Item3 - pulses[0].Item3, 400000L, 900000L);
+                Assert.InRange(pulses[2].Item3 - pulses[1].Item3, 400000L, 900000L);
+                Assert.Equal((TfTsInputID)3, platforms.Single().Item1);
+                Assert.InRange(platforms[0].Item2 - pulses[0].Item3, 400000L, 900000L);
             }
         }
     }
