@@ -8,7 +8,6 @@ using DradeZa.Wpf.Framework;
 using DradeZa.Wpf.Framework.UI;
 using System.Windows;
 using SyreDor.IOsParams;
-using Xceed.Wpf.Toolkit;
 using System.Windows.Controls;
 
 namespace SyreDor.Class

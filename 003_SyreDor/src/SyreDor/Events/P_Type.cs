@@ -6,7 +6,6 @@ using DradeZa.Drc;
 using System.IO.Ports;
 using System.Windows;
 using System.Windows.Controls;
-using Xceed.Wpf.Toolkit;
 using System.Windows.Threading;
 using DradeZa.Drc.Data;
 using DradeZa.Wpf.Framework;

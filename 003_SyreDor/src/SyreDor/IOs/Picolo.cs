@@ -7,7 +7,6 @@ using SyreDor.Simulator;
 using SyreDor.IOsParams;
 using DradeZa.Drc;
 using DradeZa.Wpf.Framework;
-using Xceed.Wpf.Toolkit;
 using DradeZa.Drc.Data;
 using System.Windows.Controls.Primitives;
 using DradeZa.Wpf.Framework.UI;

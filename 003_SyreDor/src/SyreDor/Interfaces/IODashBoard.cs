@@ -9,7 +9,6 @@ using System.Net.Sockets;
 using DradeZa.Drc;
 using System.IO.Ports;
 using DradeZa.Wpf.Framework;
-using Xceed.Wpf.Toolkit;
 using System.Collections.ObjectModel;
 using DradeZa.Drc.Data;
 using System.Windows.Controls.Primitives;

@@ -7,7 +7,6 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
-using Xceed.Wpf.Toolkit;
 
 namespace SyreDor.Print
 {

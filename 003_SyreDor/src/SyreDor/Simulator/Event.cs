@@ -5,7 +5,6 @@ using DradeZa.Quantum.Core;
 using DradeZa.Drc.Data.QuantumAQ;
 using System.Windows;
 
-using Xceed.Wpf.Toolkit;
 using DorroTra;
 using System.Windows.Threading;
 using DorroTra;

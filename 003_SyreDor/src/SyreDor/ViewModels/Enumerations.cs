@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.IOsParams;
-using Xceed.Wpf.Toolkit;
 using Newtonsoft.Json.Linq;
 
 namespace SyreDor.ViewModels

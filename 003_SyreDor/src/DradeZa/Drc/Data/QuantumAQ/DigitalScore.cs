@@ -4,7 +4,6 @@ using DradeZa.Drc.Data;
 using System.Windows;
 using System.Windows.Controls;
 using DradeZa.Drc;
-using Xceed.Wpf.Toolkit;
 using SyreDor.IOs;
 using SyreDor.Simulator;
 using DradeZa.Drc.Data.QuantumAQ;
