@@ -14,7 +14,7 @@ namespace DradeZa.Drc.DataDirectAcces
         BroadcastAndJournalize = None, BypassDirtyFlags = None, CALLED_FROM_OBJECT_OBSERVERS = None, CALLED_FROM_REST_API = None,
         CALLED_FROM_WPF = None, Cascade = None, CascadeSave = None, Changed = None, CheckDrcSaveMode = None, Checked = None,
         CheckSessionNbr = None, ClearDirtyFlags = None, Commit = None, CommitChilds = None, CommitFlush = None, CommitLocally = None,
-        Complete = None, CurrentClasse = None, CurrentOperation = None, Data = None, Deferred = None, Delayed = None,
+        CurrentClasse = None, CurrentOperation = None, Data = None, Deferred = None, Delayed = None,
         Disable_AutoCommit = None, DoCommit = None, Drc = None, DRC_TRAN_NONE = None, DRC_TRAN_ROLLBACK = None,
         DrcCommit_MarshallerDefault = None, DrcEvent = None, End = None, EventUI = None, First = None, Flush = None, Force = None,
         ForceCheck = None, ForceCommit = None, ForceConfirmPush = None, ForceSave = None, FullSave = None, Global = None,
@@ -37,7 +37,7 @@ namespace DradeZa.Drc.DataDirectAcces
         Direct = 0, DRC = Direct, Master = Direct, RAMMirror = Direct, Store = Direct, Database = Direct, DbOnly = Direct,
         Replicated = Direct, AutoSync = Direct, Both = Direct, Update = Direct, RW_REFRESH_ASYNC = Direct,
         // A view over the data with its own notifications.
-        Cached = 1, Mvvm = Cached, MvvmView = Cached, View = Cached, Tempo = Cached, Disconnected = Cached, NoNotifications = Cached,
+        Cached = 1, MvvmView = Cached, Tempo = Cached, Disconnected = Cached, NoNotifications = Cached,
     }
 
     public enum CheckParentCmd

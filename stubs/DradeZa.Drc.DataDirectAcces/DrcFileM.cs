@@ -12,12 +12,6 @@ namespace DradeZa.Drc.DataDirectAcces
 {
     public interface IDrcFile
     {
-        void Clear(DrcCmd liFlags);
-        Modim GetObjInd();
-        bool IsOpen();
-        void SetObjInd(Modim ObjIndSrc);
-        void Update(DrcCmd liFlags);
-        bool UnLoad();
     }
 
     public abstract class DrcFileM : IDisposable
@@ -50,12 +44,6 @@ namespace DradeZa.Drc.DataDirectAcces
             if (m_Roots[iRoot] != null) { root.m_PartialExt = m_Roots[iRoot].m_PartialExt; return; }
             m_Roots[iRoot] = root;
             if (data != null) data.ObjectChanged += (sender, args) => root.ResetData();
-        }
-
-        /// <summary>The MVVM proxy registered for root iRoot, null if none.</summary>
-        protected DrcBaseDataWrapper GetMvvmRoot(int iRoot)
-        {
-            return m_Roots[iRoot];
         }
 
         /// <summary>Drops the MVVM roots: the file's data is going away.</summary>

@@ -12,7 +12,6 @@ namespace DradeZa.Drc.DataDirectAcces
     /// <summary>Keyed storage of records, walked in key order.</summary>
     public interface IDrcMap<K, V> : IEnumerable<V>
     {
-        V this[K key] { get; }
         V this[uint hPos] { get; }
         int Count { get; }
         bool ContainsKey(K key);
@@ -126,15 +125,9 @@ namespace DradeZa.Drc.DataDirectAcces
         public DrcMemberInfo(string name, int size, int elemSize, bool dynamic)
         {
             Name = name;
-            Size = size;
-            ElemSize = elemSize;
-            Dynamic = dynamic;
         }
 
         internal string Name { get; }
-        internal int Size { get; }
-        internal int ElemSize { get; }
-        internal bool Dynamic { get; }
     }
 
     public class DrcKernelException : Exception
