@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.Class;
@@ -12,72 +10,6 @@ using Xunit;
 namespace SyreDor.Tests
 {
     /// <summary>
-    /// The program's data-access singletons over a temp data folder. Their constructors read
-    /// App.DRCSwimmingDataFolder, and App (a WPF Application) can't load under Mono: each one is
-    /// set up here as its constructor does, then used through its own API. Users are in the
-    /// collection "DRCAccessGlobals" with the other tests that set these statics.
-    /// </summary>
-    internal sealed class DataAccessSingletons : IDisposable
-    {
-        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "SyreDorAccess" + Guid.NewGuid().ToString("N"));
-
-        public DataAccessSingletons()
-        {
-            Directory.CreateDirectory(Folder);
-
-            DRCAccessGlobals globals = New<DRCAccessGlobals>();
-            Set(typeof(DRCAccessGlobals), globals, "GlobalsDrcFileName", new CustomDataWrapper<string>(Path.Combine(Folder, "Globals"), null));
-            Set(typeof(DRCAccessGlobals), globals, "GlobalsDrcFile", new MvvmExtQuantumAQFT_GLOBALS());
-            globals.OpenGlobals();
-            Set(typeof(DRCAccessGlobals), globals, "CurrentMeetDrcFileName", new CustomDataWrapper<string>());
-            Install(globals);
-
-            DRCAccessRace races = New<DRCAccessRace>();
-            Set(typeof(DRCAccessRaceTemp), races, "DrcFileName", new CustomDataWrapper<string>(Path.Combine(Folder, "DRCRaces.data"), null));
-            Set(typeof(DRCAccessRaceTemp), races, "DrcFile", new MvvmExtQuantumAQFT_RACES());
-            races.Open();
-            Install(races);
-
-            DRCAccessCompetitors competitors = New<DRCAccessCompetitors>();
-            Set(typeof(DRCAccessCompetitors), competitors, "DrcFileName", new CustomDataWrapper<string>());
-            Set(typeof(DRCAccessCompetitors), competitors, "DrcFile", new MvvmExtQuantumAQFT_COMPETITORS());
-            competitors.DrcFileName.PropertyChanged += (sender, args) => { competitors.Open(); };
-            competitors.DrcFileName.Value = Path.Combine(Folder, "DRCCompetitors");
-            Install(competitors);
-        }
-
-        public void Dispose()
-        {
-            DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx = null;
-            var globalsFile = (MvvmExtQuantumAQFT_GLOBALS)typeof(DRCAccessGlobals).GetProperty("GlobalsDrcFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DRCAccessGlobals.Instance);
-            globalsFile.Data.UnLoad();
-            globalsFile.Data.Dispose();
-            DRCAccessRace.Instance.RaceContext = null;
-            DRCAccessCompetitors.Instance.CompetitorsContext = null;
-            foreach (Type t in new[] { typeof(DRCAccessGlobals), typeof(DRCAccessRace), typeof(DRCAccessCompetitors) })
-                t.GetField("m_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            Directory.Delete(Folder, true);
-        }
-
-        private static T New<T>() where T : ADrcContextManager
-        {
-            T manager = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            typeof(ADrcContextManager).GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(manager, null);
-            return manager;
-        }
-
-        private static void Set(Type declaring, object target, string property, object value)
-        {
-            declaring.GetProperty(property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        private static void Install<T>(T manager)
-        {
-            typeof(T).GetField("m_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager);
-        }
-    }
-
-    /// <summary>
     /// The data jobs through the program's own data access (DRCAccessGlobals / GlobalsContext,
     /// DRCAccessRace / RaceContext, DRCAccessCompetitors / CompetitorsContext, the pulse file of
     /// TimingEvents) on the engine stand-in.
@@ -85,7 +17,7 @@ namespace SyreDor.Tests
     [Collection("DRCAccessGlobals")]
     public class DataAccessTests : IDisposable
     {
-        private readonly DataAccessSingletons m_Data = new DataAccessSingletons();
+        private readonly ProgramData m_Data = new ProgramData();
 
         public void Dispose()
         {

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using DradeZa.Drc.Data.QuantumAQ;
-using DradeZa.Drc.DataDirectAcces;
 using SyreDor.DataAccess;
 using SyreDor.Interfaces;
 using SyreDor.IOs;
@@ -21,61 +18,15 @@ namespace SyreDor.Tests
     [Collection("DRCAccessGlobals")]
     public class MeetManagerLinkTests : IDisposable
     {
-        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "SyreDorLink" + Guid.NewGuid().ToString("N"));
-
-        public MeetManagerLinkTests()
-        {
-            Directory.CreateDirectory(m_Dir);
-            // The data singletons' constructors read App.DRCSwimmingDataFolder (a WPF type under Mono):
-            // they are built here as those constructors build them, on the temp folder.
-            var globals = NewSingleton<DRCAccessGlobals>();
-            Set(globals, "GlobalsDrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(m_Dir, "Globals") });
-            Set(globals, "GlobalsDrcFile", new MvvmExtQuantumAQFT_GLOBALS());
-            Set(globals, "CurrentMeetDrcFileName", new CustomDataWrapper<string>());
-            globals.OpenGlobals();
-            var competitors = NewSingleton<DRCAccessCompetitors>();
-            Set(competitors, "DrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(m_Dir, "DRCCompetitors") });
-            Set(competitors, "DrcFile", new MvvmExtQuantumAQFT_COMPETITORS());
-            competitors.Open();
-            var races = NewSingleton<DRCAccessRace>();
-            Set(races, "DrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(m_Dir, "DRCRaces.data") });
-            Set(races, "DrcFile", new MvvmExtQuantumAQFT_RACES());
-            races.Open();
-        }
-
+        private readonly ProgramData m_Data = new ProgramData();
         public void Dispose()
         {
-            DRCAccessCompetitors.Instance.CompetitorsContext = null;
-            DRCAccessRace.Instance.RaceContext = null;
-            var globals = DRCAccessGlobals.Instance;
-            var file = (MvvmExtQuantumAQFT_GLOBALS)typeof(DRCAccessGlobals).GetProperty("GlobalsDrcFile", All).GetValue(globals);
-            file.Data.UnLoad();
-            file.Data.Dispose();
-            typeof(DRCAccessGlobals).GetField("m_Instance", All).SetValue(null, null);
-            typeof(DRCAccessCompetitors).GetField("m_Instance", All).SetValue(null, null);
-            typeof(DRCAccessRace).GetField("m_Instance", All).SetValue(null, null);
-            try { Directory.Delete(m_Dir, true); } catch (IOException) { }
-        }
-
-        private static T NewSingleton<T>() where T : ADrcContextManager
-        {
-            var manager = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            typeof(ADrcContextManager).GetConstructor(All, null, Type.EmptyTypes, null).Invoke(manager, null);
-            typeof(T).GetField("m_Instance", All).SetValue(null, manager);
-            return manager;
-        }
-
-        private static void Set(object target, string name, object value)
-        {
-            Type t = target.GetType();
-            while (t.GetProperty(name, All | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
-            t.GetProperty(name, All | BindingFlags.DeclaredOnly).SetValue(target, value);
+            m_Data.Dispose();
         }
 
         private void WriteLines(string file, params string[] lines)
         {
-            File.WriteAllLines(Path.Combine(m_Dir, file), lines);
+            File.WriteAllLines(Path.Combine(m_Data.Folder, file), lines);
         }
 
         private static OneResultElem Result(string eventId, string heat, string lap, string lane, string time)
@@ -99,9 +50,9 @@ namespace SyreDor.Tests
             WriteLines("LSTCat.txt", "name;abbrev", "Open;OPEN", "Juniors;JUN");
             WriteLines("LSTConc.txt", "id;x;name;first;year;nation;cat;club", "7;0;Smith;Anna;2001;SUI;JUN;Geneve", "9;0;Muller;Eva;2002;GER;OPEN", "11;0;Short");
 
-            Assert.True(new LSTCategory().ReadFile(m_Dir, true));
+            Assert.True(new LSTCategory().ReadFile(m_Data.Folder, true));
             var reader = new LSTCompetitor();
-            Assert.True(reader.ReadFile(m_Dir, true));
+            Assert.True(reader.ReadFile(m_Data.Folder, true));
 
             MvvmExtCstCompetitorObsMapBin competitors = DRCAccessCompetitors.Instance.CompetitorsContext.Competitors;
             Assert.Equal(new ulong[] { 7, 9 }, competitors.Keys.ToArray());
@@ -118,12 +69,12 @@ namespace SyreDor.Tests
             string header = new OneResultElem().Header();
             WriteLines("LSTRslt.txt", header, "02;1;0;0;4;0;0;70000;\"1:10.00\";\"\";;\"\";\"\";;\"\";\"\";", "01;1;0;100;3;0;2;61000;\"1:01.00\";\"\";;\"\";\"\";;\"\";\"\";");
             var results = new LSTResults();
-            Assert.True(results.ReadFile(m_Dir, true));
+            Assert.True(results.ReadFile(m_Data.Folder, true));
 
             results.MergeListWithNewElem(new[] { Result("01", "0", "100", "3", "65430"), Result("01", "0", "100", "5", "66000") }.ToList());
-            Assert.True(results.WriteFile(m_Dir));
+            Assert.True(results.WriteFile(m_Data.Folder));
 
-            string[] lines = File.ReadAllLines(LSTResults.GetFileName(m_Dir));
+            string[] lines = File.ReadAllLines(LSTResults.GetFileName(m_Data.Folder));
             Assert.Equal(new[]
             {
                 header,
@@ -139,12 +90,12 @@ namespace SyreDor.Tests
             WriteLines("LSTRslt.txt", new OneResultElem().Header(), "01;1;0;100;3;0;1;65430;x", "01;1;0", "01;1;0;100;3;0;1;65440;y");
             var results = new LSTResults();
 
-            Assert.True(results.ReadFile(m_Dir, true));
+            Assert.True(results.ReadFile(m_Data.Folder, true));
 
             LSTFileError error = Assert.Single(results.Errors);
             Assert.StartsWith("Line 4: ", error.ToString());
-            Assert.True(results.WriteFile(m_Dir));
-            Assert.Equal(2, File.ReadAllLines(LSTResults.GetFileName(m_Dir)).Length);
+            Assert.True(results.WriteFile(m_Data.Folder));
+            Assert.Equal(2, File.ReadAllLines(LSTResults.GetFileName(m_Data.Folder)).Length);
         }
 
         [Fact]
@@ -153,10 +104,10 @@ namespace SyreDor.Tests
             foreach (string file in new[] { "LSTCat.txt", "LSTLong.txt", "LSTStyle.txt", "LSTRound.txt", "LSTRace.txt", "LSTConc.txt" })
                 WriteLines(file, "header");
 
-            Assert.Equal(0, LSTDHFiles.TestRequiredFilesForImport(m_Dir, DHImportOption.ImportOneMeet));
-            Assert.Equal((int)LSTDHFileNamesMask.LSTStartList, LSTDHFiles.TestRequiredFilesForImport(m_Dir, DHImportOption.ImportOneMeetAndStartList));
-            File.Delete(Path.Combine(m_Dir, "LSTStyle.txt"));
-            Assert.Equal((int)(LSTDHFileNamesMask.LSTStyle | LSTDHFileNamesMask.LSTStartList), LSTDHFiles.TestRequiredFilesForImport(m_Dir, DHImportOption.ImportOneHeat));
+            Assert.Equal(0, LSTDHFiles.TestRequiredFilesForImport(m_Data.Folder, DHImportOption.ImportOneMeet));
+            Assert.Equal((int)LSTDHFileNamesMask.LSTStartList, LSTDHFiles.TestRequiredFilesForImport(m_Data.Folder, DHImportOption.ImportOneMeetAndStartList));
+            File.Delete(Path.Combine(m_Data.Folder, "LSTStyle.txt"));
+            Assert.Equal((int)(LSTDHFileNamesMask.LSTStyle | LSTDHFileNamesMask.LSTStartList), LSTDHFiles.TestRequiredFilesForImport(m_Data.Folder, DHImportOption.ImportOneHeat));
         }
 
         // ---------------------------------------------------------------- H2 Hy-Tek
@@ -165,11 +116,11 @@ namespace SyreDor.Tests
         public void HytekRecordFileSetsTheRecordTimeOfItsEventAndSkipsNoTime()
         {
             WriteLines("LSTRace.txt", "idx;round;heats;dist;style;cat;date;time", "001;1;0;4;5;\"\";\"\";\"\"", "002;1;0;2;1;\"\";\"\";\"\"");
-            Assert.True(new LSTRace(false).ReadFile(m_Dir, true));
-            File.WriteAllLines(Path.Combine(m_Dir, "Quantum.rec"), new[] { "event;rec;holder;time", "1;0;World;1:05.43", "2;0;World;NT", "9;0;World;59.00", "1;1;Meet;1:06.10" });
+            Assert.True(new LSTRace(false).ReadFile(m_Data.Folder, true));
+            File.WriteAllLines(Path.Combine(m_Data.Folder, "Quantum.rec"), new[] { "event;rec;holder;time", "1;0;World;1:05.43", "2;0;World;NT", "9;0;World;59.00", "1;1;Meet;1:06.10" });
 
             var reader = new LSTHytekRecord(null, "");
-            Assert.True(reader.ReadFile(m_Dir, true));
+            Assert.True(reader.ReadFile(m_Data.Folder, true));
 
             MvvmExtCstRecordEntryObsMapString records = DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Records;
             Assert.Equal(new[] { "4-5-0-0", "4-5-1-0" }, records.Keys.OrderBy(k => k).ToArray());
@@ -197,21 +148,21 @@ namespace SyreDor.Tests
         public void SplashRequestFileAsksTheNamesOfARaceAndIsAppendedAfterTheAnswerLines()
         {
             WriteLines("LSTRace.txt", "idx;round;heats;dist;style;cat;date;time", "001;1;0;4;5;\"\";\"\";\"\"");
-            Assert.True(new LSTRace(false).ReadFile(m_Dir, true));
+            Assert.True(new LSTRace(false).ReadFile(m_Data.Folder, true));
             MvvmExtCstScheduleOneEntry race = DRCAccessRace.Instance.RaceContext.GetOneRace("001-1");
             race.Params[HeatParams.EventId.ToString()].str.Value = "17";
             var answer = new LSTSplashWrite();
             answer.AddOneElem(new SplashOneWriteElem(SplashOneWriteElem.ElemType.DownloadEventOK));
             answer.AddOneElem(new SplashOneWriteElem(SplashOneWriteElem.ElemType.Status, null, "READY"));
-            Assert.True(answer.WriteFile(m_Dir));
+            Assert.True(answer.WriteFile(m_Data.Folder));
             Assert.False(answer.HasWaitableElement);
 
             var request = new LSTSplashWrite();
             request.AddOneElem(new SplashOneWriteElem(SplashOneWriteElem.ElemType.AskNames, race));
-            Assert.True(request.WriteFile(m_Dir));
+            Assert.True(request.WriteFile(m_Data.Folder));
 
             Assert.True(request.HasWaitableElement);
-            Assert.Equal(new[] { "DOWNLOAD EVENT;OK", "ASK NAMES;EVENTID=17" }, File.ReadAllLines(Path.Combine(m_Dir, "splash_receive.txt")));
+            Assert.Equal(new[] { "DOWNLOAD EVENT;OK", "ASK NAMES;EVENTID=17" }, File.ReadAllLines(Path.Combine(m_Data.Folder, "splash_receive.txt")));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -232,59 +231,18 @@ namespace SyreDor.Tests
     /// <summary>
     /// D2: a Swimify "SC" schedule arriving on the DH link is imported into the races, competitors and globals data.
     /// Under Mono neither the IO slot (its IO type list is translated through WPF) nor the data singletons (their
-    /// constructors read App.DRCSwimmingDataFolder) can be built: both are set up here as their constructors set them.
+    /// constructors read App.DRCSwimmingDataFolder) can be built: both are set up as their constructors set them (the singletons by ProgramData).
     /// </summary>
     [Collection("DRCAccessGlobals")]
     public class SitbSwimifyImportTests : IDisposable
     {
-        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "SyreDorSitb" + Guid.NewGuid().ToString("N"));
+        private readonly ProgramData m_Data = new ProgramData();
         private readonly TCPServerConnector m_Server = new TCPServerConnector();
-
-        public SitbSwimifyImportTests()
-        {
-            Directory.CreateDirectory(m_Dir);
-            var globals = Singleton<DRCAccessGlobals>();
-            Set(globals, "GlobalsDrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(m_Dir, "Globals") });
-            Set(globals, "GlobalsDrcFile", new MvvmExtQuantumAQFT_GLOBALS());
-            Set(globals, "CurrentMeetDrcFileName", new CustomDataWrapper<string>());
-            globals.OpenGlobals();
-            var competitors = Singleton<DRCAccessCompetitors>();
-            Set(competitors, "DrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(m_Dir, "DRCCompetitors") });
-            Set(competitors, "DrcFile", new MvvmExtQuantumAQFT_COMPETITORS());
-            competitors.Open();
-            var races = Singleton<DRCAccessRace>();
-            Set(races, "DrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(m_Dir, "DRCRaces.data") });
-            Set(races, "DrcFile", new MvvmExtQuantumAQFT_RACES());
-            races.Open();
-        }
 
         public void Dispose()
         {
             m_Server.Dispose();
-            DRCAccessCompetitors.Instance.CompetitorsContext = null;
-            DRCAccessRace.Instance.RaceContext = null;
-            var file = (MvvmExtQuantumAQFT_GLOBALS)typeof(DRCAccessGlobals).GetProperty("GlobalsDrcFile", All).GetValue(DRCAccessGlobals.Instance);
-            file.Data.UnLoad();
-            file.Data.Dispose();
-            foreach (Type t in new[] { typeof(DRCAccessGlobals), typeof(DRCAccessCompetitors), typeof(DRCAccessRace) })
-                t.GetField("m_Instance", All).SetValue(null, null);
-            try { Directory.Delete(m_Dir, true); } catch (IOException) { }
-        }
-
-        private static T Singleton<T>() where T : ADrcContextManager
-        {
-            var manager = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            typeof(ADrcContextManager).GetConstructor(All, null, Type.EmptyTypes, null).Invoke(manager, null);
-            typeof(T).GetField("m_Instance", All).SetValue(null, manager);
-            return manager;
-        }
-
-        private static void Set(object target, string name, object value)
-        {
-            Type t = target.GetType();
-            while (t.GetProperty(name, All | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
-            t.GetProperty(name, All | BindingFlags.DeclaredOnly).SetValue(target, value);
+            m_Data.Dispose();
         }
 
         [Fact]
@@ -304,7 +262,7 @@ namespace SyreDor.Tests
             m_Server.Setup = port.ToString();
             m_Server.MsgInterpreter = new MainMessageInterpreter { StartByte = 1, EndByte = 4 };
             m_Server.Connect();
-            m_Server.MsgInterpreter.OnMessageReceived += (CommunicationEvent)Delegate.CreateDelegate(typeof(CommunicationEvent), sitb, typeof(IOSCB_SITB).GetMethod("M_Socket_OnReceived", All));
+            m_Server.MsgInterpreter.OnMessageReceived += (CommunicationEvent)Delegate.CreateDelegate(typeof(CommunicationEvent), sitb, typeof(IOSCB_SITB).GetMethod("M_Socket_OnReceived", BindingFlags.Instance | BindingFlags.NonPublic));
 
             // Heats are left out: a heat's constructor sorts its lanes through WPF's CollectionViewSource (Windows only).
             string json = "{\"Msg\":\"SC\",\"Events\":[{\"EventID\":0,\"RoundID\":1},{\"EventID\":7,\"Order\":2,\"RoundID\":30,\"RoundText\":\"Final\","

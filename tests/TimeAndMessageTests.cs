@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Threading;
 using DradeZa.Drc;
-using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.Class;
 using SyreDor.DataAccess;
@@ -17,91 +13,30 @@ using Xunit;
 namespace SyreDor.Tests
 {
     /// <summary>
-    /// Tests that install the program's data singletons (DRCAccessGlobals, DRCAccessRace, ...) run one at a time.
-    /// </summary>
-    [CollectionDefinition("DRCAccessGlobals")]
-    public class DrcAccessGlobalsCollection
-    {
-    }
-
-    /// <summary>
-    /// The program's Globals data singleton over a temp folder. Its constructor reads App.DRCSwimmingDataFolder (App is a WPF
-    /// Application, not loadable under Mono), so it is made without it and opened by its own OpenGlobals.
-    /// </summary>
-    internal sealed class ProgramDataFolder : IDisposable
-    {
-        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "SyreDorH9" + Guid.NewGuid().ToString("N"));
-
-        public ProgramDataFolder()
-        {
-            Directory.CreateDirectory(Dir);
-            var globals = Make<DRCAccessGlobals>();
-            Set(globals, "GlobalsDrcFileName", new CustomDataWrapper<string> { Value = Path.Combine(Dir, "Globals") });
-            Set(globals, "GlobalsDrcFile", new MvvmExtQuantumAQFT_GLOBALS());
-            Set(globals, "CurrentMeetDrcFileName", new CustomDataWrapper<string>());
-            globals.OpenGlobals();
-            typeof(DRCAccessGlobals).GetField("m_Instance", Any).SetValue(null, globals);
-        }
-
-        public GlobalsContext Ctx { get { return DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx; } }
-
-        public void Dispose()
-        {
-            var globals = (DRCAccessGlobals)typeof(DRCAccessGlobals).GetField("m_Instance", Any).GetValue(null);
-            var file = (MvvmExtQuantumAQFT_GLOBALS)Get(globals, "GlobalsDrcFile");
-            file.UnLoad();
-            file.Data.Dispose();
-            typeof(DRCAccessGlobals).GetField("m_Instance", Any).SetValue(null, null);
-            try { Directory.Delete(Dir, true); } catch (IOException) { }
-        }
-
-        private static T Make<T>() where T : ADrcContextManager
-        {
-            var obj = (T)FormatterServices.GetUninitializedObject(typeof(T));
-            typeof(ADrcContextManager).GetConstructor(Any, null, Type.EmptyTypes, null).Invoke(obj, null);
-            return obj;
-        }
-
-        private static PropertyInfo Prop(object obj, string name)
-        {
-            for (Type t = obj.GetType(); t != null; t = t.BaseType)
-            {
-                PropertyInfo p = t.GetProperty(name, Any | BindingFlags.DeclaredOnly);
-                if (p != null) return p;
-            }
-            throw new MissingMemberException(obj.GetType().Name, name);
-        }
-
-        private static void Set(object obj, string name, object value) { Prop(obj, name).SetValue(obj, value, null); }
-
-        private static object Get(object obj, string name) { return Prop(obj, name).GetValue(obj, null); }
-    }
-
-    /// <summary>
     /// Issue 4: the program's time texts (StTimeExt at the meet's precision), its message list and task poster, and a
     /// cancelled delayed task (the scoreboard page loop's timer).
     /// </summary>
     [Collection("DRCAccessGlobals")]
     public class TimeAndMessageTests : IDisposable
     {
-        private readonly ProgramDataFolder m_Data = new ProgramDataFolder();
+        private readonly ProgramData m_Data = new ProgramData(racesAndCompetitors: false);
 
         public void Dispose()
         {
             m_Data.Dispose();
         }
 
+        private static GlobalsContext Ctx { get { return DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx; } }
+
         [Fact]
         public void TimesAreFormattedAtTheMeetPrecision()
         {
-            m_Data.Ctx.TimingParams.Precision = "1/100";
+            Ctx.TimingParams.Precision = "1/100";
             Assert.Equal("1:05.43", new StTime(2, 65432198L).AQFormated());
             Assert.Equal("-0.43", new StTime(2, -432198L).AQDeltaFormated());
             Assert.Equal("25:01:01.50", new StTime(2, 90061509000L).AQFormated());
 
-            m_Data.Ctx.TimingParams.Precision = "1/1000";
+            Ctx.TimingParams.Precision = "1/1000";
             Assert.Equal("1:05.432", new StTime(2, 65432198L).AQFormated());
             Assert.Equal("-0.432", new StTime(2, -432198L).AQDeltaFormated());
         }
@@ -109,7 +44,7 @@ namespace SyreDor.Tests
         [Fact]
         public void TypedDigitsAreReadAtTheMeetPrecisionAndTimeTextAsWritten()
         {
-            m_Data.Ctx.TimingParams.Precision = "1/100";
+            Ctx.TimingParams.Precision = "1/100";
             StTime time = new StTime(StPrecision.Cs).FormatMyTimeString("12345");
             Assert.Equal(8345L, time.SignedTime);
             Assert.Equal("1:23.45", time.AQFormated());
@@ -122,7 +57,7 @@ namespace SyreDor.Tests
             Assert.Equal(9000150L, overDay.SignedTime);
             Assert.Equal("25:00:01.50", overDay.AQFormated());
 
-            m_Data.Ctx.TimingParams.Precision = "1/1000";
+            Ctx.TimingParams.Precision = "1/1000";
             Assert.Equal(12345L, new StTime(StPrecision.Ms).FormatMyTimeString("12345").SignedTime);
         }
 

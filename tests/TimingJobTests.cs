@@ -20,7 +20,7 @@ namespace SyreDor.Tests
     [Collection("DRCAccessGlobals")]
     public class TimingJobTests : IDisposable
     {
-        private readonly DataAccessSingletons m_Data = new DataAccessSingletons();
+        private readonly ProgramData m_Data = new ProgramData();
 
         public void Dispose()
         {
