@@ -62,11 +62,11 @@ namespace SyreDor.Tests
             {
                 access.ChangeDrcFile(NewPath("Globals"));
                 GlobalsContext ctx = access.CurrentMeetGlobalsCtx;
-                Assert.False(ctx.Params.ContainsKey("H10Absent"));
+                Assert.False(ctx.Params.ContainsKey("AbsentParameter"));
 
-                Assert.Equal(42, ctx.GetParameter("H10Absent", 42));
-                Assert.Equal("42", ctx.Params["H10Absent"].Value.Value);
-                Assert.Equal(42, ctx.GetParameter("H10Absent", 5));
+                Assert.Equal(42, ctx.GetParameter("AbsentParameter", 42));
+                Assert.Equal("42", ctx.Params["AbsentParameter"].Value.Value);
+                Assert.Equal(42, ctx.GetParameter("AbsentParameter", 5));
             }
             finally
             {

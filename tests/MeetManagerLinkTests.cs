@@ -42,7 +42,7 @@ namespace SyreDor.Tests
             return elem;
         }
 
-        // ---------------------------------------------------------------- H1 LST files
+        // ---------------------------------------------------------------- LST files
 
         [Fact]
         public void LstCompetitorsComeInWithTheirImportedCategory()
@@ -110,7 +110,7 @@ namespace SyreDor.Tests
             Assert.Equal((int)(LSTDHFileNamesMask.LSTStyle | LSTDHFileNamesMask.LSTStartList), LSTDHFiles.TestRequiredFilesForImport(m_Data.Folder, DHImportOption.ImportOneHeat));
         }
 
-        // ---------------------------------------------------------------- H2 Hy-Tek
+        // ---------------------------------------------------------------- Hy-Tek
 
         [Fact]
         public void HytekRecordFileSetsTheRecordTimeOfItsEventAndSkipsNoTime()
@@ -142,7 +142,7 @@ namespace SyreDor.Tests
             Assert.StartsWith("Q;", new HytekOneLaneResultElem { m_Status = CompetitorStatus.DSQ }.ToString());
         }
 
-        // ---------------------------------------------------------------- H3 Splash by file
+        // ---------------------------------------------------------------- Splash by file
 
         [Fact]
         public void SplashRequestFileAsksTheNamesOfARaceAndIsAppendedAfterTheAnswerLines()

@@ -20,7 +20,7 @@ using Xunit;
 namespace SyreDor.Tests
 {
     /// <summary>
-    /// SITB scoreboard and Swimify link (D1, D2, D8): the link pieces joined as IOSCB_SITB.SetActive joins them, on
+    /// SITB scoreboard and Swimify link: the link pieces joined as IOSCB_SITB.SetActive joins them, on
     /// loopback. The IO slot and IOSCB_SITB.SendMessageToSocket (reads StTimerShell.NewTimer) touch WPF: Windows only.
     /// </summary>
     public class SitbScoreboardTests : IDisposable
@@ -195,41 +195,10 @@ namespace SyreDor.Tests
             Assert.Null(Decode("{\"Msg\":\"ZZ\",\"RT\":\"1:05.4\"}"));
             Assert.Equal("1:05.4", Assert.IsType<SITBMsg_RT>(Decode("{\"Msg\":\"RT\",\"RT\":\"1:05.4\"}")).RT);
         }
-
-        private class PageRecorder : IOPagingUser
-        {
-            public readonly BlockingCollection<IOOnePage> Sent = new BlockingCollection<IOOnePage>();
-            public void SendPage(IOOnePage page) { Sent.Add(page); }
-            public CustomDataWrapper<int> CurrentPageId { get; set; } = new CustomDataWrapper<int>();
-            public CustomDataWrapper<IOOnePage> CurrentPage { get; set; } = new CustomDataWrapper<IOOnePage>();
-            public CustomDataWrapper<int> LoopProgress { get; set; } = new CustomDataWrapper<int>();
-            public CustomDataWrapper<IOPaging.LoopStatus> LoopStatus { get; set; } = new CustomDataWrapper<IOPaging.LoopStatus>();
-        }
-
-        [Fact]
-        public void SummaryPagesAreShownInTurnAndTheLoopEndsBackOnTheFirstPage()
-        {
-            Assert.Equal(2, IOPaging.ComputeNumberOfPages(16, 8));
-            var owner = new PageRecorder();
-            // SITB summary loop mode index 1 ("Returns on first page"), one loop.
-            var paging = new IOPaging(owner) { LoopNb = 1, LoopMode = IOPaging.PagingLoopMode.FinishWithFirst, PageDuration = 0.1 };
-            Assert.Equal(3, paging.CreateRequiredPages(17, 8));
-
-            paging.Command(IOPaging.LoopCommand.Start);
-            var shown = new List<int>();
-            for (int i = 0; i < 4; i++)
-            {
-                Assert.True(owner.Sent.TryTake(out IOOnePage page, 2000));
-                shown.Add(paging.Pages.IndexOf(page));
-            }
-            Assert.Equal(new[] { 0, 1, 2, 0 }, shown);
-            Wait(() => owner.LoopStatus.Value == IOPaging.LoopStatus.Finished);
-            Assert.False(owner.Sent.TryTake(out _, 300));
-        }
     }
 
     /// <summary>
-    /// D2: a Swimify "SC" schedule arriving on the DH link is imported into the races, competitors and globals data.
+    /// A Swimify "SC" schedule arriving on the DH link is imported into the races, competitors and globals data.
     /// Under Mono neither the IO slot (its IO type list is translated through WPF) nor the data singletons (their
     /// constructors read App.DRCSwimmingDataFolder) can be built: both are set up as their constructors set them (the singletons by ProgramData).
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace SyreDor.Tests
 {
     /// <summary>
-    /// Issue 3: the timing view's Close / NextHeat buttons reach the time table through TestScripts.SendGenericCmd, under
+    /// The timing view's Close / NextHeat buttons reach the time table through TestScripts.SendGenericCmd, under
     /// the name the time table registers; leaving the race screen takes it out. The time table's own handlers log
     /// through the timer window (AQDebug.TimerLogMessage -> StTimerShell, a WPF Window) and heats build a WPF
     /// CollectionView, so under Mono the handler bodies are replaced by recorders: what runs is the program's

@@ -13,7 +13,7 @@ using Xunit;
 namespace SyreDor.Tests
 {
     /// <summary>
-    /// Issue 4: the program's time texts (StTimeExt at the meet's precision), its message list and task poster, and a
+    /// The program's time texts (StTimeExt at the meet's precision), its message list and task poster, and a
     /// cancelled delayed task (the scoreboard page loop's timer).
     /// </summary>
     [Collection("DRCAccessGlobals")]
@@ -64,7 +64,7 @@ namespace SyreDor.Tests
         [Fact]
         public void PostedMessageReachesTheLastHandlerRegisteredUnderItsNameUntilUnregistered()
         {
-            string name = "H9Msg" + Guid.NewGuid().ToString("N");
+            string name = "TestMsg" + Guid.NewGuid().ToString("N");
             var got = new List<string>();
             var list = new AQDrcMessageList();
             list.RegUnregOneMess(true, name, (c, p, d, s) => { lock (got) got.Add("old"); });

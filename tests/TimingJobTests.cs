@@ -47,7 +47,7 @@ namespace SyreDor.Tests
             File.WriteAllLines(file, new[]
             {
                 "// start, lane 1 touches armed and lane 3's platform 0.5 s after it, lane 2 touches unarmed after 1 s",
-                "Name=H10",
+                "Name=Simulation",
                 "R;0;0;0",
                 "START;1;0;S",
                 "LANE;1;1;+T",
@@ -64,7 +64,7 @@ namespace SyreDor.Tests
             var simulator = new SimulatorSW(timer);
 
             Play(simulator, file);
-            Assert.Equal("H10", simulator.Name);
+            Assert.Equal("Simulation", simulator.Name);
             Stopwatch wait = Stopwatch.StartNew();
             while (wait.ElapsedMilliseconds < 5000 && pulses.Count + platforms.Count < 4)
                 Thread.Sleep(20);

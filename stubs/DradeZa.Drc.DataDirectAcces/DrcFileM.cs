@@ -57,7 +57,7 @@ namespace DradeZa.Drc.DataDirectAcces
         }
 
         /// <summary>Opens (or with bCreate creates) the file at csPath; a negative result is an error code.</summary>
-        public int Open(string csPath, string csAlias1, string csAlias2, string csMode, string csFileSet, bool bCreate, Modim ObjDim, long liDimDyn, long liDimExp)
+        public int Open(string csPath, string csAlias1, string csAlias2, string csMode, string csFileSet, bool bCreate, Modim ObjDim = null, long liDimDyn = 0, long liDimExp = 0)
         {
             int ret = OpenFile(csPath, csMode, csFileSet, bCreate, ObjDim, liDimDyn, liDimExp);
             if (ret < 0) return ret;

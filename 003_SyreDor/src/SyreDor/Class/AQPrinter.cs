@@ -125,10 +125,10 @@ namespace SyreDor.Class
 
         public void PrintOnAirChange()
         {
-            string mytiming = TranslateProvider.GetTranslation("BaseView_Main_TX", "PRIMARY");
+            string mytiming = TranslateProvider.GetTranslation("BaseView_Main_TX", "Primary ");
             if (!StTimerShell.NewTimer.IsMainTimer)
             {
-                mytiming = TranslateProvider.GetTranslation("BaseView_Backup_TX", "SECONDARY");
+                mytiming = TranslateProvider.GetTranslation("BaseView_Backup_TX", "Secondary ");
             }
             string onairMsg = TranslateProvider.GetTranslation("PrinterMsg_ON_AIR_TX", "On Air");
             if (!StTimerShell.NewTimer.MainBackupSwitchPos)

@@ -1088,7 +1088,7 @@ namespace SyreDor.DataAccess
             // object is created.
             if (!DrcFile.IsOpen())
             {
-                int rc = DrcFile.Open(DrcFileName.Value, "A1_0", "A2_0", "LF#", "Competitors", true, null, 1024, 1024);
+                int rc = DrcFile.Open(DrcFileName.Value, "A1_0", "A2_0", "LF#", "Competitors", true);
                 // A negative result from Open means failure, and the error code is carried in the
                 // exception message.
                 if (rc < 0)

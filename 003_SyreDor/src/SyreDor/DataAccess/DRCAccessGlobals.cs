@@ -92,7 +92,7 @@ namespace SyreDor.DataAccess {
             }
             if (!CurrentMeetDrcFile.IsOpen()) {
                 // Needed to ensure GetType() -> QuantumAQFT_GLOBALS is equal to typof(QuantumAQFT_GLOBALS)
-                int ret = CurrentMeetDrcFile.Open(CurrentMeetDrcFileName.Value, "A1_0", "A2_0", "LF#", "Globals", true, null, 1024, 1024);
+                int ret = CurrentMeetDrcFile.Open(CurrentMeetDrcFileName.Value, "A1_0", "A2_0", "LF#", "Globals", true);
                 if (ret < 0) {
                     throw new Exception("Unable to open Drc data file Error code: " + ret);
                 }
@@ -102,7 +102,7 @@ namespace SyreDor.DataAccess {
         public void OpenGlobals() {
             if (!GlobalsDrcFile.IsOpen()) {
                 // Needed to ensure GetType() -> QuantumAQFT_GLOBALS is equal to typof(QuantumAQFT_GLOBALS)
-                int ret = GlobalsDrcFile.Open(GlobalsDrcFileName.Value, "A1_0", "A2_0", "LF#", "Globals", true, null, 1024, 1024);
+                int ret = GlobalsDrcFile.Open(GlobalsDrcFileName.Value, "A1_0", "A2_0", "LF#", "Globals", true);
                 if (ret < 0) {
                     throw new Exception("Unable to open Drc data file Error code: " + ret);
                 }

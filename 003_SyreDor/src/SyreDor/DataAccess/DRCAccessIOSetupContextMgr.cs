@@ -58,7 +58,7 @@ namespace SyreDor.DataAccess {
 
         public void Open() {
             if (!DrcFile.IsOpen()) {
-                int ret = DrcFile.Open(DrcFileName.Value, "A1_0", "A2_0", "LF#", "IOSetup", true, null, 1024, 1024);
+                int ret = DrcFile.Open(DrcFileName.Value, "A1_0", "A2_0", "LF#", "IOSetup", true);
                 if (ret < 0) {
                     throw new Exception("Unable to open Drc data file Error code: " + ret);
                 }

@@ -78,7 +78,7 @@ namespace SyreDor.Events
         // The file is opened only once. m_FileName changes only when an open succeeds.
         if (!m_DrcFile.IsOpen())
         {
-          int res = m_DrcFile.Open(fullPath, "A1_0", "A2_0", sAppe, "PoolEvents", true, null, 1024, 1024);
+          int res = m_DrcFile.Open(fullPath, "A1_0", "A2_0", sAppe, "PoolEvents", true);
           // A negative result from Open means failure, and the exception carries its error code.
           // The finally block still releases the mutex.
           if (res < 0)

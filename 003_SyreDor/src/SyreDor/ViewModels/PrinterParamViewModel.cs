@@ -275,12 +275,12 @@ namespace SyreDor.ViewModels
             if (CurrentMeetGlobalsCtx.PoolConfig.GetPoolLength() == 25)
             {
                 config.Add(String.Format(" {0}:{1} ", "Arm time after start", CurrentMeetGlobalsCtx.TimingParams.StartArmTime25m));
-                config.Add(String.Format(" {0}:{1} ", "Arm time            ", CurrentMeetGlobalsCtx.TimingParams.StartArmTime25m));
+                config.Add(String.Format(" {0}:{1} ", "Arm time            ", CurrentMeetGlobalsCtx.TimingParams.ArmTime25m));
             }
             else
             {
                 config.Add(String.Format(" {0}:{1} ", "Arm time after start", CurrentMeetGlobalsCtx.TimingParams.StartArmTime50m));
-                config.Add(String.Format(" {0}:{1} ", "Arm time            ", CurrentMeetGlobalsCtx.TimingParams.StartArmTime50m));
+                config.Add(String.Format(" {0}:{1} ", "Arm time            ", CurrentMeetGlobalsCtx.TimingParams.ArmTime50m));
             }
             
             foreach (string l in config)

@@ -193,7 +193,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
 			return Data.IsOpen();
 		}
 
-		public int Open(String csPath, String csAlias1, String csAlias2, String csMode, String csFileSet, Boolean bCreate, Modim ObjDim, long liDimDyn, long liDimExp)
+		public int Open(String csPath, String csAlias1, String csAlias2, String csMode, String csFileSet, Boolean bCreate, Modim ObjDim = null, long liDimDyn = 0, long liDimExp = 0)
 		{
 			return Data.Open(csPath, csAlias1, csAlias2, csMode, csFileSet, bCreate, ObjDim, liDimDyn, liDimExp);
 		}

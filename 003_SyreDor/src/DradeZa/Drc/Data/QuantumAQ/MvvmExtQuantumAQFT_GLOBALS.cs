@@ -294,7 +294,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         public string GetFullPath()                                         { return Data.GetFullPath(); }
         public Modim GetObjInd()                                            { return Data.GetObjInd(); }
         public bool IsOpen()                                                { return Data.IsOpen(); }
-        public int  Open(string csPath,string csAlias1,string csAlias2,string csMode,string csFileSet,bool bCreate,Modim ObjDim,Int64 liDimDyn,Int64 liDimExp)
+        public int  Open(string csPath,string csAlias1,string csAlias2,string csMode,string csFileSet,bool bCreate,Modim ObjDim = null,Int64 liDimDyn = 0,Int64 liDimExp = 0)
         { 
             return Data.Open(csPath, csAlias1, csAlias2, csMode, csFileSet, bCreate, ObjDim, liDimDyn, liDimExp); 
         }

@@ -189,7 +189,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
         {
             return Data.IsOpen();
         }
-        public int Open(string csPath, string csAlias1, string csAlias2, string csMode, string csFileSet, bool bCreate, Modim ObjDim, long liDimDyn, long liDimExp)
+        public int Open(string csPath, string csAlias1, string csAlias2, string csMode, string csFileSet, bool bCreate, Modim ObjDim = null, long liDimDyn = 0, long liDimExp = 0)
         {
             return Data.Open(csPath, csAlias1, csAlias2, csMode, csFileSet, bCreate, ObjDim, liDimDyn, liDimExp);
         }
