@@ -4,6 +4,7 @@ using DradeZa.Quantum.UILib.BaseView;
 using DradeZa.Quantum.UILib.Class;
 using System;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 
 namespace SyreDor.Views
@@ -24,6 +25,9 @@ namespace SyreDor.Views
 
             this.DataContext = new LapsTimingViewModel();
             Misc.AddToDictionnary("LapsTimingView", this);
+            // The grid's columns stand in LapsHeadersEnum order, as ColumnsVisibility does.
+            for (int i = 0; i < LapsViewDataGrid.Columns.Count; i++)
+                BindingOperations.SetBinding(LapsViewDataGrid.Columns[i], DataGridColumn.VisibilityProperty, new Binding("ColumnsVisibility[" + i + "]") { Source = this.DataContext });
         }
 
         public void Window_KeyDown(object sender, KeyEventArgs e)
