@@ -21,5 +21,13 @@ namespace SyreDor.Views
             get => this._viewer.Document;
             set => this._viewer.Document = value;
         }
+
+        /// <summary>
+        /// Closes the preview confirmed, so the document goes to the PC printer.
+        /// </summary>
+        private void Print_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
     }
 }
