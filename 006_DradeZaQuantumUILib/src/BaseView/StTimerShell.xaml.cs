@@ -215,6 +215,14 @@ namespace DradeZa.Quantum.UILib.BaseView
             {
                 ChangePrinterTitle(tx);
             }
+            else if (key == ShellTexts.HomeMenuName)
+            {
+                chronoBaseView.leaveScreen.Content = tx;
+            }
+            else if (key == ShellTexts.PrinterTab)
+            {
+                chronoBaseView.BaseView_PrinterTab_TX.Text = tx;
+            }
             else if (key == ShellTexts.Home)
             {
                 if (menuView != null)
