@@ -88,6 +88,8 @@ namespace SyreDor.Tests
             Assert.Equal(sent.ToString(), received.Content);
             Assert.Equal(JsonConvert.SerializeObject(sent), JsonConvert.SerializeObject(received.Message));
             Assert.Equal("?", ReceivedFrame.Decode(Encoding.UTF8.GetBytes("{\"Msg\":\"ZZ\"}")).Type);
+            string askSchedule = "{\"Msg\":\"A1\",\"EventID\":3}";  // a message with no text of its own
+            Assert.Equal(askSchedule, ReceivedFrame.Decode(Encoding.UTF8.GetBytes(askSchedule)).Content);
         }
     }
 }

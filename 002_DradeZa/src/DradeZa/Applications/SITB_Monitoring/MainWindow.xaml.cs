@@ -37,7 +37,7 @@ namespace DradeZa.Applications.SITB_Monitoring
     }
 
     /// <summary>
-    /// One received frame: the SITB message type named by its "Msg" code, and the message's text.
+    /// One received frame: the SITB message type named by its "Msg" code, and the message's text (the frame's, for a message that has none).
     /// </summary>
     public class ReceivedFrame
     {
@@ -59,7 +59,9 @@ namespace DradeZa.Applications.SITB_Monitoring
             string json = Encoding.UTF8.GetString(body);
             Type type = s_MessageTypes.FirstOrDefault(t => json.Contains("\"Msg\":\"" + t.GetProperty("Msg").GetValue(Activator.CreateInstance(t)) + "\""));
             SITB_MsgBase msg = type == null ? null : SITB_MsgBase.Extract(json, type);
-            return new ReceivedFrame { Type = msg == null ? "?" : type.Name, Content = msg == null ? json : msg.ToString(), Message = msg };
+            // A message without a text of its own gives its class name: the frame's text is shown instead.
+            string text = msg?.ToString();
+            return new ReceivedFrame { Type = msg == null ? "?" : type.Name, Content = text == null || text == type.FullName ? json : text, Message = msg };
         }
     }
 }
