@@ -18,8 +18,15 @@ namespace SyreDor.Tests
     /// registration, its command names and its leave-view path.
     /// </summary>
     [Collection("DRCAccessGlobals")]
-    public class TestScriptsTests
+    public class TestScriptsTests : IDisposable
     {
+        // The time table registers the schedule entries of the races file when it is made.
+        private readonly ProgramData m_Data = new ProgramData();
+        public void Dispose()
+        {
+            m_Data.Dispose();
+        }
+
         [Fact]
         public void TimingButtonsReachTheRegisteredTimeTableUntilItLeavesTheRaceScreen()
         {

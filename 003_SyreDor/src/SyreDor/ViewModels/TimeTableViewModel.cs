@@ -49,6 +49,7 @@ namespace SyreDor.ViewModels
             ShortCutsCommand = new StCommand { ExecuteDelegate = OnShortCutsCommand };
 
             RegisterMyDrcMessages(true);
+            RegisterScheduleEntries();
             Misc.AddToDictionnary("TimeTableViewModel", this);
             TestScripts.Instance.RegisterForTestScripts("TimeTableViewModel", this, GetType());
         }
@@ -64,6 +65,15 @@ namespace SyreDor.ViewModels
             m_MyDrcMessageList.RegUnregOneMess(fRegister, DRCMsg.QuantumUIHomeEvent.ToString(), OnLeaveView);
 
             if (!fRegister) m_MyDrcMessageList = null;
+        }
+
+        /// <summary>
+        /// The schedule entries listen to RACE_CMD, so CLOSE releases the heat it names.
+        /// </summary>
+        private void RegisterScheduleEntries()
+        {
+            foreach (MvvmExtCstScheduleOneEntry race in RaceContext.ScheduleEntries)
+                race.RegisterMyDrcMessages(true);
         }
 
         /// <summary>
@@ -98,7 +108,10 @@ namespace SyreDor.ViewModels
             else if (cmd == (long)RACE_CMD.ROUND_SELECTED)
                 OpenHeat(SelectedHeat.Value, false);
             else
+            {
+                RegisterScheduleEntries();
                 NotifyPropertyChanged("RaceContext");
+            }
         }
         #endregion
 
@@ -229,13 +242,16 @@ namespace SyreDor.ViewModels
         }
 
         /// <summary>
-        /// Closes the heat being timed (or the selected one).
+        /// Closes the heat being timed (or the selected one): the schedule entries release it on
+        /// CLOSE, then the timing view lets it go on CLOSED.
         /// </summary>
         public void CloseHeat()
         {
             MvvmExtCstCompOneHeat heat = TimingEventsManager.Instance.CurrentHeat ?? SelectedHeat.Value;
-            if (heat != null)
-                AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSE, 0, heat, this);
+            if (heat == null)
+                return;
+            AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSE, 0, heat, this);
+            AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSED, 0, heat, this);
         }
         #endregion
     }
