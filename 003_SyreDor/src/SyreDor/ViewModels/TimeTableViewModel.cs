@@ -8,6 +8,7 @@ using System.Reflection;
 using SyreDor.Class;
 using SyreDor.Comparers;
 using SyreDor.DataAccess;
+using SyreDor.Views;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
@@ -127,6 +128,13 @@ namespace SyreDor.ViewModels
                     break;
                 case "CloseHeat":
                     CloseHeat();
+                    break;
+                case "NewRace":
+                    OpenRaceForm(null);
+                    break;
+                case "EditRace":
+                    if (SelectedRace.Value != null)
+                        OpenRaceForm(SelectedRace.Value);
                     break;
             }
         }
@@ -252,6 +260,20 @@ namespace SyreDor.ViewModels
                 return;
             AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSE, 0, heat, this);
             AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSED, 0, heat, this);
+        }
+
+        /// <summary>
+        /// Opens the race form, empty for a new race or filled with race to edit it, then reloads
+        /// the race list.
+        /// </summary>
+        private void OpenRaceForm(MvvmExtCstScheduleOneEntry race)
+        {
+            AddRaceFormView view = new AddRaceFormView();
+            if (race != null)
+                ((AddRaceFormViewModel)view.DataContext).OnNewRaceWindowOpen(race);
+            AQPopupsAccess.Instance.CreateMyPopup(view, this, "ButtonsCommand");
+            RegisterScheduleEntries();
+            NotifyPropertyChanged("RaceContext");
         }
         #endregion
     }
