@@ -136,6 +136,12 @@ namespace SyreDor.ViewModels
                     if (SelectedRace.Value != null)
                         OpenRaceForm(SelectedRace.Value);
                     break;
+                case "EditStartList":
+                    OpenStartListForm(SelectedHeat.Value);
+                    break;
+                case "StartListChanged":
+                    SelectedHeat.Value?.UpdateCompetitorsList();
+                    break;
             }
         }
 
@@ -274,6 +280,18 @@ namespace SyreDor.ViewModels
             AQPopupsAccess.Instance.CreateMyPopup(view, this, "ButtonsCommand");
             RegisterScheduleEntries();
             NotifyPropertyChanged("RaceContext");
+        }
+
+        /// <summary>
+        /// Opens the start-list form on heat; it reports each change as "StartListChanged".
+        /// </summary>
+        private void OpenStartListForm(MvvmExtCstCompOneHeat heat)
+        {
+            if (heat == null)
+                return;
+            AddSwimmerFormView view = new AddSwimmerFormView();
+            ((AddSwimmerFormViewModel)view.DataContext).SelectedHeat.Value = heat;
+            AQPopupsAccess.Instance.CreateMyPopup(view, this, "ButtonsCommand");
         }
         #endregion
     }
