@@ -8,6 +8,7 @@ using System.Reflection;
 using SyreDor.Class;
 using SyreDor.Comparers;
 using SyreDor.DataAccess;
+using SyreDor.Views;
 using DradeZa.Drc;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
@@ -49,6 +50,7 @@ namespace SyreDor.ViewModels
             ShortCutsCommand = new StCommand { ExecuteDelegate = OnShortCutsCommand };
 
             RegisterMyDrcMessages(true);
+            RegisterScheduleEntries();
             Misc.AddToDictionnary("TimeTableViewModel", this);
             TestScripts.Instance.RegisterForTestScripts("TimeTableViewModel", this, GetType());
         }
@@ -64,6 +66,15 @@ namespace SyreDor.ViewModels
             m_MyDrcMessageList.RegUnregOneMess(fRegister, DRCMsg.QuantumUIHomeEvent.ToString(), OnLeaveView);
 
             if (!fRegister) m_MyDrcMessageList = null;
+        }
+
+        /// <summary>
+        /// The schedule entries listen to RACE_CMD, so CLOSE releases the heat it names.
+        /// </summary>
+        private void RegisterScheduleEntries()
+        {
+            foreach (MvvmExtCstScheduleOneEntry race in RaceContext.ScheduleEntries)
+                race.RegisterMyDrcMessages(true);
         }
 
         /// <summary>
@@ -98,7 +109,10 @@ namespace SyreDor.ViewModels
             else if (cmd == (long)RACE_CMD.ROUND_SELECTED)
                 OpenHeat(SelectedHeat.Value, false);
             else
+            {
+                RegisterScheduleEntries();
                 NotifyPropertyChanged("RaceContext");
+            }
         }
         #endregion
 
@@ -114,6 +128,19 @@ namespace SyreDor.ViewModels
                     break;
                 case "CloseHeat":
                     CloseHeat();
+                    break;
+                case "NewRace":
+                    OpenRaceForm(null);
+                    break;
+                case "EditRace":
+                    if (SelectedRace.Value != null)
+                        OpenRaceForm(SelectedRace.Value);
+                    break;
+                case "EditStartList":
+                    OpenStartListForm(SelectedHeat.Value);
+                    break;
+                case "StartListChanged":
+                    SelectedHeat.Value?.UpdateCompetitorsList();
                     break;
             }
         }
@@ -229,13 +256,42 @@ namespace SyreDor.ViewModels
         }
 
         /// <summary>
-        /// Closes the heat being timed (or the selected one).
+        /// Closes the heat being timed (or the selected one): the schedule entries release it on
+        /// CLOSE, then the timing view lets it go on CLOSED.
         /// </summary>
         public void CloseHeat()
         {
             MvvmExtCstCompOneHeat heat = TimingEventsManager.Instance.CurrentHeat ?? SelectedHeat.Value;
-            if (heat != null)
-                AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSE, 0, heat, this);
+            if (heat == null)
+                return;
+            AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSE, 0, heat, this);
+            AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_CMD.ToString(), (long)RACE_CMD.CLOSED, 0, heat, this);
+        }
+
+        /// <summary>
+        /// Opens the race form, empty for a new race or filled with race to edit it, then reloads
+        /// the race list.
+        /// </summary>
+        private void OpenRaceForm(MvvmExtCstScheduleOneEntry race)
+        {
+            AddRaceFormView view = new AddRaceFormView();
+            if (race != null)
+                ((AddRaceFormViewModel)view.DataContext).OnNewRaceWindowOpen(race);
+            AQPopupsAccess.Instance.CreateMyPopup(view, this, "ButtonsCommand");
+            RegisterScheduleEntries();
+            NotifyPropertyChanged("RaceContext");
+        }
+
+        /// <summary>
+        /// Opens the start-list form on heat; it reports each change as "StartListChanged".
+        /// </summary>
+        private void OpenStartListForm(MvvmExtCstCompOneHeat heat)
+        {
+            if (heat == null)
+                return;
+            AddSwimmerFormView view = new AddSwimmerFormView();
+            ((AddSwimmerFormViewModel)view.DataContext).SelectedHeat.Value = heat;
+            AQPopupsAccess.Instance.CreateMyPopup(view, this, "ButtonsCommand");
         }
         #endregion
     }
