@@ -123,10 +123,11 @@ namespace DradeZa.Quantum.UILib.BaseControl
         private void PrintPaper(string txtLine, PrinterColorEnum prtColor, bool sendToTimer)
         {
             // With a PC RS232 connection nothing is sent from here; only the timer port is
-            // handled.
+            // handled, by ToTimerRs232 and UsbOptional alike.
             if (PrinterEnabled.Value && StTimerShell.TimerOptions.PrinterOptions.PrinterConnection != PrinterConnectionEnum.ToPCRs232)
             {
-                if (StTimerShell.TimerOptions.PrinterOptions.PrinterConnection == PrinterConnectionEnum.ToTimerRs232)
+                if (StTimerShell.TimerOptions.PrinterOptions.PrinterConnection == PrinterConnectionEnum.ToTimerRs232 ||
+                    StTimerShell.TimerOptions.PrinterOptions.PrinterConnection == PrinterConnectionEnum.UsbOptional)
                 {
                     if (sendToTimer)
                     {
@@ -136,7 +137,6 @@ namespace DradeZa.Quantum.UILib.BaseControl
                         StTimerShell.NewTimer.SendMessageToSerialPort(txtToSend, TfSerialPortID.COMPRT);
                     }
                 }
-                // The others are made by the printer itself
             }
         }
 

@@ -20,7 +20,7 @@ namespace DradeZa.Quantum.UILib.Class
     public enum PrinterConnectionEnum
     {
         /// <summary>
-        /// ToPCRs232 is skipped in PrintPaper; only ToTimerRs232 sends lines to the timer's port.
+        /// ToPCRs232 is skipped in PrintPaper; ToTimerRs232 and UsbOptional send lines to the timer's port.
         /// </summary>
         ToPCRs232,
         ToTimerRs232,
