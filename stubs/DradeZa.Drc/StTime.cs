@@ -2,7 +2,8 @@
 // sign. Precision is the unit of Time / SignedTime and of the value constructors; SignedTime1mus is always in µs.
 // Format letters (case-insensitive): h, m, s = hours, minutes, seconds (the first field holds the total, repeats
 // give the width); after '.', each letter is one more fraction digit (dcm... = 1/10, 1/100, 1/1000 ...), truncated;
-// '~' drops the leading zeros; other characters are copied. ToString() / Parse use "  <seconds>.<digits><unit>".
+// the leading zeros are written as blanks, or dropped with '~'; other characters are copied. ToString() / Parse use
+// "  <seconds>.<digits><unit>".
 using System;
 using System.Globalization;
 using System.Text;
@@ -195,16 +196,13 @@ namespace DradeZa.Drc
                 i += run;
             }
 
+            // The leading zeros and their separators, up to the digit before '.', are dropped with '~', else blanked.
             string s = sb.ToString();
-            if (suppress)
-            {
-                int k = 0;
-                while (k < s.Length && (s[k] == '0' || s[k] == ':' || s[k] == ' ')
-                       && !(s[k] == '0' && k + 1 < s.Length && s[k + 1] == '.'))
-                    k++;
-                s = s.Substring(k);
-            }
-            return (Negative ? "-" : "") + s;
+            int k = 0;
+            while (k + 1 < s.Length && (s[k] == '0' || s[k] == ':' || s[k] == ' ') && s[k + 1] != '.')
+                k++;
+            s = suppress ? s.Substring(k) : new string(' ', k) + s.Substring(k);
+            return s.Insert(suppress ? 0 : k, Negative ? "-" : "");
         }
 
         public string ToString(string format, IFormatProvider formatProvider)
