@@ -1,11 +1,13 @@
-// Stand-in for the maker's timing-device host DradeZa.Quantum.Core.QuantumTimer. No device is attached:
-// every keep-alive reports the timer not alive, it keeps what the program sets and answers reads from that,
-// and its day time is the PC's (moved by a synchronisation). A simulated input pulse comes back as the
-// input's pulse event, as a timer in simulation mode would. What the program sends to the timer's serial
-// ports is kept in SerialPortOutput. Events ending in UI are raised on the WPF dispatcher when one runs.
+// Stand-in for the maker's timing-device host DradeZa.Quantum.Core.QuantumTimer. It answers as a connected timer
+// that is not a real one: started with keep-alive on, it reports itself alive at each keep-alive period; it keeps
+// what the program reads back, and its day time is the PC's (moved by a synchronisation). Its rolling times tick at
+// their period; a simulated input pulse comes back as the input's pulse event and starts the rolling times waiting
+// on that input, as a timer in simulation mode would. What the program sends to the timer's serial ports is kept in
+// SerialPortOutput; Log writes a daily file in the Log folder under the working directory. Events ending in UI are
+// raised on the WPF dispatcher when one runs.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -44,21 +46,14 @@ namespace DradeZa.Quantum.Core
         private readonly PerInput<TfInputID, bool> m_Armed = new PerInput<TfInputID, bool>(false);
         private readonly PerInput<TfInputID, bool> m_Enabled = new PerInput<TfInputID, bool>(true);
         private readonly PerInput<TfTsInputID, bool> m_TsEnabled = new PerInput<TfTsInputID, bool>(true);
-        private readonly PerInput<TfInputID, TfInputSlopeMode> m_Slope = new PerInput<TfInputID, TfInputSlopeMode>(TfInputSlopeMode.Rising);
-        private readonly PerInput<TfInputID, StTime> m_Debouncing = new PerInput<TfInputID, StTime>(null);
-        private readonly PerInput<TfOutputID, bool> m_OutputEnabled = new PerInput<TfOutputID, bool>(true);
-        private readonly Dictionary<TfOutputID, object[]> m_PreparedOutputs = new Dictionary<TfOutputID, object[]>();
-        private readonly Dictionary<TfGenOutputID, int> m_GenericOutputs = new Dictionary<TfGenOutputID, int>();
         private readonly Dictionary<TfSerialPortID, TfSerialParameter> m_SerialParameters = new Dictionary<TfSerialPortID, TfSerialParameter>();
-        private readonly Dictionary<TfRoutingSerialPortID, TfSerialRoutingMode> m_SerialRouting = new Dictionary<TfRoutingSerialPortID, TfSerialRoutingMode>();
-        private readonly Dictionary<Tuple<TfRollTimeID, TfRedirectRTSerialPortID>, string> m_RtSerialDestinations = new Dictionary<Tuple<TfRollTimeID, TfRedirectRTSerialPortID>, string>();
-        private bool m_HarnessStatusEnabled;
+        private readonly Dictionary<TfRollTimeID, RollingTimeChannel> m_RollingTimes = new Dictionary<TfRollTimeID, RollingTimeChannel>();
         private TfCommType m_CommType;
         private string m_PortName = "";
         private PcSerialPortSpeed m_PortSpeed = PcSerialPortSpeed.Bauds115200;
-        private bool m_24HoursMode;
-        private AutomaticPrintMode m_AutomaticPrintMode;
+        private readonly object m_LogLock = new object();
         private int m_MaxDaysLogged;
+        private DateTime m_LogDay;
         private readonly object m_SynchroLock = new object();
         private TfSynchronization m_PulseSynchro;
         private TfInputID m_PulseSynchroInput;
@@ -83,13 +78,13 @@ namespace DradeZa.Quantum.Core
         public event HarnessStatusHandler OnHarnessStatusUI;
         public event EventHandler<TfGpsTimeEvtArgs> OnNewGpsTimeUI;
 
-        // No device is attached.
-        public bool IsTimerAlive => false;
+        // Alive from its start with keep-alive on until Stop; not a real timer. Its firmware is the stand-in itself.
+        public bool IsTimerAlive => m_KeepAlive != null;
         public bool IsRealTimer => false;
         public bool IsMainTimer => true;
         public bool MainBackupSwitchPos => true;
         public TfExternalClockStatus ExternalClockStatus => TfExternalClockStatus.TfecsDisconnted;
-        public string CpuVersion => "";
+        public string CpuVersion => typeof(QuantumTimer).Assembly.GetName().Version.ToString(2);
         public string FpgaVersion => "";
 
         // What the program sent to each timer serial port, message by message (strings as Latin-1 bytes).
@@ -99,6 +94,9 @@ namespace DradeZa.Quantum.Core
         {
             m_KeepAlive?.Dispose();
             m_KeepAlive = null;
+            lock (m_RollingTimes)
+                foreach (RollingTimeChannel rt in m_RollingTimes.Values)
+                    Run(rt, false);
         }
 
         // No link to a device, so no communication errors.
@@ -106,9 +104,24 @@ namespace DradeZa.Quantum.Core
 
         public void SetMaxDaysLogged(int days) => m_MaxDaysLogged = days;
 
+        // One file a day, <app name>_<yyyyMMdd>.log in the Log folder under the working directory; on a new day the
+        // files older than the last SetMaxDaysLogged days go.
         public void Log(string format, params object[] args)
         {
-            Trace.WriteLine(m_AppName + ": " + (args == null || args.Length == 0 ? format : string.Format(format, args)));
+            string text = args == null || args.Length == 0 ? format : string.Format(format, args);
+            string folder = Path.Combine(Directory.GetCurrentDirectory(), "Log");
+            DateTime now = DateTime.Now;
+            lock (m_LogLock)
+            {
+                Directory.CreateDirectory(folder);
+                if (m_LogDay != now.Date && m_MaxDaysLogged > 0)
+                    foreach (string file in Directory.GetFiles(folder, m_AppName + "_*.log"))
+                        if (File.GetLastWriteTime(file) < now.Date.AddDays(1 - m_MaxDaysLogged))
+                            File.Delete(file);
+                m_LogDay = now.Date;
+                File.AppendAllText(Path.Combine(folder, m_AppName + "_" + now.ToString("yyyyMMdd") + ".log"),
+                                   now.ToString("HH:mm:ss.fff ") + text + Environment.NewLine);
+            }
         }
 
         #region Communication
@@ -132,9 +145,10 @@ namespace DradeZa.Quantum.Core
             m_PortSpeed = configuration.SerialPortSpeed;
         }
 
-        public void Set24HoursMode(bool on) => m_24HoursMode = on;
+        // The timer's own display and automatic printing are not stood in for.
+        public void Set24HoursMode(bool on) { }
 
-        public void SetAutomaticPrintMode(AutomaticPrintMode mode) => m_AutomaticPrintMode = mode;
+        public void SetAutomaticPrintMode(AutomaticPrintMode mode) { }
 
         #endregion
 
@@ -148,10 +162,10 @@ namespace DradeZa.Quantum.Core
             return dayTime;
         }
 
-        // Nothing is read without a device.
+        // The stand-in has no boards, FPGA, EEPROM data or voltages.
         public TfTimerBoardVersion GetBoardsVersion() => new TfTimerBoardVersion();
         public uint GetAqFpgaVersion() => 0;
-        public List<byte> GetEEpromData(ushort block) => null;
+        public List<byte> GetEEpromData(ushort block) => new List<byte>();
         public TfVoltageMeasure GetVoltageValues() => new TfVoltageMeasure();
         public int GetLevelOneInput(TfInputID inputId) => 0;
 
@@ -165,12 +179,13 @@ namespace DradeZa.Quantum.Core
         public void EnableDisableSeveralInputs(bool enable, TfInputID[] inputIds) => m_Enabled.Set(enable, inputIds);
         public void EnableDisableAllTsInputs(bool enable) => m_TsEnabled.SetAll(enable);
         public void EnableDisableSeveralTsInputs(bool enable, TfTsInputID[] inputIds) => m_TsEnabled.Set(enable, inputIds);
-        public void EnableDisableHarnessStatus(bool enable) => m_HarnessStatusEnabled = enable;
-        public void SetActiveSlopeAllInputs(TfInputSlopeMode slope) => m_Slope.SetAll(slope);
-        public void SetActiveSlopeSeveralInputs(TfInputSlopeMode slope, TfInputID[] inputIds) => m_Slope.Set(slope, inputIds);
-        public void SetDebouncingTimeAllInputs(StTime time) => m_Debouncing.SetAll(time);
-        public void SetDebouncingTimeOneInput(StTime time, TfInputID inputId) => m_Debouncing.Set(time, new[] { inputId });
-        public void SetDebouncingTimeSeveralInputs(StTime time, TfInputID[] inputIds) => m_Debouncing.Set(time, inputIds);
+        // No harness is attached, and simulated pulses have no edge to filter: these change nothing.
+        public void EnableDisableHarnessStatus(bool enable) { }
+        public void SetActiveSlopeAllInputs(TfInputSlopeMode slope) { }
+        public void SetActiveSlopeSeveralInputs(TfInputSlopeMode slope, TfInputID[] inputIds) { }
+        public void SetDebouncingTimeAllInputs(StTime time) { }
+        public void SetDebouncingTimeOneInput(StTime time, TfInputID inputId) { }
+        public void SetDebouncingTimeSeveralInputs(StTime time, TfInputID[] inputIds) { }
 
         // A pulse on an input in simulation mode, stamped with the timer's day time. It is armed when the program
         // armed the input or armMode is Forced; AutoEnable drops it on an input the program disabled.
@@ -190,6 +205,8 @@ namespace DradeZa.Quantum.Core
             }
             bool armed = armMode == TfSimulationArmMode.Forced || m_Armed[inputId];
             TfInputPulseEventArgs args = new TfInputPulseEventArgs(inputId, GetCurrentDayTime(), true);
+            if (armed)
+                StartRollingTimes(inputId, args.DayTimeAtPulse);
             RaiseUI(() => (armed ? OnArmedInputUI : OnNotArmedInputUI)?.Invoke(this, args));
         }
 
@@ -205,42 +222,136 @@ namespace DradeZa.Quantum.Core
 
         #region Outputs
 
-        public void PrepareOutput(TfOutputID outputId, StTime at, int count, StTime length, TfInputID[] inputIds)
-        {
-            lock (m_PreparedOutputs) m_PreparedOutputs[outputId] = new object[] { at, count, length, inputIds };
-        }
-
-        public void ResetOneOutput(TfOutputID outputId)
-        {
-            lock (m_PreparedOutputs) m_PreparedOutputs.Remove(outputId);
-        }
-
-        public void EnableDisableOneOutput(bool enable, TfOutputID outputId) => m_OutputEnabled.Set(enable, new[] { outputId });
-
-        public void SetOneGenericOutput(int value, TfGenOutputID outputId)
-        {
-            lock (m_GenericOutputs) m_GenericOutputs[outputId] = value;
-        }
+        // The stand-in has no outputs to drive.
+        public void PrepareOutput(TfOutputID outputId, StTime at, int count, StTime length, TfInputID[] inputIds) { }
+        public void ResetOneOutput(TfOutputID outputId) { }
+        public void EnableDisableOneOutput(bool enable, TfOutputID outputId) { }
+        public void SetOneGenericOutput(int value, TfGenOutputID outputId) { }
 
         #endregion
 
         #region Rolling times and serial ports
 
-        // The stand-in's rolling times wait on no inputs, so there is nothing to clear.
-        public void ClearRtWaitInputs(TfRollTimeID rollTimeId, TfInputID inputId, TfRtClearWaitInput clear)
+        // A rolling time of the timer. Its value is the day time less Origin1mus: started at once, it counts from
+        // its start value taken as the day time it started at (0 gives the day time itself); waiting for a pulse on
+        // one of its start inputs, it counts from its start value at the pulse.
+        private sealed class RollingTimeChannel
         {
+            public RollingTimeChannel(TfRollTimeID id) { Id = id; }
+
+            public readonly TfRollTimeID Id;
+            public readonly HashSet<TfInputID> StartInputs = new HashSet<TfInputID>();
+            public long Start1mus;
+            public long Origin1mus;
+            public long Period1mus;
+            public byte PcDestination;
+            public bool Waiting;
+            public Timer Ticker;
         }
 
-        // Routes a rolling time to a serial port with a message format; inactive removes the route.
-        public void RtNewSerialPortDest(TfRollTimeID rollTimeId, TfRedirectRTSerialPortID portId, bool active, string format)
+        internal void NewRollingTime(TfRollTimeID rollTimeId, TfRtStartMode startMode, StTime start, StTime period, byte pcDestination)
         {
-            Tuple<TfRollTimeID, TfRedirectRTSerialPortID> key = Tuple.Create(rollTimeId, portId);
-            lock (m_RtSerialDestinations)
+            lock (m_RollingTimes)
             {
-                if (active) m_RtSerialDestinations[key] = format;
-                else m_RtSerialDestinations.Remove(key);
+                if (!m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
+                    m_RollingTimes[rollTimeId] = rt = new RollingTimeChannel(rollTimeId);
+                rt.Start1mus = start.SignedTime1mus;
+                rt.Origin1mus = startMode == TfRtStartMode.TF_RT_RUNNING_TIME_RESET ? GetCurrentDayTime().SignedTime1mus - rt.Start1mus : rt.Start1mus;
+                rt.Period1mus = Math.Max(1000, period.SignedTime1mus);
+                rt.PcDestination = pcDestination;
+                rt.Waiting = startMode == TfRtStartMode.OnEvent;
+                Run(rt, !rt.Waiting);
             }
         }
+
+        // Hold stops the rolling time, abort also forgets its start; a running state runs it again. The other
+        // states name a start input it waits on.
+        internal void RtNewState(TfRollTimeID rollTimeId, TfRtNewState state, TfInputID inputId)
+        {
+            lock (m_RollingTimes)
+            {
+                if (!m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
+                    return;
+                bool hold = state == TfRtNewState.RtsHold || state == TfRtNewState.TfrtStoppedForOneWay;
+                if (hold || state == TfRtNewState.AbortRt)
+                    Run(rt, false);
+                if (state == TfRtNewState.AbortRt || state == TfRtNewState.E_RT_CTNEW_STATE_CANCELREADY)
+                {
+                    rt.Waiting = false;
+                    rt.StartInputs.Clear();
+                }
+                else if (!hold && inputId < TfInputID.IDHchHSIC)
+                    rt.StartInputs.Add(inputId);
+                if (state == TfRtNewState.RtsFreeRunning && !rt.Waiting && rt.Ticker == null)
+                    Run(rt, true);
+            }
+        }
+
+        // Destination 0 stops reporting the rolling time, which goes on counting; another reports it again. Only a
+        // destination taken at once is stood in for.
+        internal void RtNewDestination(TfRollTimeID rollTimeId, byte pcDestination, TfRtWhenNewDest when)
+        {
+            lock (m_RollingTimes)
+                if (when == TfRtWhenNewDest.ForceNow && m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
+                    rt.PcDestination = pcDestination;
+        }
+
+        public void ClearRtWaitInputs(TfRollTimeID rollTimeId, TfInputID inputId, TfRtClearWaitInput clear)
+        {
+            lock (m_RollingTimes)
+            {
+                if (!m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
+                    return;
+                if (inputId < TfInputID.IDHchHSIC) rt.StartInputs.Remove(inputId);
+                else rt.StartInputs.Clear();
+            }
+        }
+
+        private void StartRollingTimes(TfInputID inputId, StTime dayTimeAtPulse)
+        {
+            lock (m_RollingTimes)
+                foreach (RollingTimeChannel rt in m_RollingTimes.Values.Where(r => r.Waiting && r.StartInputs.Contains(inputId)))
+                {
+                    rt.Waiting = false;
+                    rt.Origin1mus = dayTimeAtPulse.SignedTime1mus - rt.Start1mus;
+                    Run(rt, true);
+                }
+        }
+
+        // Ticks at the end of each period of the rolling time's value, the next due from the value reached.
+        private void Run(RollingTimeChannel rt, bool on)
+        {
+            rt.Ticker?.Dispose();
+            rt.Ticker = null;
+            if (!on)
+                return;
+            long value = GetCurrentDayTime().SignedTime1mus - rt.Origin1mus;
+            Timer ticker = null;
+            ticker = new Timer(_ => EndPeriod(rt, ticker));
+            rt.Ticker = ticker;
+            ticker.Change((rt.Period1mus - (value % rt.Period1mus + rt.Period1mus) % rt.Period1mus) / 1000, Timeout.Infinite);
+        }
+
+        private void EndPeriod(RollingTimeChannel rt, Timer ticker)
+        {
+            TfRollingTimeEndPeriodEventArgs args;
+            lock (m_RollingTimes)
+            {
+                if (rt.Ticker != ticker)
+                    return;
+                long value = GetCurrentDayTime().SignedTime1mus - rt.Origin1mus;
+                long end = (long)Math.Round((double)value / rt.Period1mus) * rt.Period1mus;
+                ticker.Change((end + rt.Period1mus - value) / 1000, Timeout.Infinite);
+                if (rt.PcDestination == 0)
+                    return;
+                args = new TfRollingTimeEndPeriodEventArgs(rt.Id, new StTime(StPrecision.Us, end), rt.PcDestination);
+            }
+            OnRollingTimeEndPeriod?.Invoke(this, args);
+            RaiseUI(() => OnRollingTimeEndPeriodUI?.Invoke(this, args));
+        }
+
+        // The stand-in's serial ports take only what the program sends (SerialPortOutput).
+        public void RtNewSerialPortDest(TfRollTimeID rollTimeId, TfRedirectRTSerialPortID portId, bool active, string format) { }
 
         // A port never set has the timer's default, 9600 baud, 8 data bits, no parity, 1 stop bit.
         public TfSerialParameter GetSerialPortParameters(TfSerialPortID portId)
@@ -261,10 +372,7 @@ namespace DradeZa.Quantum.Core
             lock (m_SerialParameters) m_SerialParameters[parameter.SerialNr] = Copy(parameter);
         }
 
-        public void SetSerialPortRouting(TfRoutingSerialPortID portId, TfSerialRoutingMode mode)
-        {
-            lock (m_SerialRouting) m_SerialRouting[portId] = mode;
-        }
+        public void SetSerialPortRouting(TfRoutingSerialPortID portId, TfSerialRoutingMode mode) { }
 
         public void SendMessageToSerialPort(string message, TfSerialPortID portId)
         {

@@ -120,11 +120,13 @@ namespace DradeZa.Quantum.Core
         TF_SNT_ROLL_TIME_NOT_DEFINE = 0xFF,
     }
 
+    // OnEvent waits for a start input (the IOs' ready and register modes); a heat's resume gives its start time to
+    // Immediate, E_RT_START_RESUME or TF_RT_START_AT_FIRST_START.
     public enum TfRtStartMode
     {
-        Immediate = 0, RtmQuick = 0, Time = 0,
-        OnEvent = 1, Automatic = 1, E_RT_START_WAITINPUT = 1, TF_RT_START_AT_FIRST_START = 1,
-        TfrtStartContinue = 2, E_RT_START_RESUME = 2, TF_RT_START_AT_LAST_STOP = 2,
+        Immediate = 0, RtmQuick = 0,
+        OnEvent = 1, Automatic = 1, E_RT_START_WAITINPUT = 1, TF_RT_START_AT_LAST_STOP = 1, Time = 1,
+        TfrtStartContinue = 2, E_RT_START_RESUME = 2, TF_RT_START_AT_FIRST_START = 2,
         Manual = 3,
         FromAbsolute = 4,
         TF_RT_RUNNING_TIME_RESET = 5,

@@ -64,12 +64,19 @@ namespace DradeZa.Quantum.Core
         public TfInputID SynchronizedBy { get; }
     }
 
-    // Raised by a timer rolling time at the end of each period (none without a device).
+    // Raised by a timer rolling time at the end of each period, with its value then.
     public class TfRollingTimeEndPeriodEventArgs : EventArgs
     {
-        public TfRollTimeID RollingTimeId { get; private set; }
-        public StTime RollingTimeValue { get; private set; }
-        public byte PcDestination { get; private set; }
+        public TfRollingTimeEndPeriodEventArgs(TfRollTimeID rollingTimeId, StTime rollingTimeValue, byte pcDestination)
+        {
+            RollingTimeId = rollingTimeId;
+            RollingTimeValue = rollingTimeValue;
+            PcDestination = pcDestination;
+        }
+
+        public TfRollTimeID RollingTimeId { get; }
+        public StTime RollingTimeValue { get; }
+        public byte PcDestination { get; }
     }
 
     // Raised by the timer's GPS receiver (none without a device); a zero time means too few satellites.

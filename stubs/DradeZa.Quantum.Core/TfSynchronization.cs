@@ -1,6 +1,6 @@
 // Stand-in for the maker's timer clock synchronisation DradeZa.Quantum.Core.TfSynchronization: sets the
 // stand-in timer's day time now, at a given time, or at the next pulse on an input. A GPS synchronisation
-// stays armed: without a device there is no GPS receiver to complete it.
+// never completes: the stand-in has no GPS receiver.
 using System;
 using DradeZa.Drc;
 
@@ -9,8 +9,6 @@ namespace DradeZa.Quantum.Core
     public class TfSynchronization
     {
         private readonly QuantumTimer m_Timer;
-        private StTime m_GpsTime;
-        private StTime m_GpsUtcOffset;
 
         public TfSynchronization(QuantumTimer timer)
         {
@@ -41,14 +39,11 @@ namespace DradeZa.Quantum.Core
 
         public void GpsSynchronization(StTime gpsTime, StTime utcOffset)
         {
-            m_GpsTime = gpsTime;
-            m_GpsUtcOffset = utcOffset;
         }
 
         public void CancelSynchronization()
         {
             m_Timer.CancelPulseSynchronization(this);
-            m_GpsTime = m_GpsUtcOffset = null;
         }
 
         internal void RaiseTimerSynchronized(TfSynchroEventArgs args)
