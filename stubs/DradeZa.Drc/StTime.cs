@@ -2,8 +2,8 @@
 // sign. Precision is the unit of Time / SignedTime and of the value constructors; SignedTime1mus is always in µs.
 // Format letters (case-insensitive): h, m, s = hours, minutes, seconds (the first field holds the total, repeats
 // give the width); after '.', each letter is one more fraction digit (dcm... = 1/10, 1/100, 1/1000 ...), truncated;
-// the leading zeros are written as blanks, or dropped with '~'; other characters are copied. ToString() / Parse use
-// "  <seconds>.<digits><unit>".
+// the leading zeros are written as blanks (kept after an upper-case first letter), or dropped with '~'; other
+// characters are copied. ToString() / Parse use "  <seconds>.<digits><unit>".
 using System;
 using System.Globalization;
 using System.Text;
@@ -196,11 +196,13 @@ namespace DradeZa.Drc
                 i += run;
             }
 
-            // The leading zeros and their separators, up to the digit before '.', are dropped with '~', else blanked.
+            // The leading zeros and their separators, up to the digit before '.', are dropped with '~', blanked after a
+            // lower-case first field ("hh:mm:ss.d") and kept after an upper-case one ("HH:MM:SS" writes 00:00:03).
             string s = sb.ToString();
             int k = 0;
-            while (k + 1 < s.Length && (s[k] == '0' || s[k] == ':' || s[k] == ' ') && s[k + 1] != '.')
-                k++;
+            if (suppress || (fmt.Length > 0 && char.IsLower(fmt[0])))
+                while (k + 1 < s.Length && (s[k] == '0' || s[k] == ':' || s[k] == ' ') && s[k + 1] != '.')
+                    k++;
             s = suppress ? s.Substring(k) : new string(' ', k) + s.Substring(k);
             return s.Insert(suppress ? 0 : k, Negative ? "-" : "");
         }
