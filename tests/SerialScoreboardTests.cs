@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.Converters;
 using SyreDor.Interfaces;
 using SyreDor.IOs;
+using SyreDor.IOsParams;
 using Xunit;
 
 namespace SyreDor.Tests
@@ -169,6 +171,16 @@ namespace SyreDor.Tests
             Assert.Null(malformed.ConfigName);
             Assert.Null(malformed.Trigger);
             Assert.Null(malformed.Actions);
+        }
+
+        [Fact]
+        public void SerialSettingsValueListOffersEachSettingUnderItsOwnText()
+        {
+            // The list the property grid shows for the serial devices' (finish light included) settings.
+            var items = new IOSCB_CalypsoParams.SerialPortSettingsCollection().GetValues();
+
+            Assert.Equal(new[] { "9600,n,8,1", "19200,n,8,1", "38400,n,8,1", "57600,n,8,1", "115200,n,8,1" }, items.Select(i => (string)i.Value).ToArray());
+            Assert.Equal(items.Select(i => i.Value), items.Select(i => (object)i.DisplayName));
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid.Attributes
 
         public void Add(object value, string displayName)
         {
-            Add(new Item { Value = value, DisplayName = displayName });
+            base.Add(new Item { Value = value, DisplayName = displayName });
         }
     }
 }
