@@ -16,6 +16,7 @@ namespace SyreDor.IOsParams
         {
             ComPortName,
             SerialPortId,
+            SerialPortSettings,
             ShowSpy,
         }
 
@@ -39,6 +40,7 @@ namespace SyreDor.IOsParams
             // Each property is read once so its default is stored in the parent entry.
             _ = ComPortName;
             _ = SerialPortId;
+            _ = SerialPortSettings;
             _ = ShowSpy;
             _ = Luminosity;
             _ = Fade;
@@ -73,6 +75,16 @@ namespace SyreDor.IOsParams
             set { Parent.SetParameter(SERIALPORT.SerialPortId.ToString(), value, true); ComPortName = ""; }
         }
 
+        [TCategory("IOParams_FinishLight_SerialPort_C", "1:Serial Port Settings")]
+        [TDisplayName("IOParams_FinishLight_Settings_N", "b:Settings")]
+        [TDescription("IOParams_FinishLight_Settings_D", "Enter the settings ie: 9600,n,8,1")]
+        [ItemsSource(typeof(IOsParams.IOSCB_CalypsoParams.SerialPortSettingsCollection))]
+        public string SerialPortSettings
+        {
+            get { return (Parent.GetParameter(SERIALPORT.SerialPortSettings.ToString(), "9600,n,8,1")); }
+            set { Parent.SetParameter(SERIALPORT.SerialPortSettings.ToString(), value, true); }
+        }
+
         [Browsable(false)]
         public string ComPortName
         {
@@ -81,7 +93,7 @@ namespace SyreDor.IOsParams
         }
 
         [TCategory("IOParams_FinishLight_SerialPort_C", "1:Serial Port Settings")]
-        [TDisplayName("IOParams_FinishLight_ShowSpy_N", "b:Show spy window")]
+        [TDisplayName("IOParams_FinishLight_ShowSpy_N", "c:Show spy window")]
         [TDescription("IOParams_FinishLight_ShowSpy_D", "Show the serial traffic of the port")]
         public bool ShowSpy
         {
