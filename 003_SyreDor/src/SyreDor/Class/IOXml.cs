@@ -58,7 +58,7 @@ namespace SyreDor.Class
             if (io == null || preset == null)
                 return;
             description = (string)preset.Attribute("Description");
-            io.IOType.Value = (string)preset.Attribute("IOType");
+            io.DisplayedIOType.Value = io.GetDisplayedIOTypeFromString((string)preset.Attribute("IOType"));
             foreach (XElement prm in preset.Elements("Param"))
                 io.SetParameter((string)prm.Attribute("Name"), (string)prm.Attribute("Value"));
         }
