@@ -772,8 +772,8 @@ namespace SyreDor.IOs
 			//Refresh start list, the whole meet
 			case "RefreshStartList_Meet":
 					// The meet refresh goes through ImportCompetition, which is also what the
-					// empty schedule menu item runs.
-					ImportCompetition (DHImportOption.ImportOneMeet, "", "");
+					// empty schedule menu item runs; it imports only for ImportOneMeetAndStartList.
+					ImportCompetition (DHImportOption.ImportOneMeetAndStartList, "", "");
 					break;
 			default:
 				break;

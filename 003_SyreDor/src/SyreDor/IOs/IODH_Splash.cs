@@ -922,7 +922,7 @@ namespace SyreDor.IOs
 					ImportStartList(DHImportOption.ImportOneRace, raceAndRoundId, "");
 					break;
 				case "RefreshStartList_Meet":
-					ImportStartList(DHImportOption.ImportOneMeet, "", "");
+					ImportStartList(DHImportOption.ImportOneMeetCurrentTimes, "", "");
 					break;
 				case "Stop_Importing":
 					StopImportProcess();
