@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using DradeZa.Quantum.Translation;
 using Xunit;
 
@@ -29,6 +31,34 @@ namespace SyreDor.Tests
             string[] missing = File.ReadAllLines(Path.Combine(folder, "Lang.FR.Missing"));
             Assert.Contains("Absent_Key = \"Default_text\"", missing);
             Assert.Equal("Hallo", TranslateProvider.GetTranslation("Hello", "x"));
+        }
+
+        [Fact]
+        public void ShippedEnglishLanguageFileOffersTheTwelveIOTypesInMatchingOrder()
+        {
+            string oldDir = Directory.GetCurrentDirectory();
+            try
+            {
+                // The program reads <working directory>\Lang; the build puts the shipped file next to the program.
+                Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+                TranslateProvider.InitLangUtils();
+                Assert.Contains("English", TranslationManager.Instance.Languages);
+                TranslationManager.Instance.CurrentLanguage = "English";
+
+                string[] ids = TranslateProvider.GetTranslation("IOSetupListOfIOsIDs", "#").TrimStart('#').Split('|');
+                string[] names = TranslateProvider.GetTranslation("IOSetupListOfIOsDisplayed", "#").TrimStart('#').Split('|');
+                Assert.Equal(new[]
+                {
+                    "IDSCBNumeric", "IDSCBAlphanumeric", "IDDHLSTFiles", "IDDHOSM6", "IDDHSplash", "IDSCBFinishLight",
+                    "IDSCBSITB", "IDDHSWIMIFY", "IDSCBErtd", "IDDHHytek", "IDDHSplashTCP", "IDRecordOutput",
+                }, ids);
+                Assert.Equal(12, names.Distinct().Count());
+                Assert.Equal("DH Hytek", names[Array.IndexOf(ids, "IDDHHytek")]);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(oldDir);
+            }
         }
     }
 }
