@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Input;
@@ -46,6 +47,26 @@ namespace SyreDor.Tests
                 Directory.Delete(cwd + "\\Keyb");
                 Directory.SetCurrentDirectory(oldDir);
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ShippedEnglishKeyFileIsListedUnderItsName()
+        {
+            string oldDir = Directory.GetCurrentDirectory();
+            try
+            {
+                // As at the program's start: <working directory>\Keyb, where the build puts the shipped file.
+                Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+                Keyboards.CurrentKeyBoard = "English";
+                Keyboards.UpdateKeyboardsList();
+
+                // Under Mono the listed name keeps the folder before it (the list cuts file names at '\\').
+                Assert.Equal("English: English", Path.GetFileName(Assert.Single(Keyboards.KeyBoardsList)));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(oldDir);
             }
         }
 
