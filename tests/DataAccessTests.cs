@@ -54,6 +54,40 @@ namespace SyreDor.Tests
             }
         }
 
+        /// <summary>
+        /// A new meet as MeetManagerViewModel.CreateNewMeet makes it (that method names App): the
+        /// files Globals.d2 and the last meet's Competitors.d2 copied while both files are open.
+        /// </summary>
+        [Fact]
+        public void NewMeetGetsTheGlobalSettingsAndTheLastMeetsCompetitors()
+        {
+            DRCAccessGlobals globals = DRCAccessGlobals.Instance;
+            DRCAccessCompetitors competitors = DRCAccessCompetitors.Instance;
+            string lastMeet = Path.GetDirectoryName(NewPath("Competitors"));
+            string newMeet = Path.GetDirectoryName(NewPath("Globals"));
+            try
+            {
+                globals.GlobalsCtx.TimingParams.ReactionHalfWindow = 77;
+                competitors.ChangeDrcFile(Path.Combine(lastMeet, "Competitors"));
+                competitors.CompetitorsContext.CreateOneCompetitor().Name.Value = "Smith";
+                competitors.CompetitorsContext.CreateOneCompetitor().Name.Value = "Jones";
+                competitors.CompetitorsContext.Competitors.Save(DrcCommitFlags.All);
+
+                File.Copy(Path.Combine(m_Data.Folder, "Globals.d2"), Path.Combine(newMeet, "Globals.d2"));
+                File.Copy(Path.Combine(lastMeet, "Competitors.d2"), Path.Combine(newMeet, "Competitors.d2"));
+                globals.ChangeDrcFile(Path.Combine(newMeet, "Globals"));
+                competitors.ChangeDrcFile(Path.Combine(newMeet, "Competitors"));
+
+                Assert.Equal(77, globals.CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow);
+                Assert.Equal(new[] { "Smith", "Jones" }, competitors.CompetitorsContext.Competitors.Select(c => c.Name.Value).ToArray());
+            }
+            finally
+            {
+                globals.CurrentMeetGlobalsCtx = null;
+                competitors.ChangeDrcFile(Path.Combine(m_Data.Folder, "DRCCompetitors"));
+            }
+        }
+
         [Fact]
         public void AbsentParameterIsReadWithItsDefaultAndKeptWithIt()
         {

@@ -1,5 +1,6 @@
 // Stand-in for the native data engine (Dtb2 files, CstQuantumAQ.dll): a managed store of records,
-// maps and arrays keyed by the uint handles the generated D2 classes hold, kept per file as XML.
+// maps and arrays keyed by the uint handles the generated D2 classes hold, kept per data file as XML
+// in <path>.d2 and written there whenever a change is saved to the store.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -168,18 +169,18 @@ public static unsafe partial class DrcNative
         {
             DrcStoreFile f = File(pFile);
             if (f.Open) Drop(f);
-            f.Path = csPath;
+            f.Path = csPath + ".d2";
             f.Mode = csMode ?? "";
             f.Dim.liDimDyn = liDimDyn;
             f.Dim.liDimExp = liDimExp;
             f.Grow = 0;
-            if (!Temporary(f) && System.IO.File.Exists(csPath))
+            if (!Temporary(f) && System.IO.File.Exists(f.Path))
             {
-                if (!Load(f, csPath)) return -2;
+                if (!Load(f, f.Path)) return -2;
             }
             else if (!Temporary(f))
             {
-                if (!bCreate || !Save(f, csPath)) return -1;
+                if (!bCreate || !Save(f, f.Path)) return -1;
             }
             f.Open = true;
             return 0;
@@ -189,6 +190,12 @@ public static unsafe partial class DrcNative
     private static bool Temporary(DrcStoreFile f)
     {
         return f.Mode == "T";
+    }
+
+    /// <summary>Writes a changed file to disk, as the engine keeps its files up to date.</summary>
+    private static void Changed(DrcStoreFile f)
+    {
+        if (f != null && f.Open && !Temporary(f)) Save(f, f.Path);
     }
 
     public static bool IsOpen(void* pFile)
@@ -218,6 +225,7 @@ public static unsafe partial class DrcNative
                 else if (v is DrcStoreList l) foreach (DrcStoreNode i in l.Items) Forget(i);
             }
             root.Members.Clear();
+            Changed(f);
         }
     }
 
@@ -355,7 +363,9 @@ public static unsafe partial class DrcNative
         lock (s_Lock)
         {
             DrcStoreNode n = Node(h);
-            if (n != null) n.Members[csMember] = value;
+            if (n == null) return;
+            n.Members[csMember] = value;
+            Changed(n.File);
         }
     }
 
@@ -382,6 +392,7 @@ public static unsafe partial class DrcNative
             DrcStoreNode n = NewNode(key, l, Node(hOwner).File);
             l.Items.Insert(~i, n);
             n.File.Grow++;
+            Changed(n.File);
             return n.Handle;
         }
     }
@@ -395,6 +406,7 @@ public static unsafe partial class DrcNative
             if (i < 0) return false;
             Forget(l.Items[i]);
             l.Items.RemoveAt(i);
+            Changed(Node(hOwner).File);
             return true;
         }
     }
@@ -462,6 +474,7 @@ public static unsafe partial class DrcNative
             DrcStoreNode n = NewNode(null, l, Node(hOwner).File);
             l.Items.Insert(Math.Max(0, Math.Min(index, l.Items.Count)), n);
             n.File.Grow++;
+            Changed(n.File);
             return n.Handle;
         }
     }
@@ -474,6 +487,7 @@ public static unsafe partial class DrcNative
             if (l == null || index < 0 || index >= l.Items.Count) return;
             Forget(l.Items[index]);
             l.Items.RemoveAt(index);
+            Changed(Node(hOwner).File);
         }
     }
 
@@ -485,6 +499,7 @@ public static unsafe partial class DrcNative
             if (l == null) return;
             while (l.Items.Count > size) RemoveAt(hOwner, csMember, l.Items.Count - 1);
             while (l.Items.Count < size) l.Items.Add(NewNode(null, l, Node(hOwner).File));
+            Changed(Node(hOwner).File);
         }
     }
 
@@ -497,6 +512,7 @@ public static unsafe partial class DrcNative
             DrcStoreNode n = l.Items[from];
             l.Items.RemoveAt(from);
             l.Items.Insert(to, n);
+            Changed(n.File);
         }
     }
 }
