@@ -246,7 +246,7 @@ namespace SyreDor.Tests
         }
 
         [Fact]
-        public void ScheduleReceivedOverTcpCreatesTheRaceWithItsRoundCategoryStyleAndRecord()
+        public void ScheduleReceivedOverTcpCreatesARacePerRoundWithItsRoundCategoryDistanceStyleAndRecord()
         {
             // The DH-mode device as its constructor leaves it, listening as SetActive(true) sets it up.
             var sitb = (IOSCB_SITB)FormatterServices.GetUninitializedObject(typeof(IOSCB_SITB));
@@ -267,7 +267,8 @@ namespace SyreDor.Tests
             // Heats are left out: a heat's constructor sorts its lanes through WPF's CollectionViewSource (Windows only).
             string json = "{\"Msg\":\"SC\",\"Events\":[{\"EventID\":0,\"RoundID\":1},{\"EventID\":7,\"Order\":2,\"RoundID\":30,\"RoundText\":\"Final\","
                 + "\"StartTime\":\"18:30\",\"Distance\":400,\"RelaySwimmer\":4,\"StyleId\":1,\"StyleName\":\"Freestyle\",\"CategoryID\":100,\"CategoryName\":\"Open\","
-                + "\"StartInWater\":true,\"Records\":[{\"Name\":\"WR\",\"Time\":\"3:27.96\",\"Splits\":[[\"100\",\"51.10\"],[\"200\",\"1:43.20\"]]}]}]}";
+                + "\"StartInWater\":true,\"Records\":[{\"Name\":\"WR\",\"Time\":\"3:27.96\",\"Splits\":[[\"100\",\"51.10\"],[\"200\",\"1:43.20\"]]}]},"
+                + "{\"EventID\":7,\"Order\":1,\"RoundID\":10,\"RoundText\":\"Heats\",\"StartTime\":\"09:30\",\"Distance\":400,\"RelaySwimmer\":4,\"StyleId\":1,\"StyleName\":\"Freestyle\",\"CategoryID\":100,\"CategoryName\":\"Open\"}]}";
             byte[] frame = Encoding.UTF8.GetBytes("\u0001" + json + "\u0004");
             using (var swimify = new TcpClient())
             {
@@ -278,8 +279,8 @@ namespace SyreDor.Tests
             Assert.Equal(1, sitb.Enabled.Value);
 
             MvvmExtCstScheduleOneEntryObsMapString schedule = DRCAccessRace.Instance.RaceContext.ScheduleEntries;
-            MvvmExtCstScheduleOneEntry race = Assert.Single(schedule);
-            Assert.Same(race, schedule["7-30"]);
+            Assert.Equal(new[] { "7-10", "7-30" }, schedule.Keys.ToArray());
+            MvvmExtCstScheduleOneEntry race = schedule["7-30"];
             Assert.Equal("7", race.RaceId.Value);
             Assert.Equal(30, race.RoundId.Value);
             Assert.Equal(2, race.SortId.Value);
@@ -289,6 +290,15 @@ namespace SyreDor.Tests
             Assert.Equal("Final", globals.Rounds[30UL].RoundName.Value);
             Assert.Equal("Open", globals.Categories[(ulong)race.CategoryId.Value].Category.Value);
             Assert.Equal("Freestyle", globals.Styles[(ulong)race.StyleId.Value].Style.Value);
+            MvvmExtCstScheduleOneEntry heats = schedule["7-10"];
+            Assert.Equal("Heats", globals.Rounds[(ulong)heats.RoundId.Value].RoundName.Value);
+            Assert.Equal(race.CategoryId.Value, heats.CategoryId.Value);
+            Assert.Equal(race.StyleId.Value, heats.StyleId.Value);
+            Assert.Equal(race.DistanceId.Value, heats.DistanceId.Value);
+            MvvmExtCstDistance distance = Assert.Single(globals.Distances);
+            Assert.Equal(race.DistanceId.Value, (int)globals.Distances.GetKey(distance));
+            Assert.Equal(400, distance.Distance.Value);
+            Assert.Equal(4, distance.NbOfRelays.Value);
             MvvmExtCstRecordEntry record = globals.Records[MvvmExtCstRecordEntry.KeyFromRace(race, 0)];
             Assert.Equal(new StTime(StPrecision.Hundredth, "3:27.96", null).SignedTime, record.Time.Value.SignedTime);
             Assert.Equal(new[] { 100, 200 }, record.LapDistances.Select(d => (int)d.LapDistance.Value));

@@ -253,7 +253,8 @@ namespace SyreDor.Class
         #region Lookups
 
         /// <summary>
-        /// Key of the category whose abbreviation matches (case ignored), or 0.
+        /// Key of the category whose abbreviation matches (case ignored); an unknown abbreviation
+        /// gets a new category, an empty one 0.
         /// </summary>
         public int GetCategoryIdFromAbbrev(string abbrev)
         {
@@ -262,11 +263,19 @@ namespace SyreDor.Class
                 if (string.Equals(cat.CategoryAbbrev.Value?.Trim(), abbrev?.Trim(), StringComparison.OrdinalIgnoreCase))
                     return (int)Categories.GetKey(cat);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(abbrev))
+                return 0;
+            ulong key = NextFreeKey(Categories.Keys);
+            MvvmExtCstCategory created = Categories.CreateItem(key);
+            created.CategoryAbbrev.Value = abbrev.Trim();
+            created.Category.Value = abbrev.Trim();
+            Categories.Save();
+            return (int)key;
         }
 
         /// <summary>
-        /// Key of the round whose short name matches (case ignored), or 0.
+        /// Key of the round whose short name matches (case ignored); an unknown short name gets a
+        /// new round, an empty one 0.
         /// </summary>
         public int GetRoundIdFromAbbrev(string abbrev)
         {
@@ -275,11 +284,20 @@ namespace SyreDor.Class
                 if (string.Equals(round.ShortRoundName.Value?.Trim(), abbrev?.Trim(), StringComparison.OrdinalIgnoreCase))
                     return (int)Rounds.GetKey(round);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(abbrev))
+                return 0;
+            ulong key = NextFreeKey(Rounds.Keys);
+            MvvmExtCstRound created = Rounds.CreateItem(key);
+            created.ShortRoundName.Value = abbrev.Trim();
+            created.RoundName.Value = abbrev.Trim();
+            created.OneRoundName.Value = abbrev.Trim();
+            Rounds.Save();
+            return (int)key;
         }
 
         /// <summary>
-        /// Key of the style whose abbreviation or name matches (case ignored), or 0.
+        /// Key of the style whose abbreviation or name matches (case ignored); an unknown style
+        /// gets a new entry, an empty one 0.
         /// </summary>
         public int GetStyleId(string style)
         {
@@ -289,23 +307,52 @@ namespace SyreDor.Class
                     string.Equals(st.Style.Value?.Trim(), style?.Trim(), StringComparison.OrdinalIgnoreCase))
                     return (int)Styles.GetKey(st);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(style))
+                return 0;
+            ulong key = NextFreeKey(Styles.Keys);
+            MvvmExtCstStyle created = Styles.CreateItem(key);
+            created.StyleAbbrev.Value = style.Trim();
+            created.Style.Value = style.Trim();
+            Styles.Save();
+            return (int)key;
         }
 
         /// <summary>
-        /// Key of the distance of that total length and number of relay swimmers, or 0.
+        /// Key of the distance of that total length and number of relay swimmers; an unknown one
+        /// gets a new entry ("400" or "4x100"), an empty length 0.
         /// </summary>
         public int GetDistanceId(string distance, string nbOfRelays)
         {
             int dist, relays;
             int.TryParse(distance, NumberStyles.Integer, CultureInfo.InvariantCulture, out dist);
             int.TryParse(nbOfRelays, NumberStyles.Integer, CultureInfo.InvariantCulture, out relays);
+            relays = Math.Max(relays, 1);
             foreach (MvvmExtCstDistance d in Distances.Values)
             {
-                if (d.Distance.Value == dist && Math.Max(d.NbOfRelays.Value, 1) == Math.Max(relays, 1))
+                if (d.Distance.Value == dist && Math.Max(d.NbOfRelays.Value, 1) == relays)
                     return (int)Distances.GetKey(d);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(distance))
+                return 0;
+            ulong key = NextFreeKey(Distances.Keys);
+            MvvmExtCstDistance created = Distances.CreateItem(key);
+            created.Distance.Value = dist;
+            created.NbOfRelays.Value = relays;
+            created.DistanceStr.Value = relays > 1 ? relays.ToString(CultureInfo.InvariantCulture) + "x" + (dist / relays).ToString(CultureInfo.InvariantCulture) : dist.ToString(CultureInfo.InvariantCulture);
+            Distances.Save();
+            return (int)key;
+        }
+
+        /// <summary>
+        /// A new entry's key: the table's count, as the importers number their entries, or the
+        /// next key above it that no entry holds.
+        /// </summary>
+        private static ulong NextFreeKey(System.Collections.Generic.ICollection<ulong> keys)
+        {
+            ulong key = (ulong)keys.Count;
+            while (keys.Contains(key))
+                key++;
+            return key;
         }
 
         /// <summary>
