@@ -64,9 +64,12 @@ namespace SyreDor.Class
     {
         private static QuantumAQMeetDelete m_Instance = null;
 
+        /// <summary>
+        /// The queue as kept in Meet2Delete.xml in the meets folder, read on first use.
+        /// </summary>
         public static QuantumAQMeetDelete Instance
         {
-            get => m_Instance ?? (m_Instance = new QuantumAQMeetDelete());
+            get => m_Instance ?? (m_Instance = XmlOptions.ReadOptions<QuantumAQMeetDelete>(SyreDor.ViewModels.MeetManagerViewModel.MeetsDirectory + "\\Meet2Delete.xml"));
         }
     }
 }
