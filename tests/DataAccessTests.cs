@@ -31,8 +31,12 @@ namespace SyreDor.Tests
             return Path.Combine(dir, name);
         }
 
+        /// <summary>
+        /// An edit of a meet's parameter is pending until the timing screen's Apply saves it or its
+        /// Cancel drops it (TimingParamViewModel itself names WPF types).
+        /// </summary>
         [Fact]
-        public void MeetTimingParameterIsReadBackAfterTheMeetFileIsReopened()
+        public void MeetTimingParameterIsPendingUntilSavedAndReadBackAfterTheMeetFileIsReopened()
         {
             DRCAccessGlobals access = DRCAccessGlobals.Instance;
             string meet = NewPath("Globals");
@@ -40,7 +44,14 @@ namespace SyreDor.Tests
             try
             {
                 access.ChangeDrcFile(meet);
-                access.CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow = shared + 7;
+                GlobalsContext ctx = access.CurrentMeetGlobalsCtx;
+                Assert.False(ctx.Params.IsDirty);
+                ctx.TimingParams.ReactionHalfWindow = shared + 3;
+                Assert.True(ctx.Params.IsDirty);
+                ctx.Params.Cancel(true);
+                Assert.Equal(shared, ctx.TimingParams.ReactionHalfWindow);
+                ctx.TimingParams.ReactionHalfWindow = shared + 7;
+                ctx.Params.Save();
                 access.CurrentMeetGlobalsCtx = null;
                 Assert.Same(access.GlobalsCtx, access.CurrentMeetGlobalsCtx);
 
@@ -99,6 +110,7 @@ namespace SyreDor.Tests
                 Assert.False(ctx.Params.ContainsKey("H10Absent"));
 
                 Assert.Equal(42, ctx.GetParameter("H10Absent", 42));
+                Assert.False(ctx.Params.IsDirty);
                 Assert.Equal("42", ctx.Params["H10Absent"].Value.Value);
                 Assert.Equal(42, ctx.GetParameter("H10Absent", 5));
             }

@@ -147,6 +147,11 @@ namespace SyreDor.Class
         }
 
         private MvvmExtCstSetupParamObsMapString m_Params;
+        /// <summary>
+        /// The parameter store. In a meet's context an edit stays pending (IsDirty) until the store
+        /// is saved or cancelled, as the timing and printer screens do; in the shared context it is
+        /// written at once.
+        /// </summary>
         public MvvmExtCstSetupParamObsMapString Params
         {
             get
@@ -154,7 +159,7 @@ namespace SyreDor.Class
                 if (m_Params == null)
                 {
                     m_Params = GlobalsFT.ParametersMvvm;
-                    m_Params.SetDrcDataMode(DrcDataMode.AutoSync, true, true, true);
+                    m_Params.SetDrcDataMode(DrcDataMode.AutoSync, true, true, IAmTheGlobalCtx);
                 }
                 return m_Params;
             }
@@ -203,15 +208,18 @@ namespace SyreDor.Class
         #region Parameters
 
         /// <summary>
-        /// Returns the stored text of a parameter; a missing parameter is stored with defaultValue,
-        /// which is returned.
+        /// Returns the stored text of a parameter; a missing parameter is stored with defaultValue
+        /// at once (it is no pending edit), and defaultValue is returned.
         /// </summary>
         public string GetParameter(string prmName, string defaultValue)
         {
             MvvmExtCstSetupParam prm;
             if (Params.TryGetValue(prmName, out prm) && prm != null)
                 return prm.Value.Value;
+            bool pending = Params.IsDirty;
             SetParameter(prmName, defaultValue);
+            Params[prmName].Save();
+            Params.IsDirty = pending;
             return defaultValue;
         }
 
@@ -234,7 +242,7 @@ namespace SyreDor.Class
         }
 
         /// <summary>
-        /// Stores the text of a parameter, creating it on first use, and saves the store.
+        /// Stores the text of a parameter, creating it on first use; see Params for when it is saved.
         /// </summary>
         public void SetParameter(string prmName, string value)
         {
@@ -246,7 +254,6 @@ namespace SyreDor.Class
                 prm.DefaultValue.Value = value;
             }
             prm.Value.Value = value;
-            Params.Save(DrcCommitFlags.CheckSessionNbr);
         }
         #endregion
 

@@ -362,7 +362,7 @@ namespace SyreDor.Class
 
         /// <summary>
         /// SimuFileName is not read in SetDefaultValues either. Its key is LastSimuFile, not a name
-        /// matching the property.
+        /// matching the property. The simulator's choice is saved at once, not left pending.
         /// </summary>
         public string SimuFileName
         {
@@ -373,6 +373,7 @@ namespace SyreDor.Class
             set
             {
                 Ctx.SetParameter(TimingParamsEnum.LastSimuFile.ToString(), value);
+                Ctx.Params[TimingParamsEnum.LastSimuFile.ToString()].Save();
             }
         }
 

@@ -348,7 +348,7 @@ namespace SyreDor.ViewModels
                     // one.
                     foreach (MvvmExtCstSetupParam oSetupParam in CurrentMeetGlobalsCtx.Params)
                     {
-                        oCurrentGlobalContext.Params[oSetupParam.ObjectInfo.Key].Value = oSetupParam.Value.Value;
+                        oCurrentGlobalContext.Params[oSetupParam.ObjectInfo.Key].Value.Value = oSetupParam.Value.Value;
                     }
                     break;
                 case "CancelParams":
