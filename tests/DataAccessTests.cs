@@ -31,8 +31,12 @@ namespace SyreDor.Tests
             return Path.Combine(dir, name);
         }
 
+        /// <summary>
+        /// An edit of a meet's parameter is pending until the timing screen's Apply saves it or its
+        /// Cancel drops it (TimingParamViewModel itself names WPF types).
+        /// </summary>
         [Fact]
-        public void MeetTimingParameterIsReadBackAfterTheMeetFileIsReopened()
+        public void MeetTimingParameterIsPendingUntilSavedAndReadBackAfterTheMeetFileIsReopened()
         {
             DRCAccessGlobals access = DRCAccessGlobals.Instance;
             string meet = NewPath("Globals");
@@ -40,7 +44,14 @@ namespace SyreDor.Tests
             try
             {
                 access.ChangeDrcFile(meet);
-                access.CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow = shared + 7;
+                GlobalsContext ctx = access.CurrentMeetGlobalsCtx;
+                Assert.False(ctx.Params.IsDirty);
+                ctx.TimingParams.ReactionHalfWindow = shared + 3;
+                Assert.True(ctx.Params.IsDirty);
+                ctx.Params.Cancel(true);
+                Assert.Equal(shared, ctx.TimingParams.ReactionHalfWindow);
+                ctx.TimingParams.ReactionHalfWindow = shared + 7;
+                ctx.Params.Save();
                 access.CurrentMeetGlobalsCtx = null;
                 Assert.Same(access.GlobalsCtx, access.CurrentMeetGlobalsCtx);
 
@@ -51,6 +62,40 @@ namespace SyreDor.Tests
             finally
             {
                 access.CurrentMeetGlobalsCtx = null;
+            }
+        }
+
+        /// <summary>
+        /// A new meet as MeetManagerViewModel.CreateNewMeet makes it (that method names App): the
+        /// files Globals.d2 and the last meet's Competitors.d2 copied while both files are open.
+        /// </summary>
+        [Fact]
+        public void NewMeetGetsTheGlobalSettingsAndTheLastMeetsCompetitors()
+        {
+            DRCAccessGlobals globals = DRCAccessGlobals.Instance;
+            DRCAccessCompetitors competitors = DRCAccessCompetitors.Instance;
+            string lastMeet = Path.GetDirectoryName(NewPath("Competitors"));
+            string newMeet = Path.GetDirectoryName(NewPath("Globals"));
+            try
+            {
+                globals.GlobalsCtx.TimingParams.ReactionHalfWindow = 77;
+                competitors.ChangeDrcFile(Path.Combine(lastMeet, "Competitors"));
+                competitors.CompetitorsContext.CreateOneCompetitor().Name.Value = "Smith";
+                competitors.CompetitorsContext.CreateOneCompetitor().Name.Value = "Jones";
+                competitors.CompetitorsContext.Competitors.Save(DrcCommitFlags.All);
+
+                File.Copy(Path.Combine(m_Data.Folder, "Globals.d2"), Path.Combine(newMeet, "Globals.d2"));
+                File.Copy(Path.Combine(lastMeet, "Competitors.d2"), Path.Combine(newMeet, "Competitors.d2"));
+                globals.ChangeDrcFile(Path.Combine(newMeet, "Globals"));
+                competitors.ChangeDrcFile(Path.Combine(newMeet, "Competitors"));
+
+                Assert.Equal(77, globals.CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow);
+                Assert.Equal(new[] { "Smith", "Jones" }, competitors.CompetitorsContext.Competitors.Select(c => c.Name.Value).ToArray());
+            }
+            finally
+            {
+                globals.CurrentMeetGlobalsCtx = null;
+                competitors.ChangeDrcFile(Path.Combine(m_Data.Folder, "DRCCompetitors"));
             }
         }
 
@@ -65,6 +110,7 @@ namespace SyreDor.Tests
                 Assert.False(ctx.Params.ContainsKey("AbsentParameter"));
 
                 Assert.Equal(42, ctx.GetParameter("AbsentParameter", 42));
+                Assert.False(ctx.Params.IsDirty);
                 Assert.Equal("42", ctx.Params["AbsentParameter"].Value.Value);
                 Assert.Equal(42, ctx.GetParameter("AbsentParameter", 5));
             }

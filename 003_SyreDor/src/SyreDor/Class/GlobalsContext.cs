@@ -147,6 +147,11 @@ namespace SyreDor.Class
         }
 
         private MvvmExtCstSetupParamObsMapString m_Params;
+        /// <summary>
+        /// The parameter store. In a meet's context an edit stays pending (IsDirty) until the store
+        /// is saved or cancelled, as the timing and printer screens do; in the shared context it is
+        /// written at once.
+        /// </summary>
         public MvvmExtCstSetupParamObsMapString Params
         {
             get
@@ -154,7 +159,7 @@ namespace SyreDor.Class
                 if (m_Params == null)
                 {
                     m_Params = GlobalsFT.ParametersMvvm;
-                    m_Params.SetDrcDataMode(DrcDataMode.AutoSync, true, true, true);
+                    m_Params.SetDrcDataMode(DrcDataMode.AutoSync, true, true, IAmTheGlobalCtx);
                 }
                 return m_Params;
             }
@@ -203,15 +208,18 @@ namespace SyreDor.Class
         #region Parameters
 
         /// <summary>
-        /// Returns the stored text of a parameter; a missing parameter is stored with defaultValue,
-        /// which is returned.
+        /// Returns the stored text of a parameter; a missing parameter is stored with defaultValue
+        /// at once (it is no pending edit), and defaultValue is returned.
         /// </summary>
         public string GetParameter(string prmName, string defaultValue)
         {
             MvvmExtCstSetupParam prm;
             if (Params.TryGetValue(prmName, out prm) && prm != null)
                 return prm.Value.Value;
+            bool pending = Params.IsDirty;
             SetParameter(prmName, defaultValue);
+            Params[prmName].Save();
+            Params.IsDirty = pending;
             return defaultValue;
         }
 
@@ -234,7 +242,7 @@ namespace SyreDor.Class
         }
 
         /// <summary>
-        /// Stores the text of a parameter, creating it on first use, and saves the store.
+        /// Stores the text of a parameter, creating it on first use; see Params for when it is saved.
         /// </summary>
         public void SetParameter(string prmName, string value)
         {
@@ -246,14 +254,14 @@ namespace SyreDor.Class
                 prm.DefaultValue.Value = value;
             }
             prm.Value.Value = value;
-            Params.Save(DrcCommitFlags.CheckSessionNbr);
         }
         #endregion
 
         #region Lookups
 
         /// <summary>
-        /// Key of the category whose abbreviation matches (case ignored), or 0.
+        /// Key of the category whose abbreviation matches (case ignored); an unknown abbreviation
+        /// gets a new category, an empty one 0.
         /// </summary>
         public int GetCategoryIdFromAbbrev(string abbrev)
         {
@@ -262,11 +270,19 @@ namespace SyreDor.Class
                 if (string.Equals(cat.CategoryAbbrev.Value?.Trim(), abbrev?.Trim(), StringComparison.OrdinalIgnoreCase))
                     return (int)Categories.GetKey(cat);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(abbrev))
+                return 0;
+            ulong key = NextFreeKey(Categories.Keys);
+            MvvmExtCstCategory created = Categories.CreateItem(key);
+            created.CategoryAbbrev.Value = abbrev.Trim();
+            created.Category.Value = abbrev.Trim();
+            Categories.Save();
+            return (int)key;
         }
 
         /// <summary>
-        /// Key of the round whose short name matches (case ignored), or 0.
+        /// Key of the round whose short name matches (case ignored); an unknown short name gets a
+        /// new round, an empty one 0.
         /// </summary>
         public int GetRoundIdFromAbbrev(string abbrev)
         {
@@ -275,11 +291,20 @@ namespace SyreDor.Class
                 if (string.Equals(round.ShortRoundName.Value?.Trim(), abbrev?.Trim(), StringComparison.OrdinalIgnoreCase))
                     return (int)Rounds.GetKey(round);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(abbrev))
+                return 0;
+            ulong key = NextFreeKey(Rounds.Keys);
+            MvvmExtCstRound created = Rounds.CreateItem(key);
+            created.ShortRoundName.Value = abbrev.Trim();
+            created.RoundName.Value = abbrev.Trim();
+            created.OneRoundName.Value = abbrev.Trim();
+            Rounds.Save();
+            return (int)key;
         }
 
         /// <summary>
-        /// Key of the style whose abbreviation or name matches (case ignored), or 0.
+        /// Key of the style whose abbreviation or name matches (case ignored); an unknown style
+        /// gets a new entry, an empty one 0.
         /// </summary>
         public int GetStyleId(string style)
         {
@@ -289,23 +314,52 @@ namespace SyreDor.Class
                     string.Equals(st.Style.Value?.Trim(), style?.Trim(), StringComparison.OrdinalIgnoreCase))
                     return (int)Styles.GetKey(st);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(style))
+                return 0;
+            ulong key = NextFreeKey(Styles.Keys);
+            MvvmExtCstStyle created = Styles.CreateItem(key);
+            created.StyleAbbrev.Value = style.Trim();
+            created.Style.Value = style.Trim();
+            Styles.Save();
+            return (int)key;
         }
 
         /// <summary>
-        /// Key of the distance of that total length and number of relay swimmers, or 0.
+        /// Key of the distance of that total length and number of relay swimmers; an unknown one
+        /// gets a new entry ("400" or "4x100"), an empty length 0.
         /// </summary>
         public int GetDistanceId(string distance, string nbOfRelays)
         {
             int dist, relays;
             int.TryParse(distance, NumberStyles.Integer, CultureInfo.InvariantCulture, out dist);
             int.TryParse(nbOfRelays, NumberStyles.Integer, CultureInfo.InvariantCulture, out relays);
+            relays = Math.Max(relays, 1);
             foreach (MvvmExtCstDistance d in Distances.Values)
             {
-                if (d.Distance.Value == dist && Math.Max(d.NbOfRelays.Value, 1) == Math.Max(relays, 1))
+                if (d.Distance.Value == dist && Math.Max(d.NbOfRelays.Value, 1) == relays)
                     return (int)Distances.GetKey(d);
             }
-            return 0;
+            if (string.IsNullOrWhiteSpace(distance))
+                return 0;
+            ulong key = NextFreeKey(Distances.Keys);
+            MvvmExtCstDistance created = Distances.CreateItem(key);
+            created.Distance.Value = dist;
+            created.NbOfRelays.Value = relays;
+            created.DistanceStr.Value = relays > 1 ? relays.ToString(CultureInfo.InvariantCulture) + "x" + (dist / relays).ToString(CultureInfo.InvariantCulture) : dist.ToString(CultureInfo.InvariantCulture);
+            Distances.Save();
+            return (int)key;
+        }
+
+        /// <summary>
+        /// A new entry's key: the table's count, as the importers number their entries, or the
+        /// next key above it that no entry holds.
+        /// </summary>
+        private static ulong NextFreeKey(System.Collections.Generic.ICollection<ulong> keys)
+        {
+            ulong key = (ulong)keys.Count;
+            while (keys.Contains(key))
+                key++;
+            return key;
         }
 
         /// <summary>
