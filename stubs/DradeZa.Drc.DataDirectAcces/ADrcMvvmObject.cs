@@ -56,7 +56,7 @@ namespace DradeZa.Drc.DataDirectAcces
             Reload();
         }
 
-        public override void Save(DrcCommitFlags flags = DrcCommitFlags.None)
+        protected override void SaveEdits(DrcCommitFlags flags)
         {
             IMvvmPartialExtInterface ext = Ext;
             if (ext != null) ext.OnSave();

@@ -81,8 +81,16 @@ namespace DradeZa.Drc.DataDirectAcces
             }
         }
 
-        /// <summary>Writes the local edits to the data (not with DrcCommitFlags.NoCommit).</summary>
-        public abstract void Save(DrcCommitFlags flags = DrcCommitFlags.None);
+        /// <summary>Writes the local edits to the data (not with DrcCommitFlags.NoCommit); the engine writes each
+        /// changed file once, when the outermost save ends.</summary>
+        public void Save(DrcCommitFlags flags = DrcCommitFlags.None)
+        {
+            DrcNative.DeferWrites(true);
+            try { SaveEdits(flags); }
+            finally { DrcNative.DeferWrites(false); }
+        }
+
+        protected abstract void SaveEdits(DrcCommitFlags flags);
 
         public virtual void Commit(DrcCommitFlags flags = DrcCommitFlags.None)
         {

@@ -249,7 +249,7 @@ namespace DradeZa.Drc.DataDirectAcces
             get { lock (m_Sync) return m_Items.Where(i => i != null).ToList(); }
         }
 
-        public override void Save(DrcCommitFlags flags = DrcCommitFlags.None)
+        protected override void SaveEdits(DrcCommitFlags flags)
         {
             IMvvmPartialExtInterface ext = Ext;
             if (ext != null) ext.OnSave();
@@ -382,7 +382,7 @@ namespace DradeZa.Drc.DataDirectAcces
             return GetEnumerator();
         }
 
-        public override void Save(DrcCommitFlags flags = DrcCommitFlags.None)
+        protected override void SaveEdits(DrcCommitFlags flags)
         {
             foreach (M item in m_Items) if (item != null) item.Save(flags);
             if ((flags & DrcCommitFlags.NoCommit) == 0) IsDirty = false;

@@ -287,7 +287,7 @@ namespace DradeZa.Drc.DataDirectAcces
             get { lock (m_Sync) return m_Items.Values.ToList(); }
         }
 
-        public override void Save(DrcCommitFlags flags = DrcCommitFlags.None)
+        protected override void SaveEdits(DrcCommitFlags flags)
         {
             IMvvmPartialExtInterface ext = Ext;
             if (ext != null) ext.OnSave();

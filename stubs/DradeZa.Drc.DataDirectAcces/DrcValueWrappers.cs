@@ -83,7 +83,7 @@ namespace DradeZa.Drc.DataDirectAcces
             if (m_Parent != null) m_Parent.ChildChanged(this);
         }
 
-        public override void Save(DrcCommitFlags flags = DrcCommitFlags.None)
+        protected override void SaveEdits(DrcCommitFlags flags)
         {
             if (IsDirty && (flags & DrcCommitFlags.NoCommit) == 0 && Write()) IsDirty = false;
         }
@@ -189,7 +189,7 @@ namespace DradeZa.Drc.DataDirectAcces
             }
         }
 
-        public override void Save(DrcCommitFlags flags = DrcCommitFlags.None)
+        protected override void SaveEdits(DrcCommitFlags flags)
         {
             if ((flags & DrcCommitFlags.NoCommit) != 0) return;
             m_Saved = Value;
@@ -261,7 +261,7 @@ namespace DradeZa.Drc.DataDirectAcces
             return new DrcMemberInfo("Item", 0, 0, false);
         }
 
-        public override void Save(DrcCommitFlags flags = DrcCommitFlags.None) { m_Item.Save(flags); IsDirty = false; }
+        protected override void SaveEdits(DrcCommitFlags flags) { m_Item.Save(flags); IsDirty = false; }
         public override void Cancel(bool useLocalValue = true) { m_Item.Cancel(useLocalValue); IsDirty = false; }
         public override void Clear() { m_Item.Clear(); }
 

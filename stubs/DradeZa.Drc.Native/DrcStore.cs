@@ -1,6 +1,7 @@
 // Stand-in for the native data engine (Dtb2 files, CstQuantumAQ.dll): a managed store of records,
 // maps and arrays keyed by the uint handles the generated D2 classes hold, kept per data file as XML
-// in <path>.d2 and written there whenever a change is saved to the store.
+// in <path>.d2 and written there when a change is saved (once per save of the data runtime; a new record
+// with its first saved value).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -192,10 +193,27 @@ public static unsafe partial class DrcNative
         return f.Mode == "T";
     }
 
+    // A data-runtime save on this thread holds back its writes, and each file it changed is written once at its end.
+    [ThreadStatic] private static int t_Deferring;
+    [ThreadStatic] private static HashSet<DrcStoreFile> t_Changed;
+
+    /// <summary>Begins (true) or ends (false) a save of the data runtime; the outermost end writes the changed files.</summary>
+    public static void DeferWrites(bool begin)
+    {
+        if (begin) { t_Deferring++; return; }
+        if (--t_Deferring > 0 || t_Changed == null) return;
+        lock (s_Lock)
+            foreach (DrcStoreFile f in t_Changed)
+                if (f.Open && !Temporary(f)) Save(f, f.Path);
+        t_Changed = null;
+    }
+
     /// <summary>Writes a changed file to disk, as the engine keeps its files up to date.</summary>
     private static void Changed(DrcStoreFile f)
     {
-        if (f != null && f.Open && !Temporary(f)) Save(f, f.Path);
+        if (f == null || !f.Open || Temporary(f)) return;
+        if (t_Deferring > 0) (t_Changed ?? (t_Changed = new HashSet<DrcStoreFile>())).Add(f);
+        else Save(f, f.Path);
     }
 
     public static bool IsOpen(void* pFile)
@@ -392,7 +410,6 @@ public static unsafe partial class DrcNative
             DrcStoreNode n = NewNode(key, l, Node(hOwner).File);
             l.Items.Insert(~i, n);
             n.File.Grow++;
-            Changed(n.File);
             return n.Handle;
         }
     }
@@ -474,7 +491,6 @@ public static unsafe partial class DrcNative
             DrcStoreNode n = NewNode(null, l, Node(hOwner).File);
             l.Items.Insert(Math.Max(0, Math.Min(index, l.Items.Count)), n);
             n.File.Grow++;
-            Changed(n.File);
             return n.Handle;
         }
     }
