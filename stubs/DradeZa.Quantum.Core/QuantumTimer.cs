@@ -1,10 +1,11 @@
 // Stand-in for the maker's timing-device host DradeZa.Quantum.Core.QuantumTimer. It answers as a connected timer
-// that is not a real one: started with keep-alive on, it reports itself alive at each keep-alive period; it keeps
-// what the program reads back, and its day time is the PC's (moved by a synchronisation). Its rolling times tick at
-// their period; a simulated input pulse comes back as the input's pulse event and starts the rolling times waiting
-// on that input, as a timer in simulation mode would. What the program sends to the timer's serial ports is kept in
-// SerialPortOutput; Log writes a daily file in the Log folder under the working directory. Events ending in UI are
-// raised on the WPF dispatcher when one runs.
+// that is not a real one: started with keep-alive on, it reports itself alive at each keep-alive period once the
+// program has set its communication port to one of the PC's ports; it keeps what the program reads back, and its day
+// time is the PC's (moved by a synchronisation). Its rolling times tick at their period, to the PC and to the serial
+// ports routed to them; a simulated input pulse comes back as the input's pulse event, starts the rolling times
+// waiting on that input and gives them the destinations waiting on it, as a timer in simulation mode would. What is
+// sent to the timer's serial ports is kept in SerialPortOutput; Log writes a daily file in the Log folder under the
+// working directory. Events ending in UI are raised on the WPF dispatcher when one runs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,8 +49,12 @@ namespace DradeZa.Quantum.Core
         private readonly PerInput<TfTsInputID, bool> m_TsEnabled = new PerInput<TfTsInputID, bool>(true);
         private readonly Dictionary<TfSerialPortID, TfSerialParameter> m_SerialParameters = new Dictionary<TfSerialPortID, TfSerialParameter>();
         private readonly Dictionary<TfRollTimeID, RollingTimeChannel> m_RollingTimes = new Dictionary<TfRollTimeID, RollingTimeChannel>();
+        private readonly Dictionary<TfRollTimeID, Dictionary<TfRedirectRTSerialPortID, string>> m_SerialRoutes = new Dictionary<TfRollTimeID, Dictionary<TfRedirectRTSerialPortID, string>>();
+        // Keeps the reports of the rolling times in the order their values were taken.
+        private readonly object m_ReportLock = new object();
         private TfCommType m_CommType;
         private string m_PortName = "";
+        private bool m_PortIsPc;
         private PcSerialPortSpeed m_PortSpeed = PcSerialPortSpeed.Bauds115200;
         private readonly object m_LogLock = new object();
         private int m_MaxDaysLogged;
@@ -78,8 +83,9 @@ namespace DradeZa.Quantum.Core
         public event HarnessStatusHandler OnHarnessStatusUI;
         public event EventHandler<TfGpsTimeEvtArgs> OnNewGpsTimeUI;
 
-        // Alive from its start with keep-alive on until Stop; not a real timer. Its firmware is the stand-in itself.
-        public bool IsTimerAlive => m_KeepAlive != null;
+        // Alive from its start with keep-alive on until Stop, while its communication port is one of the PC's; not a
+        // real timer. Its firmware is the stand-in itself.
+        public bool IsTimerAlive => m_KeepAlive != null && m_PortIsPc;
         public bool IsRealTimer => false;
         public bool IsMainTimer => true;
         public bool MainBackupSwitchPos => true;
@@ -143,6 +149,7 @@ namespace DradeZa.Quantum.Core
         {
             m_PortName = configuration.PortName;
             m_PortSpeed = configuration.SerialPortSpeed;
+            m_PortIsPc = System.IO.Ports.SerialPort.GetPortNames().Contains(m_PortName);
         }
 
         // The timer's own display and automatic printing are not stood in for.
@@ -206,7 +213,10 @@ namespace DradeZa.Quantum.Core
             bool armed = armMode == TfSimulationArmMode.Forced || m_Armed[inputId];
             TfInputPulseEventArgs args = new TfInputPulseEventArgs(inputId, GetCurrentDayTime(), true);
             if (armed)
+            {
                 StartRollingTimes(inputId, args.DayTimeAtPulse);
+                TakeWaitingDestinations(inputId, args.DayTimeAtPulse);
+            }
             RaiseUI(() => (armed ? OnArmedInputUI : OnNotArmedInputUI)?.Invoke(this, args));
         }
 
@@ -241,6 +251,8 @@ namespace DradeZa.Quantum.Core
 
             public readonly TfRollTimeID Id;
             public readonly HashSet<TfInputID> StartInputs = new HashSet<TfInputID>();
+            // Destinations waiting for a pulse on their input.
+            public readonly Dictionary<TfInputID, byte> WaitingDestinations = new Dictionary<TfInputID, byte>();
             public long Start1mus;
             public long Origin1mus;
             public long Period1mus;
@@ -287,13 +299,20 @@ namespace DradeZa.Quantum.Core
             }
         }
 
-        // Destination 0 stops reporting the rolling time, which goes on counting; another reports it again. Only a
-        // destination taken at once is stood in for.
-        internal void RtNewDestination(TfRollTimeID rollTimeId, byte pcDestination, TfRtWhenNewDest when)
+        // Destination 0 stops reporting the rolling time, which goes on counting; another reports it again. Given
+        // with an input, ReplaceLast and E_RT_ENTRUST_INPUT wait for that input's armed pulse (a later one for the
+        // same input replaces it); any other, or one with no input (0 or none), is taken at once.
+        internal void RtNewDestination(TfRollTimeID rollTimeId, byte pcDestination, TfRtWhenNewDest when, TfInputID inputId)
         {
             lock (m_RollingTimes)
-                if (when == TfRtWhenNewDest.ForceNow && m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
+            {
+                if (!m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
+                    return;
+                if ((when == TfRtWhenNewDest.ReplaceLast || when == TfRtWhenNewDest.E_RT_ENTRUST_INPUT) && inputId != 0 && inputId < TfInputID.IDHchHSIC)
+                    rt.WaitingDestinations[inputId] = pcDestination;
+                else
                     rt.PcDestination = pcDestination;
+            }
         }
 
         public void ClearRtWaitInputs(TfRollTimeID rollTimeId, TfInputID inputId, TfRtClearWaitInput clear)
@@ -302,8 +321,16 @@ namespace DradeZa.Quantum.Core
             {
                 if (!m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
                     return;
-                if (inputId < TfInputID.IDHchHSIC) rt.StartInputs.Remove(inputId);
-                else rt.StartInputs.Clear();
+                if (inputId < TfInputID.IDHchHSIC)
+                {
+                    rt.StartInputs.Remove(inputId);
+                    rt.WaitingDestinations.Remove(inputId);
+                }
+                else
+                {
+                    rt.StartInputs.Clear();
+                    rt.WaitingDestinations.Clear();
+                }
             }
         }
 
@@ -316,6 +343,25 @@ namespace DradeZa.Quantum.Core
                     rt.Origin1mus = dayTimeAtPulse.SignedTime1mus - rt.Start1mus;
                     Run(rt, true);
                 }
+        }
+
+        // A running rolling time reports its value at the pulse, then takes the destination that waited on the input.
+        private void TakeWaitingDestinations(TfInputID inputId, StTime dayTimeAtPulse)
+        {
+            lock (m_ReportLock)
+            {
+                var reports = new List<TfRollingTimeEndPeriodEventArgs>();
+                lock (m_RollingTimes)
+                    foreach (RollingTimeChannel rt in m_RollingTimes.Values.Where(r => r.WaitingDestinations.ContainsKey(inputId)))
+                    {
+                        if (rt.Ticker != null && rt.PcDestination != 0)
+                            reports.Add(new TfRollingTimeEndPeriodEventArgs(rt.Id, new StTime(StPrecision.Us, dayTimeAtPulse.SignedTime1mus - rt.Origin1mus), rt.PcDestination));
+                        rt.PcDestination = rt.WaitingDestinations[inputId];
+                        rt.WaitingDestinations.Remove(inputId);
+                    }
+                foreach (TfRollingTimeEndPeriodEventArgs args in reports)
+                    Report(args);
+            }
         }
 
         // Ticks at the end of each period of the rolling time's value, the next due from the value reached.
@@ -334,24 +380,49 @@ namespace DradeZa.Quantum.Core
 
         private void EndPeriod(RollingTimeChannel rt, Timer ticker)
         {
-            TfRollingTimeEndPeriodEventArgs args;
-            lock (m_RollingTimes)
+            lock (m_ReportLock)
             {
-                if (rt.Ticker != ticker)
-                    return;
-                long value = GetCurrentDayTime().SignedTime1mus - rt.Origin1mus;
-                long end = (long)Math.Round((double)value / rt.Period1mus) * rt.Period1mus;
-                ticker.Change((end + rt.Period1mus - value) / 1000, Timeout.Infinite);
-                if (rt.PcDestination == 0)
-                    return;
-                args = new TfRollingTimeEndPeriodEventArgs(rt.Id, new StTime(StPrecision.Us, end), rt.PcDestination);
+                TfRollingTimeEndPeriodEventArgs args;
+                lock (m_RollingTimes)
+                {
+                    if (rt.Ticker != ticker)
+                        return;
+                    long value = GetCurrentDayTime().SignedTime1mus - rt.Origin1mus;
+                    long end = (long)Math.Round((double)value / rt.Period1mus) * rt.Period1mus;
+                    ticker.Change((end + rt.Period1mus - value) / 1000, Timeout.Infinite);
+                    if (rt.PcDestination == 0)
+                        return;
+                    args = new TfRollingTimeEndPeriodEventArgs(rt.Id, new StTime(StPrecision.Us, end), rt.PcDestination);
+                }
+                Report(args);
             }
+        }
+
+        // To the PC, and to each serial port routed to the rolling time: its format with the value in the StTime
+        // format between braces, control-code names as the DRC serial port converts them.
+        private void Report(TfRollingTimeEndPeriodEventArgs args)
+        {
+            List<KeyValuePair<TfRedirectRTSerialPortID, string>> routes;
+            lock (m_SerialRoutes)
+                routes = m_SerialRoutes.TryGetValue(args.RollingTimeId, out var r) ? r.ToList() : null;
+            foreach (var route in routes ?? Enumerable.Empty<KeyValuePair<TfRedirectRTSerialPortID, string>>())
+                SendMessageToSerialPort(System.Text.RegularExpressions.Regex.Replace(route.Value, @"\{([^{}]*)\}",
+                                        m => args.RollingTimeValue.ToString(m.Groups[1].Value)).StringToSerMess(), (TfSerialPortID)(int)route.Key);
             OnRollingTimeEndPeriod?.Invoke(this, args);
             RaiseUI(() => OnRollingTimeEndPeriodUI?.Invoke(this, args));
         }
 
-        // The stand-in's serial ports take only what the program sends (SerialPortOutput).
-        public void RtNewSerialPortDest(TfRollTimeID rollTimeId, TfRedirectRTSerialPortID portId, bool active, string format) { }
+        // An active route sends the rolling time to the timer's serial port at each report; an inactive one ends it.
+        public void RtNewSerialPortDest(TfRollTimeID rollTimeId, TfRedirectRTSerialPortID portId, bool active, string format)
+        {
+            lock (m_SerialRoutes)
+            {
+                if (!m_SerialRoutes.TryGetValue(rollTimeId, out var routes))
+                    m_SerialRoutes[rollTimeId] = routes = new Dictionary<TfRedirectRTSerialPortID, string>();
+                if (active) routes[portId] = format;
+                else routes.Remove(portId);
+            }
+        }
 
         // A port never set has the timer's default, 9600 baud, 8 data bits, no parity, 1 stop bit.
         public TfSerialParameter GetSerialPortParameters(TfSerialPortID portId)

@@ -35,7 +35,7 @@ namespace DradeZa.Quantum.Core
 
         public void NewDestination(byte pcDestination, TfRtWhenNewDest when, TfInputID inputId = TfInputID.TfiInputNone)
         {
-            m_Timer.RtNewDestination(m_RollTimeId, pcDestination, when);
+            m_Timer.RtNewDestination(m_RollTimeId, pcDestination, when, inputId);
         }
     }
 }

@@ -2031,7 +2031,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             AQPrinterAccess.Instance.PrintHeatStart();
 
             AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_STATUS_CHANGED.ToString(),
-                                                 (long)RaceMediaEvents.Split, 0, 0, null, DrcCmd.CmdDebug,
+                                                 (long)RacesStatus.Started, 0, 0, null, DrcCmd.CmdDebug,
                                                  MethodBase.GetCurrentMethod().Name, this);
             /*Raise the RACE STATUS CHANGED IO DATA Event to start alarm sounds*/
             var startSeqId = MyTimingEvent.StartSeqId;
@@ -2174,7 +2174,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
             AQTasksAccess.Instance.AQPostMessage(DRCMsg.IO_DATA.ToString(),
                                                      0, 0, data, this, DrcCmd.CmdDebug, MethodBase.GetCurrentMethod().Name, this);
             AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_STATUS_CHANGED.ToString(),
-                                                 (long)RaceMediaEvents.Start, 0, 0u, this, DrcCmd.CmdDebug,
+                                                 (long)RacesStatus.WaitingForStart, 0, 0u, this, DrcCmd.CmdDebug,
                                                  MethodBase.GetCurrentMethod().Name, this);
             AQPrinterAccess.Instance.PrintHeatOpen(this);
             // The arm timer starts last, after every lane has been initialised.
@@ -2411,7 +2411,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                         DrcCmd.CmdDebug);
                     AQDebugAccess.Instance.DebugMessage(DebugCategory.TimerAt, "**** TIMERAT : " + this.GetType()?.ToString() + " " + MethodBase.GetCurrentMethod().Name);
                     AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_STATUS_CHANGED.ToString(),
-                                                        (int)RaceMediaEvents.Split, laneObj.CurrentLap.Value,
+                                                        (int)RacesStatus.Started, laneObj.CurrentLap.Value,
                                                         laneObj.CurrentPulseSeqId.Value, null, DrcCmd.CmdDebug,
                                                         MethodBase.GetCurrentMethod().Name, this);
                 }
@@ -2424,7 +2424,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                     // changes for later swimmers come from DetermineRaceStatus.
                     ExtHeatStatus.Value = RacesStatus.Finished;
                     AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_STATUS_CHANGED.ToString(),
-                                                         (long)RaceMediaEvents.Finish, laneObj.CurrentLap.Value,
+                                                         (long)RacesStatus.Finished, laneObj.CurrentLap.Value,
                                                          laneObj.CurrentPulseSeqId.Value, null, DrcCmd.CmdDebug,
                                                          MethodBase.GetCurrentMethod().Name, this);
                 }
@@ -2633,7 +2633,7 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 if (item.Laps.Count - 1 >= finishLap && item.GetLap(finishLap).Rank.Value == 1)
                 {
                     AQTasksAccess.Instance.AQPostMessage(DRCMsg.RACE_STATUS_CHANGED.ToString(),
-                                                     (long)RaceMediaEvents.Finish, finishLap,
+                                                     (long)RacesStatus.Finished, finishLap,
                                                      item.CurrentPulseSeqId.Value, null, DrcCmd.CmdDebug,
                                                      MethodBase.GetCurrentMethod().Name, this);
                 }
