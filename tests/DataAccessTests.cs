@@ -1,10 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.Class;
 using SyreDor.DataAccess;
+using SyreDor.IOs;
+using SyreDor.ViewModels;
 using Xunit;
 
 namespace SyreDor.Tests
@@ -58,6 +62,67 @@ namespace SyreDor.Tests
                 access.ChangeDrcFile(meet);
                 Assert.Equal(shared + 7, access.CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow);
                 Assert.Equal(shared, access.GlobalsCtx.TimingParams.ReactionHalfWindow);
+            }
+            finally
+            {
+                access.CurrentMeetGlobalsCtx = null;
+            }
+        }
+
+        private static void Invoke(object target, string method, params object[] args)
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        /// <summary>
+        /// The race-parameters form's Apply (its constructor reads the heat being timed, through the WPF shell):
+        /// the arm times it writes are kept in the meet's file.
+        /// </summary>
+        [Fact]
+        public void ArmTimesAppliedByTheRaceParametersFormAreReadBackAfterTheMeetFileIsReopened()
+        {
+            DRCAccessGlobals access = DRCAccessGlobals.Instance;
+            string meet = NewPath("Globals");
+            try
+            {
+                access.ChangeDrcFile(meet);
+                var form = (EditRaceParametersFormViewModel)FormatterServices.GetUninitializedObject(typeof(EditRaceParametersFormViewModel));
+                form.StartArmTime = new CustomDataWrapper<int> { Value = 12 };
+                form.ArmTime = new CustomDataWrapper<int> { Value = 25 };
+                form.SelectedDistance = new CustomDataWrapper<MvvmExtCstDistance>();
+                form.NoSplits = new CustomDataWrapper<bool>();
+                Invoke(form, "ApplyChanges");
+                access.CurrentMeetGlobalsCtx = null;
+
+                access.ChangeDrcFile(meet);
+                Assert.Equal(12, access.CurrentMeetGlobalsCtx.TimingParams.StartArmTime50m);
+                Assert.Equal(25, access.CurrentMeetGlobalsCtx.TimingParams.ArmTime50m);
+            }
+            finally
+            {
+                access.CurrentMeetGlobalsCtx = null;
+            }
+        }
+
+        /// <summary>
+        /// A Swimify event imported by the SITB device (built as SitbSwimifyImportTests builds it) sets the meet's
+        /// first heat offset to 0, kept in the meet's file.
+        /// </summary>
+        [Fact]
+        public void FirstHeatOffsetSetByAnImportIsReadBackAfterTheMeetFileIsReopened()
+        {
+            DRCAccessGlobals access = DRCAccessGlobals.Instance;
+            string meet = NewPath("Globals");
+            try
+            {
+                access.ChangeDrcFile(meet);
+                Assert.Equal(1, access.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset);
+                var sitb = (IOSCB_SITB)FormatterServices.GetUninitializedObject(typeof(IOSCB_SITB));
+                Invoke(sitb, "CreateEvent", new ScheduleElem { EventID = 7, RoundID = 10, RoundText = "Heats", Distance = 100, StyleId = 1, StyleName = "Freestyle", CategoryID = 1, CategoryName = "Open" });
+                access.CurrentMeetGlobalsCtx = null;
+
+                access.ChangeDrcFile(meet);
+                Assert.Equal(0, access.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset);
             }
             finally
             {
@@ -172,6 +237,29 @@ namespace SyreDor.Tests
             {
                 CloseRaces(ctx, file);
             }
+        }
+
+        /// <summary>
+        /// The race form's Ok editing race 3 round 0 into race 4, played by its own steps (AddRaceFormViewModel.OnButtons
+        /// logs through the WPF shell): the entry copied to the new key, looked up there, the old key removed.
+        /// </summary>
+        [Fact]
+        public void RaceWhoseNumberIsEditedKeepsItsHeats()
+        {
+            RaceContext races = DRCAccessRace.Instance.RaceContext;
+            MvvmExtCstScheduleOneEntry race = races.CreateScheduleEntry("3-0");
+            race.RaceId.Value = "3";
+            race.Data.Heats["1"].HeatId.Value = "1";
+            race.Data.Heats["2"].HeatId.Value = "2";
+            races.ScheduleEntries.Save(DrcCommitFlags.All);
+
+            races.ScheduleEntries.CopyTo(race.RaceAndRoundID, "4-0");
+            races.ScheduleEntries["4-0"].RaceId.Value = "4";
+            races.ScheduleEntries.Remove("3-0");
+            races.ScheduleEntries.Save();
+
+            Assert.Equal(new[] { "4-0" }, races.ScheduleEntries.Keys.ToArray());
+            Assert.Equal(new[] { "1", "2" }, races.GetOneRace("4-0").Data.Heats.Select(h => h.HeatId.Value).ToArray());
         }
 
         [Fact]

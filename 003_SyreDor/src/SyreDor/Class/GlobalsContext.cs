@@ -149,8 +149,8 @@ namespace SyreDor.Class
         private MvvmExtCstSetupParamObsMapString m_Params;
         /// <summary>
         /// The parameter store. In a meet's context an edit stays pending (IsDirty) until the store
-        /// is saved or cancelled, as the timing and printer screens do; in the shared context it is
-        /// written at once.
+        /// is saved or cancelled, as the timing, printer and race-parameter screens do, or the job
+        /// that set it saves its parameter; in the shared context it is written at once.
         /// </summary>
         public MvvmExtCstSetupParamObsMapString Params
         {

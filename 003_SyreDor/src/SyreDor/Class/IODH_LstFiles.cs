@@ -294,6 +294,7 @@ namespace SyreDor.Class
         public bool ImportCompetitionInternal(DHImportOption op, string raceAndRoundId, string heatId)
         {
             DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset = 1;
+            DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[TimingParams.TimingParamsEnum.FirstHeatOffset.ToString()].Save();
 
             var currentDHDir = DetermineDHPath();
             ExceptionList.Clear();
@@ -565,6 +566,7 @@ namespace SyreDor.Class
         public bool ImportStartList(DHImportOption op, string raceAndRoundId, string heatId)
         {
             DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset = 1;
+            DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[TimingParams.TimingParamsEnum.FirstHeatOffset.ToString()].Save();
 
             var currentDHDir = DetermineDHPath();
             ExceptionList.Clear();

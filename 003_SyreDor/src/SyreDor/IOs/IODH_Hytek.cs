@@ -191,6 +191,7 @@ namespace SyreDor.IOs
 			// The first heat offset is forced to 1 before any file is read, so heat numbering from
 			// the files lines up.
 			DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset = 1;
+			DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[TimingParams.TimingParamsEnum.FirstHeatOffset.ToString()].Save();
 			var currentDHDir = DetermineDHPath();
 			ShowImportProgress(0);
 			Progressing.Value = true;
@@ -372,6 +373,7 @@ namespace SyreDor.IOs
 			// reflect only this refresh.
 			ExceptionList.Clear();
 			DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset = 1;
+			DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[TimingParams.TimingParamsEnum.FirstHeatOffset.ToString()].Save();
 			try
 			{
 				var LST_Results = new LSTHytekRecord(this, raceAndRoundId)

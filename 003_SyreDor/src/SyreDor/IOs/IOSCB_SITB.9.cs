@@ -347,6 +347,7 @@ namespace SyreDor.IOs
         {
             // The first heat offset is reset to 0 on every event import.
             DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset = 0;
+            DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[TimingParams.TimingParamsEnum.FirstHeatOffset.ToString()].Save();
 
             GlobalsContext gextDrc = DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx;
 

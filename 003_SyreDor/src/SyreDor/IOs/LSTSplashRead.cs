@@ -168,6 +168,7 @@ namespace SyreDor.IOs
             // Every XML pass sets the first heat offset back to 0, including the names and records
             // passes.
             DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset = 0;
+            DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[TimingParams.TimingParamsEnum.FirstHeatOffset.ToString()].Save();
             
             // extract meta containing splash meet events
             if ((readMode == ReadMode.XmlDownloadEvent) || (readMode == ReadMode.XmlDownloadEventDirect))

@@ -334,6 +334,7 @@ namespace SyreDor.IOs
     {
       // The first-heat offset is reset to 0 on every imported message, whatever its kind.
       DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.TimingParams.FirstHeatOffset = 0;
+      DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[TimingParams.TimingParamsEnum.FirstHeatOffset.ToString()].Save();
 
       GlobalsContext globalsContext = DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx;
 

@@ -127,8 +127,11 @@ namespace SyreDor.ViewModels
             AQDebugAccess.Instance.TimerLogMessage("Cmd VM:{0} M:{1} Prm:{2}", GetType().Name, MethodBase.GetCurrentMethod().Name, s);
             if (s == "Ok")
             {
-                // Looked up by the key built from the current name and round, so a changed name or
-                // round gives a different key from the one being edited.
+                // Looked up by the key built from the current name and round. A changed name or
+                // round gives a different key from the one being edited: the entry, heats included,
+                // is copied there first.
+                if (PreviousRaceId != "" && PreviousRaceId != Name.Value + "-" + SelectedRound.Value.ToString())
+                    RaceContext.ScheduleEntries.CopyTo(PreviousRaceId, Name.Value + "-" + SelectedRound.Value.ToString());
                 DradeZa.Drc.Data.QuantumAQ.MvvmExtCstScheduleOneEntry curRace = RaceContext.ScheduleEntries[Name.Value + "-" + SelectedRound.Value.ToString()];
 
                 curRace.Time.Value = Time.Value;

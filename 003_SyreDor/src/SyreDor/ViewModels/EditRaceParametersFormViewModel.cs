@@ -179,6 +179,8 @@ namespace SyreDor.ViewModels
             {
                 CurrentMeetGlobalsCtx.TimingParams.NoSplitsWhenNoTP = NoSplits.Value;
             }
+            if (CurrentMeetGlobalsCtx.Params.IsDirty)
+                CurrentMeetGlobalsCtx.Params.Save(DrcCommitFlags.NotifyMessageOrDirtyChanged);
         }
         /// <summary>
         /// NoSplits is not restored here, unlike the other three values.

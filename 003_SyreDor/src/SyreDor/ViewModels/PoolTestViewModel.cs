@@ -201,6 +201,7 @@ namespace SyreDor.ViewModels
             set
             {
                 DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter("TestPool_HoldTime_EF", value.ToString());
+                DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params["TestPool_HoldTime_EF"].Save();
             }
         }
 
@@ -213,6 +214,7 @@ namespace SyreDor.ViewModels
             set
             {
                 DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter("TestPoolWithSound", value.ToString());
+                DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params["TestPoolWithSound"].Save();
             }
         }
         public MvvmExtCstPoolConfig MyPoolConfig => DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.PoolConfig;

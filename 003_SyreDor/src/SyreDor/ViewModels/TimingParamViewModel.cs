@@ -353,6 +353,12 @@ namespace SyreDor.ViewModels
                     break;
                 case "CancelParams":
                     CurrentMeetGlobalsCtx.Params.Cancel(true);
+                    // The screen shows the restored values, and the colour and radius wrappers hold them again.
+                    UpdateSettings();
+                    this.NotifyPropertyChanged(nameof(CurrentMeetGlobalsCtx));
+                    this.NotifyPropertyChanged(nameof(ArmingTime));
+                    this.NotifyPropertyChanged(nameof(ArmingTimeAtStart));
+                    this.NotifyPropertyChanged(nameof(AutomaticallyUpdateRecords));
                     break;
             }
         }

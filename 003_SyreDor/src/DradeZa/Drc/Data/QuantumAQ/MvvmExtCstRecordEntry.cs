@@ -589,19 +589,31 @@ namespace DradeZa.Drc.Data.QuantumAQ
 		{
 			// The default label is used when the current meet has no value set for this parameter.
 			get { return DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.GetParameter(RecordsParams.REC_Rec1Text.ToString(), "R1"); }
-			set { DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter(RecordsParams.REC_Rec1Text.ToString(), value); }
+			set
+			{
+				DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter(RecordsParams.REC_Rec1Text.ToString(), value);
+				DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[RecordsParams.REC_Rec1Text.ToString()].Save();
+			}
 		}
 
 		public static string Rec2Text
 		{
 			get { return DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.GetParameter(RecordsParams.REC_Rec2Text.ToString(), "R2"); }
-			set { DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter(RecordsParams.REC_Rec2Text.ToString(), value); }
+			set
+			{
+				DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter(RecordsParams.REC_Rec2Text.ToString(), value);
+				DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[RecordsParams.REC_Rec2Text.ToString()].Save();
+			}
 		}
 
 		public static string Rec3Text
 		{
 			get { return DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.GetParameter(RecordsParams.REC_Rec3Text.ToString(), "R3"); }
-			set { DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter(RecordsParams.REC_Rec3Text.ToString(), value); }
+			set
+			{
+				DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.SetParameter(RecordsParams.REC_Rec3Text.ToString(), value);
+				DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.Params[RecordsParams.REC_Rec3Text.ToString()].Save();
+			}
 		}
 
 		public static bool AutomaticallyUpdateRecords
