@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
+using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.Converters;
 using SyreDor.Interfaces;
@@ -52,6 +56,49 @@ namespace SyreDor.Tests
             for (int i = 0; i < pages; i++)
                 paging.Pages[i].Msgs.Add(new IOOnePageMsg { Msg = "page " + i });
             return paging;
+        }
+
+        /// <summary>
+        /// An IO setup line with no serial port switched on: its Off handler (played here as the entry's ConstructExt
+        /// wires it; the entry itself translates its type list through WPF) calls the driver's SetActive(false), which
+        /// switches the line off again. It must end with the line off, not call itself without end.
+        /// </summary>
+        [Fact]
+        public void IOLineWithoutSerialPortSwitchedOnEndsSwitchedOff()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "SyreDorIOSetup" + Guid.NewGuid().ToString("N"));
+            var file = new MvvmExtQuantumAQFT_IOSETUP();
+            Assert.True(file.Open(path, "A1_0", "A2_0", "LF#", "IOSetup", true) >= 0);
+            try
+            {
+                MvvmCstIOSetupOneEntry data = file.Data.IOsMvvm[0UL];
+                var line = (MvvmExtCstIOSetupOneEntry)FormatterServices.GetUninitializedObject(typeof(MvvmExtCstIOSetupOneEntry));
+                typeof(MvvmExtCstIOSetupOneEntry).GetProperty("Data").SetValue(line, data);
+                data.m_PartialExt = line;
+                var light = (IOSCB_FinishLight)FormatterServices.GetUninitializedObject(typeof(IOSCB_FinishLight));
+                light.Parent = line;
+                light.IsIOActive = new CustomDataWrapper<bool>();
+                int offs = 0;
+                line.ActivateAtStartup.PropertyChanged += (s, a) =>
+                {
+                    if (line.ActivateAtStartup.Value == 1)
+                        light.SetActive(true);
+                    else if (line.ActivateAtStartup.Value == 0 && ++offs < 10)
+                        light.SetActive(false);
+                };
+
+                line.ActivateAtStartup.Value = 1;
+
+                Assert.Equal(1, offs);
+                Assert.Equal(0, line.ActivateAtStartup.Value);
+                Assert.False(light.IsIOActive.Value);
+            }
+            finally
+            {
+                file.Data.UnLoad();
+                file.Data.Dispose();
+                File.Delete(path + ".d2");
+            }
         }
 
         [Fact]

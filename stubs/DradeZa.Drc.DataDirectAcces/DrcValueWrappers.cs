@@ -43,7 +43,9 @@ namespace DradeZa.Drc.DataDirectAcces
             }
             set
             {
-                m_Loaded = true;
+                // As CustomDataWrapper: setting the value it holds changes nothing and notifies no one.
+                if (!m_Loaded) Load(false);
+                if (EqualityComparer<T>.Default.Equals(m_LocalVal, value)) return;
                 m_LocalVal = Copy(value);
                 if (IsAutoCommit && Write()) IsDirty = false;
                 else MarkDirty();
