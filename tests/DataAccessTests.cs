@@ -148,6 +148,8 @@ namespace SyreDor.Tests
                 competitors.CompetitorsContext.CreateOneCompetitor().Name.Value = "Smith";
                 competitors.CompetitorsContext.CreateOneCompetitor().Name.Value = "Jones";
                 competitors.CompetitorsContext.Competitors.Save(DrcCommitFlags.All);
+                // The shared settings are written once their burst of changes is over, before a user gets to create a meet.
+                System.Threading.Thread.Sleep(1000);
 
                 File.Copy(Path.Combine(m_Data.Folder, "Globals.d2"), Path.Combine(newMeet, "Globals.d2"));
                 File.Copy(Path.Combine(lastMeet, "Competitors.d2"), Path.Combine(newMeet, "Competitors.d2"));
@@ -260,6 +262,31 @@ namespace SyreDor.Tests
 
             Assert.Equal(new[] { "4-0" }, races.ScheduleEntries.Keys.ToArray());
             Assert.Equal(new[] { "1", "2" }, races.GetOneRace("4-0").Data.Heats.Select(h => h.HeatId.Value).ToArray());
+        }
+
+        /// <summary>
+        /// The schedule commits each value as it is set; the races file gets a burst of them once it is over.
+        /// </summary>
+        [Fact]
+        public void RacesSetOnTheAutoCommittedScheduleReachTheFileAfterTheirBurst()
+        {
+            string path = NewPath("DRCRaces.data");
+            RaceContext ctx = OpenRaces(path, out MvvmExtQuantumAQFT_RACES file);
+            try
+            {
+                for (int i = 1; i <= 40; i++)
+                    ctx.CreateScheduleEntry(i + "-0").RaceId.Value = i.ToString();
+                System.Threading.Thread.Sleep(1000);
+
+                RaceContext readBack = OpenRaces(path, out MvvmExtQuantumAQFT_RACES readBackFile);
+                Assert.Equal(Enumerable.Range(1, 40).Select(i => i.ToString()).OrderBy(i => i + "-0", StringComparer.Ordinal),
+                             readBack.ScheduleEntries.Select(r => r.RaceId.Value));
+                CloseRaces(readBack, readBackFile);
+            }
+            finally
+            {
+                CloseRaces(ctx, file);
+            }
         }
 
         [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the native data engine (Dtb2 files, CstQuantumAQ.dll): a managed store of records,
 // maps and arrays keyed by the uint handles the generated D2 classes hold, kept per data file as XML
 // in <path>.d2 and written there when a change is saved (once per save of the data runtime; a new record
-// with its first saved value).
+// with its first saved value). A change made outside a save is written once its burst of changes is over,
+// or at once when the file is updated, unloaded, closed or reopened, or the program ends.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -101,6 +102,7 @@ public static unsafe partial class DrcNative
             DrcStoreFile f;
             if (s_Files.TryGetValue((IntPtr)p, out f))
             {
+                if (s_Pending.Remove(f) && f.Open) Save(f, f.Path);
                 Drop(f);
                 s_Files.Remove((IntPtr)p);
                 foreach (IntPtr b in f.Blocks.Values)
@@ -169,7 +171,11 @@ public static unsafe partial class DrcNative
         lock (s_Lock)
         {
             DrcStoreFile f = File(pFile);
-            if (f.Open) Drop(f);
+            if (f.Open)
+            {
+                if (s_Pending.Remove(f)) Save(f, f.Path);
+                Drop(f);
+            }
             f.Path = csPath + ".d2";
             f.Mode = csMode ?? "";
             f.Dim.liDimDyn = liDimDyn;
@@ -204,16 +210,44 @@ public static unsafe partial class DrcNative
         if (--t_Deferring > 0 || t_Changed == null) return;
         lock (s_Lock)
             foreach (DrcStoreFile f in t_Changed)
+            {
+                s_Pending.Remove(f);
                 if (f.Open && !Temporary(f)) Save(f, f.Path);
+            }
         t_Changed = null;
     }
+
+    // The files changed outside a save, written when no change came for BurstEndMs.
+    private static readonly HashSet<DrcStoreFile> s_Pending = new HashSet<DrcStoreFile>();
+    private static Timer s_PendingTimer;
+    private const int BurstEndMs = 200;
 
     /// <summary>Writes a changed file to disk, as the engine keeps its files up to date.</summary>
     private static void Changed(DrcStoreFile f)
     {
         if (f == null || !f.Open || Temporary(f)) return;
         if (t_Deferring > 0) (t_Changed ?? (t_Changed = new HashSet<DrcStoreFile>())).Add(f);
-        else Save(f, f.Path);
+        else
+        {
+            s_Pending.Add(f);
+            if (s_PendingTimer == null)
+            {
+                s_PendingTimer = new Timer(_ => WritePending());
+                AppDomain.CurrentDomain.ProcessExit += (sender, e) => WritePending();
+                AppDomain.CurrentDomain.DomainUnload += (sender, e) => WritePending();
+            }
+            s_PendingTimer.Change(BurstEndMs, Timeout.Infinite);
+        }
+    }
+
+    private static void WritePending()
+    {
+        lock (s_Lock)
+        {
+            foreach (DrcStoreFile f in s_Pending)
+                if (f.Open) Save(f, f.Path);
+            s_Pending.Clear();
+        }
     }
 
     public static bool IsOpen(void* pFile)
@@ -226,6 +260,7 @@ public static unsafe partial class DrcNative
         lock (s_Lock)
         {
             DrcStoreFile f = File(pFile);
+            s_Pending.Remove(f);
             if (f.Open && !Temporary(f)) Save(f, f.Path);
             f.Grow = 0;
         }
@@ -253,6 +288,7 @@ public static unsafe partial class DrcNative
         {
             DrcStoreFile f = File(pFile);
             if (!f.Open) return false;
+            s_Pending.Remove(f);
             bool ok = Temporary(f) || Save(f, f.Path);
             Drop(f);
             return ok;
