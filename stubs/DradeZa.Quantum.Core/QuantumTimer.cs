@@ -300,15 +300,15 @@ namespace DradeZa.Quantum.Core
         }
 
         // Destination 0 stops reporting the rolling time, which goes on counting; another reports it again. Given
-        // with an input, ReplaceLast and E_RT_ENTRUST_INPUT wait for that input's armed pulse (a later one for the
-        // same input replaces it); any other, or one with no input (0 or none), is taken at once.
+        // with an input, it waits for that input's armed pulse (a later one for the same input replaces it); one
+        // forced now, or with no input (0 or none), is taken at once.
         internal void RtNewDestination(TfRollTimeID rollTimeId, byte pcDestination, TfRtWhenNewDest when, TfInputID inputId)
         {
             lock (m_RollingTimes)
             {
                 if (!m_RollingTimes.TryGetValue(rollTimeId, out RollingTimeChannel rt))
                     return;
-                if ((when == TfRtWhenNewDest.ReplaceLast || when == TfRtWhenNewDest.E_RT_ENTRUST_INPUT) && inputId != 0 && inputId < TfInputID.IDHchHSIC)
+                if (when != TfRtWhenNewDest.ForceNow && inputId != 0 && inputId < TfInputID.IDHchHSIC)
                     rt.WaitingDestinations[inputId] = pcDestination;
                 else
                     rt.PcDestination = pcDestination;
