@@ -128,9 +128,11 @@ namespace SyreDor.ViewModels
             if (s == "Ok")
             {
                 // Looked up by the key built from the current name and round. A changed name or
-                // round gives a different key from the one being edited: the entry, heats included,
-                // is copied there first.
-                if (PreviousRaceId != "" && PreviousRaceId != Name.Value + "-" + SelectedRound.Value.ToString())
+                // round gives a different key from the one being edited: when no race stands there,
+                // the entry, heats included, is copied there first; a race already there keeps its
+                // heats and only its fields are overwritten.
+                if (PreviousRaceId != "" && PreviousRaceId != Name.Value + "-" + SelectedRound.Value.ToString()
+                    && !RaceContext.ScheduleEntries.ContainsKey(Name.Value + "-" + SelectedRound.Value.ToString()))
                     RaceContext.ScheduleEntries.CopyTo(PreviousRaceId, Name.Value + "-" + SelectedRound.Value.ToString());
                 DradeZa.Drc.Data.QuantumAQ.MvvmExtCstScheduleOneEntry curRace = RaceContext.ScheduleEntries[Name.Value + "-" + SelectedRound.Value.ToString()];
 
