@@ -25,11 +25,7 @@ namespace FTD2XX_NET
         string m_OpenedPort;
 
         // The PC's first serial port, where the timer's adapter is attached; null when the PC has none.
-        static string AdapterPort()
-        {
-            try { return SerialPort.GetPortNames().FirstOrDefault(); }
-            catch { return null; }
-        }
+        static string AdapterPort() => SerialPort.GetPortNames().FirstOrDefault();
 
         public FT_STATUS GetNumberOfDevices(ref uint devCount)
         {
@@ -51,7 +47,7 @@ namespace FTD2XX_NET
             return m_OpenedPort == null ? FT_STATUS.FT_DEVICE_NOT_FOUND : FT_STATUS.FT_OK;
         }
 
-        public FT_STATUS ResetPort() => m_OpenedPort == null ? FT_STATUS.FT_DEVICE_NOT_OPENED : FT_STATUS.FT_OK;
+        public FT_STATUS ResetPort() => FT_STATUS.FT_DEVICE_NOT_OPENED;
 
         public FT_STATUS GetCOMPort(out string comPortName)
         {
