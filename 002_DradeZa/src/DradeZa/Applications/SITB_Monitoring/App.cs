@@ -69,7 +69,7 @@ namespace DradeZa.Applications.SITB_Monitoring
 
 		private void AppDomainCurrentDomainUnhandledException(object sender, UnhandledExceptionEventArgs e)
 		{
-			string message = e.ToString();
+			string message = e.ExceptionObject.ToString();
 			ServiceProvider.Logger.Log(EventLogEntryType.Error, 1, message);
 
 			ServiceProvider.Instance.Resolve<IMessageBoxService>().ShowInformation(message);
