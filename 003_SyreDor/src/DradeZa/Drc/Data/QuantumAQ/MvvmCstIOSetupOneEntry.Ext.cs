@@ -66,11 +66,12 @@ namespace DradeZa.Drc.Data.QuantumAQ
           // would already build the driver for the new IOType.
           if(m_myIOSCB != null)
           {
-            m_myIOSCB.CloseSerial();
-            // The old driver's Parent is turned off directly, so its ActivateAtStartup change runs
-            // the Off handler before the new driver exists.
-            m_myIOSCB.Parent.ActivateAtStartup.Value = 0;
-            m_myIOSCB.RegisterMyDrcMessages(false);
+            var oldIO = m_myIOSCB;
+            oldIO.CloseSerial();
+            // Turning the old driver's Parent off runs the Off handler, whose MyIOSCB read already
+            // builds the driver for the new IOType (or drops the field), so the old one is kept here.
+            oldIO.Parent.ActivateAtStartup.Value = 0;
+            oldIO.RegisterMyDrcMessages(false);
           }
           // Reading MyIOSCB here creates the driver for the new IOType.
           if (MyIOSCB != null)
