@@ -1524,8 +1524,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
         {
             if (sort == LaneSort.ByRank)
             {
-                // Laps.Count() >= lap still allows lap == Count, which indexes one past the end.
-                return LaneResults.Where(lane => lane.Laps.Count() >= lap && lane.Laps[lap].Rank.Value > 0).OrderBy(lane => lane.Laps[lap].Rank.Value).Select(lane => lane.GetLap(lap));
+                // Laps.Count() > lap makes sure the lap index exists before it is read.
+                return LaneResults.Where(lane => lane.Laps.Count() > lap && lane.Laps[lap].Rank.Value > 0).OrderBy(lane => lane.Laps[lap].Rank.Value).Select(lane => lane.GetLap(lap));
             }
             else if (sort == LaneSort.ByLane)
             {
@@ -2730,9 +2730,9 @@ namespace DradeZa.Drc.Data.QuantumAQ
                     {
                         item.Rank.Value = 0;
                         item.RankOrder.Value = myRank;
-                        // CurrentMvvmLap is dereferenced here even though this branch is also
-                        // reached when it is null.
-                        if (item.CurrentMvvmLap.Lap.Value == lap)
+                        // This branch is also reached when CurrentMvvmLap is null, so it is
+                        // checked first.
+                        if (item.CurrentMvvmLap != null && item.CurrentMvvmLap.Lap.Value == lap)
                         {
                             item.CurrentMvvmLap.Rank.Value = item.Rank.Value;
                         }
