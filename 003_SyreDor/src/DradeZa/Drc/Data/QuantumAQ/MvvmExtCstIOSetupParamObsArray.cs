@@ -454,10 +454,10 @@ namespace DradeZa.Drc.Data.QuantumAQ
         }
 
         /// <summary>
-        /// The value goes to the inner list as given, without converting it from an extension
-        /// object to its data.
+        /// An extension object is converted to its data before it goes to the inner list. Any
+        /// other value goes to the inner list as given.
         /// </summary>
-        int IList.Add(object value) { return ((IList)Data).Add(value); }
+        int IList.Add(object value) { var castValue = value as MvvmExtCstIOSetupParam; return ((IList)Data).Add(castValue != null ? castValue.Data : value); }
         void IList.Clear() { Data.Clear(); }
         bool IList.Contains(object value) { return Contains(value as MvvmExtCstIOSetupParam); }
         /// <summary>
