@@ -787,8 +787,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 try
                 {
                     // Both notification kinds are switched off while the lists are rebuilt one
-                    // element at a time. If parsing throws, they are not switched back on, because
-                    // the catch only rethrows.
+                    // element at a time. If parsing throws, the catch switches them back on before
+                    // rethrowing.
                     IsDrcNotificationActive = false;
                     IsMvvmNotificationActive = false;
                     LapDistances.Clear();
@@ -835,6 +835,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
 				}
 				catch (Exception)
 				{
+					IsDrcNotificationActive = true;
+					IsMvvmNotificationActive = true;
 					throw;
 				}
 			}
