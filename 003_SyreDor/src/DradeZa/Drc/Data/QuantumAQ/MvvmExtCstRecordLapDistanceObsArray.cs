@@ -481,9 +481,10 @@ public sealed class MvvmExtCstRecordLapDistanceObsArray :
         /// <returns></returns>
         int IList.Add(object value)
         {
-            // The raw value goes to the store without unwrapping, unlike Insert and Remove, which
-            // pass item.Data.
-            return ((IList)Data).Add(value);
+            // A wrapper is unwrapped to its item.Data, like Insert and Remove; any other value goes
+            // to the store as is.
+            var item = value as MvvmExtCstRecordLapDistance;
+            return ((IList)Data).Add(item != null ? item.Data : value);
         }
 
         /// <summary>
