@@ -448,7 +448,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
 
 		int System.Collections.IList.Add(object value)
 		{
-			return ((System.Collections.IList)Data).Add(value);
+			MvvmExtCstRecordLapTime obj = value as MvvmExtCstRecordLapTime;
+			return ((System.Collections.IList)Data).Add(obj != null ? obj.Data : value);
 		}
 
 		void System.Collections.IList.Clear()
