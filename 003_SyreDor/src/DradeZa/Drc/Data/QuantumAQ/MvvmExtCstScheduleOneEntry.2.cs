@@ -482,8 +482,15 @@ namespace DradeZa.Drc.Data.QuantumAQ
                 // When the text is not a time but a whole number, dateOfEntry is DateTime.MinValue
                 // after the failed parse, so "3600" gives 01:00:00. The day part is then replaced
                 // with the day of DateAndTime.
-                if (!DateTime.TryParse(this.Time.Value, out dateOfEntry) && int.TryParse(this.Time.Value, out relativeTimeInSeconds))
+                if (!DateTime.TryParse(this.Time.Value, out dateOfEntry))
                 {
+                    if (!int.TryParse(this.Time.Value, out relativeTimeInSeconds))
+                    {
+                        // Neither a time nor a number of seconds: the race time stays and its
+                        // text is shown again.
+                        this.Time.Value = this.DateAndTime.Value.ToLongTimeString();
+                        return;
+                    }
                     dateOfEntry = dateOfEntry.AddSeconds(relativeTimeInSeconds);
                 }
                 DateTime to = new DateTime(
