@@ -253,9 +253,15 @@ namespace SyreDor.Tests
             race.RaceId.Value = "3";
             race.Data.Heats["1"].HeatId.Value = "1";
             race.Data.Heats["2"].HeatId.Value = "2";
+            race.Time.Value = "10:15:00";
+            // Text that is neither a time nor a number of seconds leaves the race time as it was.
+            race.Time.Value = "not a time";
+            Assert.Equal(new TimeSpan(10, 15, 0), race.DateAndTime.Value.TimeOfDay);
+            Assert.Equal(race.DateAndTime.Value.ToLongTimeString(), race.Time.Value);
             races.ScheduleEntries.Save(DrcCommitFlags.All);
 
             races.ScheduleEntries.CopyTo(race.RaceAndRoundID, "4-0");
+            Assert.Equal(race.Time.Value, races.ScheduleEntries["4-0"].Time.Value);
             races.ScheduleEntries["4-0"].RaceId.Value = "4";
             races.ScheduleEntries.Remove("3-0");
             races.ScheduleEntries.Save();

@@ -336,15 +336,15 @@ namespace DradeZa.Drc.Data.QuantumAQ {
     private void ClearExt() {
     } // ClearExt
     /// <summary>
-    /// Only this entry's own Time and Date are refreshed from DateAndTime; the destination is not
-    /// written here.
+    /// The destination's Time and Date are refreshed from this entry's DateAndTime, which is the
+    /// value copied to the destination.
     /// </summary>
     private void CopyToExt(MvvmExtCstScheduleOneEntry destination) {
       // Time
-      Time.Value =  DateAndTime.Value.ToLongTimeString();
+      destination.Time.Value =  DateAndTime.Value.ToLongTimeString();
       // Date
 
-      Date.Value =  DateAndTime.Value.ToShortDateString();
+      destination.Date.Value =  DateAndTime.Value.ToShortDateString();
 
     } // CopyToExt
 
