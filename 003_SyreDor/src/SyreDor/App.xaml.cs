@@ -186,8 +186,7 @@ namespace SyreDor
         }
 
         /// <summary>
-        /// Refills the port list and re-arms scanning. Until this runs, m_ScanConnectionLaunched
-        /// stays true and no further scan is scheduled.
+        /// Refills the port list once it is used up and re-arms scanning for a new pass.
         /// </summary>
         private void BuildComPortList(long p1, long p2, object obj, object sender)
         {
@@ -446,6 +445,7 @@ namespace SyreDor
             else
             {
                 SetSerialPort(comPort);
+                m_ScanConnectionLaunched = false;
                 AQDebugAccess.Instance.DebugMessage(DebugCategory.Connection, "Scan for valid COM port... trying {0}", comPort);
             }
         }
