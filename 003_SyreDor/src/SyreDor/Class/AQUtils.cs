@@ -38,9 +38,9 @@ namespace SyreDor.Class
         /// </summary>
         public static T Limits<T>(this T value, T minValue, T maxValue) where T : System.IComparable
         {
-            if (value.CompareTo(minValue) == -1)
+            if (value.CompareTo(minValue) < 0)
                 return minValue;
-            else if (value.CompareTo(maxValue) == 1)
+            else if (value.CompareTo(maxValue) > 0)
                 return maxValue;
             else
                 return value;
