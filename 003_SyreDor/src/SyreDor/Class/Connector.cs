@@ -179,6 +179,7 @@ namespace SyreDor.Class
                         // Once Off, the only allowed next state is Connecting.
                         if ((state != ConnectorState.Off) || (value == ConnectorState.Connecting))
                         {
+                            ConnectorState oldState = state;
                             state = value;
                             if (OnStateChanged != null)
                             {
@@ -204,7 +205,10 @@ namespace SyreDor.Class
                                     break;
                                 case ConnectorState.Off:
                                     // Going Off tears down a connection that is still active.
-                                    Disconnect();
+                                    if ((oldState == ConnectorState.Connected)
+                                        || (oldState == ConnectorState.Connecting)
+                                        || (oldState == ConnectorState.Retrying))
+                                        doDisconnect(false);
                                     break;
                             }
                         }
