@@ -300,9 +300,9 @@ namespace SyreDor.Class
                     break;
                 }
             }
-            // The stop bits come from the fourth field by position, so fewer than four fields
-            // throws IndexOutOfRangeException.
-            switch (setRow[3])
+            // The stop bits come from the fourth field by position; with fewer than four fields
+            // one stop bit is kept.
+            switch (setRow.Length > 3 ? setRow[3] : "")
             {
                 case "1": TFSerialPortParam.SerialStopBit = TfSerialPortStopBits.TF_SNT_SERIAL_STOPBIT_1;
                     usbParam.StopBits = 1;
