@@ -340,8 +340,7 @@ namespace SyreDor.Class
 				{
 					Socket socket2 = socket.EndAccept(ar);
 					int freePortIndex = this.GetFreePortIndex();
-					// When no slot is free the accepted socket is neither stored nor closed, yet
-					// accepting continues.
+					// When no slot is free the accepted socket is closed, and accepting continues.
 					if (freePortIndex != Connector.INVALID_SUB_SENDER)
 					{
 						this.clientPort[freePortIndex] = socket2;
@@ -349,12 +348,29 @@ namespace SyreDor.Class
 						this.numClients++;
 						base.ClientStateChanged(freePortIndex, ConnectorState.Connected);
 					}
+					else
+					{
+						socket2.Close();
+					}
 					base.State = ConnectorState.Connected;
 					socket.BeginAccept(new AsyncCallback(this.AcceptCallback), socket);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Socket socket3 = this.listener;
+				if (socket3 != null && socket3 == ar.AsyncState)
+				{
+					base.FireException(base.id, ex);
+					try
+					{
+						socket3.BeginAccept(new AsyncCallback(this.AcceptCallback), socket3);
+					}
+					catch (Exception ex2)
+					{
+						base.FireException(base.id, ex2);
+					}
+				}
 			}
 		}
 
@@ -433,9 +449,12 @@ namespace SyreDor.Class
 							base.ClientStateChanged(num2, ConnectorState.Disconnected);
 						}
 					}
-					// With no clients left the server shows Retrying while it keeps listening;
-					// otherwise it stays Connected.
-					base.State = ((numClients <= 0) ? ConnectorState.Retrying : ConnectorState.Connected);
+					// Unless the server was disconnected, with no clients left it shows Retrying
+					// while it keeps listening; otherwise it stays Connected.
+					if (base.State != ConnectorState.Disconnected && base.State != ConnectorState.Disconnecting)
+					{
+						base.State = ((numClients <= 0) ? ConnectorState.Retrying : ConnectorState.Connected);
+					}
 				}
 			}
 			catch (Exception ex2)
