@@ -172,6 +172,8 @@ namespace SyreDor.Tests
             udp.Connect();
             m_Open.Add(udp);
 
+            // An empty datagram is legal: the connector goes on listening.
+            display.Send(new byte[0], 0, new IPEndPoint(IPAddress.Loopback, listenPort));
             byte[] ping = new SITBMsg_KeepAlive { Src = "SITB" }.BuildMsg().ToArray();
             display.Send(ping, ping.Length, new IPEndPoint(IPAddress.Loopback, listenPort));
             Assert.True(bodies.TryTake(out byte[] received, 2000));

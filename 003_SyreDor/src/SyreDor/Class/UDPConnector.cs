@@ -32,16 +32,17 @@ namespace SyreDor.Class
 				try
 				{
 					// Bind and Receive run before the state changes, so a bind failure is reported
-					// but the state still becomes Connected.
+					// and the state becomes Disconnected.
 					EndPoint localEP = this.LocalEP;
 					this.port.Bind(localEP);
 					this.Receive(this.port);
+					base.State = ConnectorState.Connected;
 				}
 				catch (Exception ex)
 				{
 					base.FireException(base.id, ex);
+					base.State = ConnectorState.Disconnected;
 				}
-				base.State = ConnectorState.Connected;
 			}
 			catch
 			{
@@ -180,7 +181,7 @@ namespace SyreDor.Class
 						this.RemoteEP = (IPEndPoint)endPoint;
 					}
 				}
-				if (num > 0)
+				if (num >= 0)
 				{
 					try
 					{
@@ -188,13 +189,15 @@ namespace SyreDor.Class
 						// the next receive.
 						byte[] array = new byte[num];
 						Array.Copy(stateObject.buffer, array, num);
-						base.Received(array);
+						if (num > 0)
+						{
+							base.Received(array);
+						}
 					}
 					catch (Exception)
 					{
 					}
-					// Receiving is re-armed only after a non-empty datagram; a zero-length read
-					// closes the socket and marks the connector Disconnected.
+					// Receiving is re-armed after every datagram, including an empty one.
 					if (endPoint == null)
 					{
 						workSocket.BeginReceive(stateObject.buffer, 0, 4096, SocketFlags.None, new AsyncCallback(this.ReceiveCallback), stateObject);
