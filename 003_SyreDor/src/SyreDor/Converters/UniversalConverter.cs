@@ -198,7 +198,7 @@ namespace SyreDor.Converters
 
         /// <summary>
         /// Interpolates every channel linearly between the nearest stops below and above the
-        /// offset. If an offset lands exactly on a stop, the bracketing stops around it are used
+        /// offset. If an offset lands exactly on a stop, that stop is used as the lower bracket
         /// and the result equals that stop's colour.
         /// </summary>
         public static Color GetRelativeColor(GradientStopCollection gsc, double offset)
@@ -208,7 +208,7 @@ namespace SyreDor.Converters
 
             foreach (GradientStop gs in gsc)
             {
-                if (gs.Offset < offset && gs.Offset > gscFirst.Offset)
+                if (gs.Offset <= offset && gs.Offset > gscFirst.Offset && gs.Offset < gscLast.Offset)
                     gscFirst = gs;
 
                 if (gs.Offset > offset && gs.Offset < gscLast.Offset)
