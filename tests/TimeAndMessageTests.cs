@@ -52,6 +52,9 @@ namespace SyreDor.Tests
             StTime negative = new StTime(StPrecision.Cs).FormatMyTimeString("_-12345_");
             Assert.True(negative.Negative);
             Assert.Equal("-1:23.45", negative.AQFormated());
+            StTime negativeText = new StTime(StPrecision.Cs).FormatMyTimeString("-1:23.45");
+            Assert.True(negativeText.Negative);
+            Assert.Equal("-1:23.45", negativeText.AQFormated());
 
             StTime overDay = new StTime(StPrecision.Cs).FormatMyTimeString("25:00:01.5");
             Assert.Equal(9000150L, overDay.SignedTime);

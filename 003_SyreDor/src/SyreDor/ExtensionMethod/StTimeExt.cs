@@ -85,7 +85,7 @@ namespace SyreDor.ExtensionMethod
                 return (string.IsNullOrEmpty(error)) ? time : value;
             }
             {
-                StTime time = new StTime(value.Precision, timeString, error);
+                StTime time = new StTime(value.Precision, sign + timeString, error);
                 return (string.IsNullOrEmpty(error)) ? time : value;
             }
         }
