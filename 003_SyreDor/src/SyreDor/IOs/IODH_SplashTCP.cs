@@ -788,7 +788,7 @@ namespace SyreDor.IOs
 
         public bool Export(DHExportOption op, MvvmExtCstCompOneHeat heat)
         {
-            if (op.m_TargetType != null ||
+            if (string.IsNullOrEmpty(op.m_TargetType) ||
                     op.m_TargetType == "*" ||
                     op.m_TargetType == GetType().Name)
             {
@@ -906,11 +906,15 @@ namespace SyreDor.IOs
             {
                 case "RefreshStartList_Heat":
                 {
+                    if (vm == null)
+                        break;
                     ImportStartList(DHImportOption.ImportOneHeat, vm.SelectedRace.Value, vm.SelectedHeat.Value);
                     break;
                 }
                 case "RefreshStartList_Race":
                 {
+                    if (vm == null)
+                        break;
                     ImportStartList(DHImportOption.ImportOneRace, vm.SelectedRace.Value, null);
                     break;
                 }
@@ -919,7 +923,7 @@ namespace SyreDor.IOs
                     // All schedule entries are queued and only the records request goes out here;
                     // start lists are then requested one race at a time through
                     // ImportNextStartList.
-                    foreach (var c in vm.RaceContext.ScheduleEntries)
+                    foreach (var c in DRCAccessRace.Instance.RaceContext.ScheduleEntries)
                         RacesToImportQueue.Enqueue(c);
                     SplashXmlAskRecords gr = new SplashXmlAskRecords();
                     SendTCP(gr);
