@@ -102,7 +102,7 @@ namespace SyreDor.Tests
         }
 
         [Fact]
-        public void OnePassSummaryLoopInClearModeEndsWithTheBoardBlanked()
+        public void OnePassSummaryLoopEndsFinishedWithTheBoardBlankedInClearModeOrOnItsLastPage()
         {
             var board = new PageBoard();
             IOPaging paging = Summary(board, 41, 20);
@@ -121,6 +121,19 @@ namespace SyreDor.Tests
             Thread.Sleep(200);
 
             Assert.Equal(new[] { paging.Pages[0], paging.Pages[1], paging.Pages[2], null }, board.Sent);
+            Assert.Equal(IOPaging.LoopStatus.Finished, board.LoopStatus.Value);
+
+            board = new PageBoard();
+            paging = Summary(board, 41, 20);
+            paging.PageDuration = 0.05;
+            paging.LoopNb = 1;
+            paging.LoopMode = IOPaging.PagingLoopMode.FinishWithLast;
+            paging.Command(IOPaging.LoopCommand.Start);
+            watch.Restart();
+            while (board.LoopStatus.Value != IOPaging.LoopStatus.Finished && watch.ElapsedMilliseconds < 5000)
+                Thread.Sleep(10);
+
+            Assert.Equal(new[] { paging.Pages[0], paging.Pages[1], paging.Pages[2] }, board.Sent);
             Assert.Equal(IOPaging.LoopStatus.Finished, board.LoopStatus.Value);
         }
 

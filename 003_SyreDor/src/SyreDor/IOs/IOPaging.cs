@@ -193,8 +193,7 @@ namespace SyreDor.IOs
                             }
 
                             // On the last pass, FinishWithLast sends nothing, so the last page
-                            // stays shown. The status also stays Running, because no call reaches
-                            // SendPageAndTimer.
+                            // stays shown, and the status is set to Finished here.
                             if (m_CurrentLoop == 0)
                             {
                                 if (LoopMode == PagingLoopMode.FinishWithFirst)
@@ -206,6 +205,10 @@ namespace SyreDor.IOs
                                 else if (LoopMode == PagingLoopMode.FinishWithClear)
                                 {
                                     SendPageAndTimer(-1, false);
+                                }
+                                else
+                                {
+                                    m_Owner.LoopStatus.Value = LoopStatus.Finished;
                                 }
                             }
                             else
@@ -240,6 +243,7 @@ namespace SyreDor.IOs
                 m_Owner.LoopProgress.Value = 0;
                 m_Owner.LoopStatus.Value = LoopStatus.Finished;
                 m_Owner.SendPage(null);
+                fSendTimer = false;
             }
             else
             {
