@@ -1128,11 +1128,9 @@ namespace SyreDor.IOs
                             foreach (MvvmExtCstCompOneLap oneLine in
                                 sortedlist.OrderBy(oneline => oneline.LaneParent.RankOrder.Value))
                             {
-                                // The name pass adds ResultsShiftDown before splitting into pages,
-                                // but the time pass above does not. With 8 lines per page and a
-                                // shift of 2, RankOrder 7 lands on page 0, row 8 % 8 = 0 here,
-                                // while its time sits on page 0, row 6.
-                                row = oneLine.LaneParent.RankOrder.Value - 1 + Param.ResultsShiftDown;
+                                // The name pass splits into pages like the time pass above, and
+                                // adds ResultsShiftDown only to the row it writes.
+                                row = oneLine.LaneParent.RankOrder.Value - 1;
                                 page = row / nbLinesPerPage;
                                 row = row % nbLinesPerPage;
 
@@ -1141,7 +1139,7 @@ namespace SyreDor.IOs
                                 string name = FormatName(Param.PicoloFormatResult,
                                                         oneLine.LaneParent.CompetitorScbName.Value);
 
-                                var output = string.Format(strFormatInfo, Param.PicoloFormatResult, row,
+                                var output = string.Format(strFormatInfo, Param.PicoloFormatResult, row + Param.ResultsShiftDown,
                                                         oneLine.LaneParent.Rank.Value,
                                                         name,
                                                         oneLine.LaneParent.CompetitorNation.Value,
@@ -2729,9 +2727,9 @@ namespace SyreDor.IOs
                 {
                     // Each new page restarts the alternation at ResultNum. The 10 ms timer sends
                     // the time half almost at once, and later timers switch to names.
-                    PicoloSM.CurrentState = PicoloTextState.ResultNum;
+                    PicoloSM.CurrentState = PicoloTextState.ResultText;
                     DrcApp.Remove(PicoloStateMachineTimer);
-                    DrcApp.Timer(PicoloStateMachineTimer, (long) PicoloTextCommand.After6Sec, 0, page, 10,
+                    DrcApp.Timer(PicoloStateMachineTimer, (long) PicoloTextCommand.After5Sec, 0, page, 10,
                         0,
                         DrcCmd.Normal);
                 }
