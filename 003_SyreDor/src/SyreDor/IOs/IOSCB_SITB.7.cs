@@ -101,9 +101,9 @@ namespace SyreDor.IOs
                                         msg2.HeadID = result;
                                     }
 
-                                    // te is not null-checked here, unlike above; a heat without a
-                                    // timing event lands in the catch block.
-                                    var pulse = te.GetPulse(t);
+                                    // te may be null here, as above; a heat without a timing
+                                    // event yields no pulse, so nothing is sent.
+                                    var pulse = te?.GetPulse(t);
 
                                     if (pulse != null)
                                     {
@@ -140,7 +140,7 @@ namespace SyreDor.IOs
                                         msg3.HeadID = result;
                                     }
 
-                                    var pulse = te.GetPulse(t);
+                                    var pulse = te?.GetPulse(t);
                                     if (pulse != null)
                                     {
                                         msg3.Type = pulse.RealPulse.Value ? "" : "M";
@@ -179,7 +179,7 @@ namespace SyreDor.IOs
                                                     msg3.HeadID = resultBx;
                                                 }
 
-                                                pulse = te.GetPulse(t);
+                                                pulse = te?.GetPulse(t);
 
                                                 if (pulse != null)
                                                 {
