@@ -644,10 +644,17 @@ namespace SyreDor.IOs
                 return true;
             }
             var id = GetActionId(elem, offset);
-            // CL with id 0 clears at once, re-entering OnEvent with a CLEAR trigger. Any other id,
-            // including -1 when there are no digits, schedules a clear after id seconds: CL5 waits
-            // 5000 ms.
-            if (id == 0) OnClear();
+            // CL with id 0 clears at once, re-entering OnEvent with a CLEAR trigger unless a clear
+            // is already running. Any other id, including -1 when there are no digits, schedules a
+            // clear after id seconds: CL5 waits 5000 ms.
+            if (id == 0)
+            {
+                if (!m_fClear)
+                {
+                    OnClear();
+                    m_fClear = false;
+                }
+            }
             else
             {
                 DrcApp.Timer(new StNetTask(OnClearTimer), 0, 0, null, id * 1000, 0, DrcCmd.Back2Context);
@@ -711,11 +718,10 @@ namespace SyreDor.IOs
             // The current distance must match one of the record's lap distances exactly. If Dist
             // is missing or not a number, the lookup is done with 0.
             var li = record.LapDistances.FirstOrDefault(x => x.LapDistance.Value == i);
-            if (li == null) return false;
+            if (li == null || r.MyPulse == null) return false;
             // The difference is the pulse net time minus the record's lap time at the same
-            // distance; a non-negative result gets a leading "+". MyPulse is dereferenced here
-            // without a null check, so an event without a pulse throws and the remaining actions
-            // are dropped.
+            // distance; a non-negative result gets a leading "+". An event without a pulse sends
+            // nothing for this field.
             var runtime = r.MyPulse.NetTime.Value - record.LapTimes[li.ObjectInfo.Index1].LapTime.Value;
 
             act = GetActionAndId(elem, offset);
