@@ -96,7 +96,7 @@ namespace SyreDor.IOs
         {
             string filePath = GetFileName(path);
 
-            if (!File.Exists(filePath))
+            if (!File.Exists(filePath) || MyMvvm == null)
             {
                 return false;
             }
