@@ -60,10 +60,12 @@ namespace SyreDor.IOs
             Int32.TryParse(recnum, out idrec);
             var gcx = DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx;
 
-            // Only the first schedule entry with this event number is used, whatever its round.
+            // The first schedule entry with this event number is used, limited to the filtered
+            // race and round when a filter is set.
             MvvmExtCstScheduleOneEntry race = m_MySchedule.FirstOrDefault((r) =>
             {
-                return (r.RaceId.Value == eventStr);
+                return (r.RaceId.Value == eventStr) &&
+                    (String.IsNullOrWhiteSpace(m_raceandroundIdFilter) || r.RaceAndRoundID == m_raceandroundIdFilter);
             });
             if (race == null)
             {
