@@ -96,9 +96,12 @@ namespace SyreDor.IOs
             rec.Name.Value = strConc;
             rec.Place.Value = strPlace;
             rec.Time.Value = time;
-            // The date is parsed with the current culture's format, so the same file can read
-            // differently on another culture, or throw.
-            rec.Date.Value = DateTime.Parse(strDate, CultureInfo.CurrentCulture.DateTimeFormat);
+            // The date is read as day-first dotted, the same on every culture; an empty or
+            // unreadable date is left unset.
+            if (DateTime.TryParseExact(strDate, "d.M.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date))
+            {
+                rec.Date.Value = date;
+            }
 
             // Laps
             int index = 0;
