@@ -862,10 +862,10 @@ namespace SyreDor.IOs
                         // extract directly info from xml, no need to wait the COM part
                         if (MvvmSchedule.Count == 0)
                         {
-                            // With no events yet, the XML is read as an event download. A closing
-                            // </STARTLIST> then builds events and heats through the direct path,
-                            // and the names pass is not run.
-                            m_ReadMode = ReadMode.XmlDownloadEvent;
+                            // With no events yet, a closing </STARTLIST> first builds events and
+                            // heats through the direct path, and the names pass then applies
+                            // competitors and lanes.
+                            m_ReadMode = ReadMode.XmlSendNames;
                         }
                     }
                     else if ((fields.Count() > 1) && (fields[1] == "END"))
