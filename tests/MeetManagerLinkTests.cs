@@ -82,6 +82,13 @@ namespace SyreDor.Tests
                 "01;1;0;100;5;;;66000;\"1:05.43\";\"\";;\"\";\"\";;\"\";\"\";",
                 "02;1;0;0;4;0;0;70000;\"1:10.00\";\"\";;\"\";\"\";;\"\";\"\";",
             }, lines);
+
+            // Heat 1 lap 50 and heat 15 lap 0 of the same lane are two rows.
+            results.MergeListWithNewElem(new[] { Result("03", "1", "50", "3", "1000"), Result("03", "15", "0", "3", "2000") }.ToList());
+            Assert.True(results.WriteFile(m_Data.Folder));
+            lines = File.ReadAllLines(LSTResults.GetFileName(m_Data.Folder));
+            Assert.Contains("03;1;1;50;3;;;1000;\"1:05.43\";\"\";;\"\";\"\";;\"\";\"\";", lines);
+            Assert.Contains("03;1;15;0;3;;;2000;\"1:05.43\";\"\";;\"\";\"\";;\"\";\"\";", lines);
         }
 
         [Fact]

@@ -30,7 +30,10 @@ namespace SyreDor.IOs
             // way.
             int Count = m_Fields.Count();
             if (Count > (int)pos)
+            {
                 m_Fields[(int)pos] = value;
+                m_WholeLine = null;
+            }
 
             return true;
         }
@@ -65,16 +68,15 @@ namespace SyreDor.IOs
         // -----------------------------------------------------------------------
         public string Key
         {
-            // Fields are concatenated with no separator, so "1"+"12" and "11"+"2" give the same
-            // key and collide.
-            get { return m_Fields[0] + m_Fields[1] + m_Fields[2] + m_Fields[3] + m_Fields[4]; }
+            // Fields are joined with a separator, so "1"+"12" and "11"+"2" give distinct keys.
+            get { return m_Fields[0] + ";" + m_Fields[1] + ";" + m_Fields[2] + ";" + m_Fields[3] + ";" + m_Fields[4]; }
         }
 
         // -----------------------------------------------------------------------
         public override string ToString()
         {
-            // Once built or read, the line is cached; a SetField after this point is not reflected
-            // in the output.
+            // Once built or read, the line is cached; a SetField after this point clears the cache
+            // so the line is rebuilt.
             if (string.IsNullOrEmpty(m_WholeLine) == false)
                 return m_WholeLine;
 
