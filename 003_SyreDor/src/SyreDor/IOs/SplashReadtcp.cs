@@ -245,7 +245,7 @@ namespace SyreDor.IOs
             s.round = ev.RoundsAbbrevString.Value;
             s.Style = new SplashXmlSwimmStyle();
             s.Style.code = ev.StyleAbbrevString.Value;
-            s.Style.distance = ev.DistanceValue.Value.ToString();
+            s.Style.distance = ( ev.DistanceValue.Value / ev.DistanceInfo.NbOfRelays.Value ).ToString();
             s.Style.relaycount = ev.DistanceInfo.NbOfRelays.Value.ToString();
             s.Style.stroke = ev.StyleAbbrevString.Value;
             int heatid = 0;
