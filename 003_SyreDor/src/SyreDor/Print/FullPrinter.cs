@@ -659,7 +659,7 @@ namespace SyreDor.Print
 					TextBlock txt = new TextBlock(new Run(""));
 					SetFontFaceNumbers(txt);
 
-					MvvmExtCstCompOneLap lapLast = singleLane.Laps.Last();
+					MvvmExtCstCompOneLap lapLast = singleLane.Laps.LastOrDefault();
 					try
 					{
 						switch (iColId)
@@ -1660,7 +1660,7 @@ namespace SyreDor.Print
 							{
 								TextBlock txt = new TextBlock(new Run(""));
 								SetFontFaceNumbers(txt);
-								MvvmExtCstCompOneLap lapLast = singleLane.Laps.Last();
+								MvvmExtCstCompOneLap lapLast = singleLane.Laps.LastOrDefault();
 								try
 								{
 									switch (ii)
