@@ -381,6 +381,8 @@ namespace SyreDor.Simulator
                 int asd = 0;
                 foreach (string currentLineRead in listCmdFile)
                 {
+                    try
+                    {
                     //remove any unwanted space at the front and the back of the line
                     currentLine = currentLineRead.Trim();
                     if (currentLine.Length == 0)
@@ -470,6 +472,11 @@ namespace SyreDor.Simulator
                         }
                         currentSimTime = currentSubEvent.StTime;
                         startPosition = currentSubEvent.HarnessSide;
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        Misc.LogException(GetType().ToString(), MethodBase.GetCurrentMethod().Name, lineNb, "Error At: " + currentLine + "\n" + ex.Message, EventLogEntryType.Error);
                     }
                 }
                 // Index keys are unique and ascending because the keys of the sorted dictionary
@@ -690,7 +697,7 @@ namespace SyreDor.Simulator
                     }
                     else
                     {
-                        currentTime += m_RandomLow;
+                        currentTime += m_RandomLow * 10000L;  // ms to 100 ns ticks, as the time flags above.
                     }
                     if (ev.StTime != m_InitialTime)
                     {
