@@ -483,8 +483,6 @@ namespace SyreDor.ViewModels
 					FilterFunc();
 				}
 			}
-			// Releases the event taken by GetMyTimingEvent at the top of this handler.
-			ReleaseMyTimingEvent();
 		}
 
 		private void OnLapsTimingViewMode(long cmdID, long dummy2, object param1, object param2)
