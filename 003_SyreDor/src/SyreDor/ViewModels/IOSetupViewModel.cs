@@ -105,6 +105,7 @@ namespace SyreDor.ViewModels
                 {
                     MyParams.Value = SelectedIO.Value.MyParams;
 
+                    IsIOActivated.Value = (SelectedIO.Value.ActivateAtStartup.Value != 0);
                     SelectedIO.Value.IOType.PropertyChanged += IoTypeOnPropertyChanged;
                     SelectedIO.Value.ActivateAtStartup.PropertyChanged += ActivateAtStartupOnPropertyChanged;
                 }
