@@ -894,8 +894,8 @@ namespace SyreDor.ViewModels
 			ShowEditingCO.Value = false;
 			string param = o as string;
 
-			// Runs before the try, so a null heat here throws straight out of the command.
-			string strHeat = CurrentlyViewedHeat.Value.GetTitle(HeatTitle.TopLeftWindow);
+			// Runs before the try; with no heat viewed the title is left empty.
+			string strHeat = CurrentlyViewedHeat.Value != null ? CurrentlyViewedHeat.Value.GetTitle(HeatTitle.TopLeftWindow) : "";
 			AQDebugAccess.Instance.TimerLogMessage("Cmd VM:{0} M:{1} Prm:{2} Heat:{3}", this.GetType().Name, MethodBase.GetCurrentMethod().Name, param, strHeat);
 
 			try
