@@ -495,9 +495,10 @@ namespace SyreDor.ViewModels
                 tToDelete = (QuantumAQMeetDelete)XmlOptions.ReadOptions<QuantumAQMeetDelete>(MeetsDirectory + "\\Meet2Delete.xml");
             }
 
-            // The list is rebuilt only when the number of folders differs from the number of
-            // listed meets. A rename that keeps the count the same leaves the list as it was.
-            if (tAllMeetsList.Count() == MeetsList.Count)
+            // The list is rebuilt only when the number of folders not queued for deletion differs
+            // from the number of listed meets. A rename that keeps the count the same leaves the
+            // list as it was.
+            if (tAllMeetsList.Count(s => tToDelete == null || !tToDelete.MeetDelete.Directories2Delete.Contains(s)) == MeetsList.Count)
             {
                 return;
             }
@@ -591,10 +592,10 @@ namespace SyreDor.ViewModels
                 }
                 catch (Exception e)
                 {
-                    // "In use" is recognised only from the exception text. The meet is closed
-                    // again, queued in Meet2Delete.xml and removed at the next start by
-                    // DeletePendingMeets. Any other error is only logged.
-                    if (e.Message.Contains("being used by another process"))
+                    // "In use" is recognised from the sharing-violation code or the exception
+                    // text. The meet is closed again, queued in Meet2Delete.xml and removed at the
+                    // next start by DeletePendingMeets. Any other error is only logged.
+                    if (e.Message.Contains("being used by another process") || (e.HResult & 0xFFFF) == 32)
                     {
                         //In this case we register directory for being deleted later
                         AQTasksAccess.Instance.AQPostMessage(DRCMsg.MEET_CMD.ToString(), (long)MEET_CMD.CLOSE, 0, this.DWSelectedMeetInLB.Value, null, DrcCmd.DRC_CMD_Nothing, MethodInfo.GetCurrentMethod().Name, this, DebugCategory.None);
