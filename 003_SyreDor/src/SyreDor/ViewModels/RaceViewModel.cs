@@ -247,6 +247,8 @@ namespace SyreDor.ViewModels
                                                     this,
                                                     DebugCategory.None
                                                     );
+
+            RaceViewModel.m_PreviousSelectedTab = SelectedTab.Value;
         }
 
 
