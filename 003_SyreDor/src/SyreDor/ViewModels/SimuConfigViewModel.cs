@@ -416,10 +416,12 @@ namespace SyreDor.ViewModels
             aFD.ShowDialog();
 
             // Cancelling the dialog leaves SelectedPath empty, so the folder is kept and only the
-            // file list is refreshed. The folder list is not rebuilt for a new root.
+            // file list is refreshed. A new root rebuilds the folder list and clears the subfolder.
             if (aFD.SelectedPath != "")
             {
                 m_CurrentWorkingDir = aFD.SelectedPath;
+                RefreshListOfFolders();
+                FolderName.Value = "";
             }
 
             RefreshListOfFiles();
@@ -487,8 +489,8 @@ namespace SyreDor.ViewModels
                     PauseSimu();
                     break;
                 case "PlayScript":
-                    // A null script name throws here. An empty one plays with no file name.
-                    if (ScriptFileName.Value.Length > 0)
+                    // A null or empty script name plays with no file name.
+                    if (!string.IsNullOrEmpty(ScriptFileName.Value))
                         TestScripts.Instance.Command("Play", ScriptFileName.Value);
                     else
                         TestScripts.Instance.Command("Play", null);
@@ -500,9 +502,9 @@ namespace SyreDor.ViewModels
                     {
                     foreach (string item in TestScripts.Instance.m_scriptFileList)
                     {
-                            // The first path containing the selected name is opened with its
-                            // associated program, so a short name can match a longer file name.
-                            if (item.Contains(ScriptFileName.Value))
+                            // The first path whose file name equals the selected name is opened
+                            // with its associated program.
+                            if (item.Substring(item.LastIndexOf("\\") + 1) == ScriptFileName.Value)
                             {
                                 Process process = new Process();
                                 process.EnableRaisingEvents = false;
@@ -576,7 +578,7 @@ namespace SyreDor.ViewModels
             try
             {
                 // Only the file name after the last backslash is shown. EditScript later matches
-                // full paths against it with Contains.
+                // the file names of full paths against it.
                 foreach (var file in TestScripts.Instance.m_scriptFileList.Select(item => item.Substring(item.LastIndexOf("\\") + 1)))
                 {
                     TestScriptFiles.Add(file);
