@@ -470,6 +470,14 @@ namespace SyreDor.ViewModels
                 StTimerShell.NewTimer.EnableDisableOneOutput(true,
                                                           TimerActionAccess.Instance.GetOutputFor(
                                                               OutputList.READY_Start2));
+                // The outputs armed in SendPulseOut are reset the same way.
+                foreach (var output in new[] { OutputList.SYNCPULSE_OnStartOut, OutputList.BANANE_OUT1, OutputList.BANANE_OUT2,
+                                               OutputList.BANANE_OUT3, OutputList.BANANE_OUT4,
+                                               OutputList.SYNCPULSE_Crossed1, OutputList.SYNCPULSE_Crossed2 })
+                {
+                    StTimerShell.NewTimer.EnableDisableOneOutput(false, TimerActionAccess.Instance.GetOutputFor(output));
+                    StTimerShell.NewTimer.EnableDisableOneOutput(true, TimerActionAccess.Instance.GetOutputFor(output));
+                }
                 ShowCountDown.Value = false;
                 WaitingForPulseOut.Value = false;
             }
