@@ -31,6 +31,14 @@ namespace SyreDor.Tests
             string[] missing = File.ReadAllLines(Path.Combine(folder, "Lang.FR.Missing"));
             Assert.Contains("Absent_Key = \"Default_text\"", missing);
             Assert.Equal("Hallo", TranslateProvider.GetTranslation("Hello", "x"));
+
+            // Back on French, the saved entries are read again, so the next save keeps them.
+            manager.CurrentLanguage = "Francais";
+            TranslateProvider.GetTranslation("Absent_Two", "Second_text");
+            manager.CurrentLanguage = "Deutsch";
+            missing = File.ReadAllLines(Path.Combine(folder, "Lang.FR.Missing"));
+            Assert.Contains("Absent_Key = \"Default_text\"", missing);
+            Assert.Contains("Absent_Two = \"Second_text\"", missing);
         }
 
         [Fact]

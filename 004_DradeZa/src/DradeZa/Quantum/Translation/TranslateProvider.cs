@@ -352,10 +352,9 @@ namespace DradeZa.Quantum.Translation
             {
                 if (string.IsNullOrEmpty(CurrentLang)) return;
 
-                // This path uses the language name and a fixed "Lang" prefix, while
-                // SaveMissingEntriesFile uses the configured prefix and the file extension. The
-                // two match only when the name equals the extension and the prefix is "Lang".
-                var path = m_CurrentLangPath + "\\Lang." + CurrentLang + ".Missing";
+                // This path uses the configured prefix and the file extension, as
+                // SaveMissingEntriesFile does.
+                var path = Path.Combine(m_CurrentLangPath, TranslationManager.Instance.FileNamePrefix + "." + GetCurrentFileExtension() + ".Missing");
                 if (!Directory.Exists(m_CurrentLangPath)) Directory.CreateDirectory(m_CurrentLangPath);
 
                 m_MissingLangDict.Clear();
@@ -385,8 +384,7 @@ namespace DradeZa.Quantum.Translation
         }
 
         /// <summary>
-        /// Only the first custom attribute is used, so a non-Description first attribute makes the
-        /// cast null and Description throw.
+        /// Only Description attributes are read. Without one, the enum name is returned.
         /// </summary>
         public static string GetEnumDescription(Enum enumObj)
         {
@@ -394,7 +392,7 @@ namespace DradeZa.Quantum.Translation
             {
                 FieldInfo fi = enumObj.GetType().GetField(enumObj.ToString());
 
-                object[] attributes = fi.GetCustomAttributes(false);
+                object[] attributes = fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
                 if (attributes.Length == 0)
                     return enumObj.ToString();
