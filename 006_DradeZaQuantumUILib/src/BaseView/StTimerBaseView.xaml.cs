@@ -212,7 +212,15 @@ namespace DradeZa.Quantum.UILib.BaseView
             }
             // The attached Dock value places the element at that edge of DockPanelBase.
             System.Windows.Controls.DockPanel.SetDock(element, DockPlace);
-            this.DockPanelBase.Children.Add(element);
+            int mainPos = CurrentView != null ? this.DockPanelBase.Children.IndexOf(CurrentView) : -1;
+            if (mainPos >= 0)
+            {
+                this.DockPanelBase.Children.Insert(mainPos, element);
+            }
+            else
+            {
+                this.DockPanelBase.Children.Add(element);
+            }
         }
 
         /// <summary>
