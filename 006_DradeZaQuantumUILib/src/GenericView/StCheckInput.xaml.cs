@@ -214,6 +214,9 @@ namespace DradeZa.Quantum.UILib.GenericView
 
         private void StUserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            StTimerShell.NewTimer.EnableDisableAllInputs(true);
+            UnSubscribePulses();
+            SubscribePulses();
         }
 
 
