@@ -970,7 +970,7 @@ namespace SyreDor.IOs
                             {
                                 // With forLap at 0 or below, every lane is shown. Otherwise only
                                 // lanes that have reached that lap are shown.
-                                if ((forLap <= 0) || (c.CurrentMvvmLap.Lap.Value >= forLap))
+                                if ((forLap <= 0) || (c.CurrentMvvmLap != null && c.CurrentMvvmLap.Lap.Value >= forLap))
                                 {
                                     row ++;
                                     if ((laneNb == -1) || (laneNb == c.Lane.Value))
