@@ -555,10 +555,10 @@ namespace SyreDor.IOs
                             }
                         }
                     }
-                    // Backup buttons are taken from the last lap only. A lane with no laps makes
-                    // Last() throw. The catch below logs it, and the lanes after it are not added.
-                    var lastLap = oneLane.Laps.Last();
-                    var spl_net = lastLap.B1Pulse;
+                    // Backup buttons are taken from the last lap only. A lane with no laps gets -1
+                    // for each button.
+                    var lastLap = oneLane.Laps.LastOrDefault();
+                    var spl_net = lastLap?.B1Pulse;
                     if (spl_net != null)
                     {
 						spl_net.CallUpdateNetTime();
@@ -580,7 +580,7 @@ namespace SyreDor.IOs
                     {
                         oneResult.m_Buttons.Add(-1);
                     }
-                    spl_net = lastLap.B2Pulse;
+                    spl_net = lastLap?.B2Pulse;
                     if (spl_net != null)
                     {
 						spl_net.CallUpdateNetTime();
@@ -600,7 +600,7 @@ namespace SyreDor.IOs
                     {
                         oneResult.m_Buttons.Add(-1);
                     }
-                    spl_net = lastLap.B3Pulse;
+                    spl_net = lastLap?.B3Pulse;
                     if (spl_net != null)
                     {
 						spl_net.CallUpdateNetTime();
