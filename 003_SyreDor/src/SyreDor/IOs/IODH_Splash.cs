@@ -757,9 +757,9 @@ namespace SyreDor.IOs
 		public bool Export(SyreDor.ViewModels.DHExportOption op, DradeZa.Drc.Data.QuantumAQ.MvvmExtCstCompOneHeat heat)
 		{
 
-			// Accepts a null target, a "*" wildcard, or this class's own name. Any other target
-			// returns false without queueing.
-			if ((op.m_TargetType == null || op.m_TargetType == "*" || op.m_TargetType == GetType().Name))
+			// Accepts an empty or null target, a "*" wildcard, or this class's own name. Any other
+			// target returns false without queueing.
+			if ((string.IsNullOrEmpty(op.m_TargetType) || op.m_TargetType == "*" || op.m_TargetType == GetType().Name))
 			{
 				if (heat == null)
 				{
