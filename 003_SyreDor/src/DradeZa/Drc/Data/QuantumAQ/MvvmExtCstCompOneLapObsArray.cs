@@ -595,9 +595,10 @@ namespace DradeZa.Drc.Data.QuantumAQ
         /// </summary>
         int System.Collections.IList.Add(object value)
         {
-            // Unlike Insert and Remove, the value is passed to the underlying data array unchanged
-            // and is not unwrapped to its data item.
-            return ((System.Collections.IList)Data).Add(value);
+            // Like Insert and Remove, a wrapper is unwrapped to its data item; any other value is
+            // passed to the underlying data array unchanged.
+            var obj = value as MvvmExtCstCompOneLap;
+            return ((System.Collections.IList)Data).Add(obj != null ? obj.Data : value);
         }
 
         /// <summary>
