@@ -19,13 +19,13 @@ namespace SyreDor.Class
             if (fDistances || ctx.Distances.Count == 0)
             {
                 ctx.Distances.Clear();
-                int[,] distances = { { 25, 0 }, { 50, 0 }, { 100, 0 }, { 200, 0 }, { 400, 0 }, { 800, 0 }, { 1500, 0 }, { 200, 4 }, { 400, 4 }, { 800, 4 } };
+                int[,] distances = { { 25, 1 }, { 50, 1 }, { 100, 1 }, { 200, 1 }, { 400, 1 }, { 800, 1 }, { 1500, 1 }, { 200, 4 }, { 400, 4 }, { 800, 4 } };
                 for (int i = 0; i < distances.GetLength(0); i++)
                 {
                     MvvmExtCstDistance d = ctx.Distances[(ulong)i];
                     d.Distance.Value = distances[i, 0];
                     d.NbOfRelays.Value = distances[i, 1];
-                    d.DistanceStr.Value = distances[i, 1] > 0 ? $"{distances[i, 1]}x{distances[i, 0] / distances[i, 1]}m" : $"{distances[i, 0]}m";
+                    d.DistanceStr.Value = distances[i, 1] > 1 ? $"{distances[i, 1]}x{distances[i, 0] / distances[i, 1]}m" : $"{distances[i, 0]}m";
                     d.DistanceUnit.Value = "m";
                 }
                 ctx.Distances.Save(DrcCommitFlags.CheckSessionNbr);
