@@ -212,11 +212,11 @@ namespace SyreDor.Class
 				bool result = false;
 				// Setup holds "address, separator, port", so the first field is the host to ping.
 				// Any failure, including a parse error on an empty Setup, yields false.
-				string[] array = Setup.Split(Connector.SetupSeparator);
-				if (array.Length >= 2)
+				string[] fields = Setup.Split(Connector.SetupSeparator);
+				if (fields.Length >= 2)
 				{
-					IPAddress address = IPAddress.Parse(array[0]);
-					result = ((ping.Send(address).Status != IPStatus.Success) ? false : true);
+					IPAddress address = IPAddress.Parse(fields[0]);
+					result = ping.Send(address).Status == IPStatus.Success;
 				}
 				ping.Dispose();
 				return result;
@@ -246,11 +246,11 @@ namespace SyreDor.Class
 				{
 					return;
 				}
-				string[] array = value.Split(Connector.SetupSeparator);
-				if (array.Length >= 2)
+				string[] fields = value.Split(Connector.SetupSeparator);
+				if (fields.Length >= 2)
 				{
-					int port = Convert.ToInt32(array[1]);
-					IPAddress address = IPAddress.Parse(array[0]);
+					int port = Convert.ToInt32(fields[1]);
+					IPAddress address = IPAddress.Parse(fields[0]);
 					this.RemoteEP = new IPEndPoint(address, port);
 				}
 			}
@@ -276,29 +276,29 @@ namespace SyreDor.Class
 			{
 				StateObject stateObject = (StateObject)ar.AsyncState;
 				Socket socket = stateObject.workSocket;
-				int num;
+				int bytesRead;
 				if (socket.Connected)
 				{
 					SocketError errorCode;
-					num = socket.EndReceive(ar, out errorCode);
+					bytesRead = socket.EndReceive(ar, out errorCode);
 					// A receive error counts as a zero-byte read, which is treated as loss of the
 					// connection.
 					if (errorCode != SocketError.Success)
 					{
-						num = 0;
+						bytesRead = 0;
 					}
 				}
 				else
 				{
-					num = 0;
+					bytesRead = 0;
 				}
-				if (num > 0)
+				if (bytesRead > 0)
 				{
 					try
 					{
-						byte[] array = new byte[num];
-						Array.Copy(stateObject.buffer, array, num);
-						base.Received(array);
+						byte[] data = new byte[bytesRead];
+						Array.Copy(stateObject.buffer, data, bytesRead);
+						base.Received(data);
 					}
 					catch (Exception)
 					{

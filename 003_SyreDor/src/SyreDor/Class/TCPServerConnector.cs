@@ -309,17 +309,17 @@ namespace SyreDor.Class
 				{
 					return;
 				}
-				string[] array = value.Split(Connector.SetupSeparator);
-				int num = 0;
+				string[] fields = value.Split(Connector.SetupSeparator);
+				int port = 0;
 				try
 				{
 					// A malformed port is reported and falls back to 0; a bad address falls back
 					// to Any with the parsed port.
-					num = Convert.ToInt32(array[0]);
-					if (array.Length >= 2)
+					port = Convert.ToInt32(fields[0]);
+					if (fields.Length >= 2)
 					{
-						IPAddress address = IPAddress.Parse(array[1]);
-						this.LocalEP = new IPEndPoint(address, num);
+						IPAddress address = IPAddress.Parse(fields[1]);
+						this.LocalEP = new IPEndPoint(address, port);
 						return;
 					}
 				}
@@ -327,7 +327,7 @@ namespace SyreDor.Class
 				{
 					this.FireException(base.id, ex);
 				}
-				this.LocalEP = new IPEndPoint(IPAddress.Any, num);
+				this.LocalEP = new IPEndPoint(IPAddress.Any, port);
 			}
 		}
 
@@ -338,19 +338,19 @@ namespace SyreDor.Class
 				Socket socket = (Socket)ar.AsyncState;
 				if (socket != null)
 				{
-					Socket socket2 = socket.EndAccept(ar);
+					Socket client = socket.EndAccept(ar);
 					int freePortIndex = this.GetFreePortIndex();
 					// When no slot is free the accepted socket is closed, and accepting continues.
 					if (freePortIndex != Connector.INVALID_SUB_SENDER)
 					{
-						this.clientPort[freePortIndex] = socket2;
-						this.Receive(socket2);
+						this.clientPort[freePortIndex] = client;
+						this.Receive(client);
 						this.numClients++;
 						base.ClientStateChanged(freePortIndex, ConnectorState.Connected);
 					}
 					else
 					{
-						socket2.Close();
+						client.Close();
 					}
 					base.State = ConnectorState.Connected;
 					socket.BeginAccept(new AsyncCallback(this.AcceptCallback), socket);
@@ -358,13 +358,13 @@ namespace SyreDor.Class
 			}
 			catch (Exception ex)
 			{
-				Socket socket3 = this.listener;
-				if (socket3 != null && socket3 == ar.AsyncState)
+				Socket listening = this.listener;
+				if (listening != null && listening == ar.AsyncState)
 				{
 					base.FireException(base.id, ex);
 					try
 					{
-						socket3.BeginAccept(new AsyncCallback(this.AcceptCallback), socket3);
+						listening.BeginAccept(new AsyncCallback(this.AcceptCallback), listening);
 					}
 					catch (Exception ex2)
 					{
@@ -396,31 +396,31 @@ namespace SyreDor.Class
 				Socket workSocket = stateObject.workSocket;
 				// The slot is looked up on each callback because it may have been freed or
 				// reassigned meanwhile.
-				int num2 = Connector.INVALID_SUB_SENDER;
+				int slot = Connector.INVALID_SUB_SENDER;
 				for (int j = this.clientPort.GetLowerBound(0); j <= this.clientPort.GetUpperBound(0); j++)
 				{
 					if (workSocket.Equals(this.clientPort[j]))
 					{
-						num2 = j;
+						slot = j;
 						break;
 					}
 				}
-				int num;
+				int bytesRead;
 				try
 				{
-					num = (workSocket.Connected ? workSocket.EndReceive(ar) : 0);
+					bytesRead = (workSocket.Connected ? workSocket.EndReceive(ar) : 0);
 				}
 				catch (SocketException)
 				{
-					num = 0;
+					bytesRead = 0;
 				}
-				if (num > 0)
+				if (bytesRead > 0)
 				{
 					try
 					{
-						byte[] array = new byte[num];
-						Array.Copy(stateObject.buffer, array, num);
-						base.Received(num2, array);
+						byte[] data = new byte[bytesRead];
+						Array.Copy(stateObject.buffer, data, bytesRead);
+						base.Received(slot, data);
 					}
 					catch (Exception)
 					{
@@ -431,10 +431,10 @@ namespace SyreDor.Class
 				{
 					if (base.State != ConnectorState.Disconnecting)
 					{
-						if (num2 != Connector.INVALID_SUB_SENDER)
+						if (slot != Connector.INVALID_SUB_SENDER)
 						{
 							this.numClients--;
-							this.clientPort[num2] = null;
+							this.clientPort[slot] = null;
 						}
 						try
 						{
@@ -444,9 +444,9 @@ namespace SyreDor.Class
 						{
 							base.FireException(base.id, ex);
 						}
-						if (num2 != Connector.INVALID_SUB_SENDER)
+						if (slot != Connector.INVALID_SUB_SENDER)
 						{
-							base.ClientStateChanged(num2, ConnectorState.Disconnected);
+							base.ClientStateChanged(slot, ConnectorState.Disconnected);
 						}
 					}
 					// Unless the server was disconnected, with no clients left it shows Retrying

@@ -118,21 +118,21 @@ namespace SyreDor.Class
 				{
 					return;
 				}
-				string[] array = value.Split(Connector.SetupSeparator);
-				if (array.Length < 3)
+				string[] fields = value.Split(Connector.SetupSeparator);
+				if (fields.Length < 3)
 				{
 					return;
 				}
-				int port = Convert.ToInt32(array[0]);
-				int port2 = Convert.ToInt32(array[2]);
+				int listenPort = Convert.ToInt32(fields[0]);
+				int sendPort = Convert.ToInt32(fields[2]);
 				IPAddress any = IPAddress.Any;
-				IPAddress address = IPAddress.Parse(array[1]);
+				IPAddress address = IPAddress.Parse(fields[1]);
 				// A fresh non-blocking socket is created on every accepted Setup; the previous one
 				// is not closed here.
 				this.port = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 				this.port.Blocking = false;
-				this.LocalEP = new IPEndPoint(any, port);
-				this.RemoteEP = new IPEndPoint(address, port2);
+				this.LocalEP = new IPEndPoint(any, listenPort);
+				this.RemoteEP = new IPEndPoint(address, sendPort);
 			}
 		}
 
@@ -164,16 +164,16 @@ namespace SyreDor.Class
 				StateObject stateObject = (StateObject)ar.AsyncState;
 				Socket workSocket = stateObject.workSocket;
 				EndPoint endPoint;
-				int num;
+				int bytesRead;
 				if (this.RemoteEP == null)
 				{
 					endPoint = null;
-					num = workSocket.EndReceive(ar);
+					bytesRead = workSocket.EndReceive(ar);
 				}
 				else
 				{
 					endPoint = this.RemoteEP;
-					num = workSocket.EndReceiveFrom(ar, ref endPoint);
+					bytesRead = workSocket.EndReceiveFrom(ar, ref endPoint);
 					// When the remote address is still Any, the first sender is adopted as the
 					// remote endpoint, so later sends go to it.
 					if (endPoint is IPEndPoint && this.RemoteEP.Address.Equals(IPAddress.Any))
@@ -181,17 +181,17 @@ namespace SyreDor.Class
 						this.RemoteEP = (IPEndPoint)endPoint;
 					}
 				}
-				if (num >= 0)
+				if (bytesRead >= 0)
 				{
 					try
 					{
 						// The received bytes are copied out because the shared buffer is reused by
 						// the next receive.
-						byte[] array = new byte[num];
-						Array.Copy(stateObject.buffer, array, num);
-						if (num > 0)
+						byte[] data = new byte[bytesRead];
+						Array.Copy(stateObject.buffer, data, bytesRead);
+						if (bytesRead > 0)
 						{
-							base.Received(array);
+							base.Received(data);
 						}
 					}
 					catch (Exception)
