@@ -2251,8 +2251,8 @@ namespace DradeZa.Drc.Data.QuantumAQ
 		{
 			StTime startTime = GetCurrentTimingEvent().StartTime;
 			int armTimeMs = GetArmTime(HASide.Left) * 1000;
-			// Subtraction runs before the division here, which is a precedence difference from
-			// line 1316.
+			// Now() of a default StTime counts ms; the start pulse's time is in µs, so only it is
+			// brought to ms before the subtraction.
 			long elapsed = new StTime().Now() - startTime.Time / 1000L;
 			ulong startTick = DrcApp.TickCountFromBoot - (ulong)elapsed;
 			LeftArmProgress.SetToFromTime(startTick, (ulong)armTimeMs);
