@@ -46,16 +46,15 @@ namespace SyreDor.Tests
             string file = Path.Combine(m_Data.Folder, "Race.txt");
             File.WriteAllLines(file, new[]
             {
-                "// start and lane 4's armed touch after the default 0.25 s, lane 1 touches armed and lane 3's platform",
-                "// after 0.5 s, lane 2 touches unarmed after 1 s; a line with too few fields is skipped",
+                "// start, lane 1 touches armed and lane 3's platform 0.5 s after it, lane 2 touches unarmed after 1 s;",
+                "// a line with too few fields is skipped",
                 "Name=Simulation",
-                "R;0;250;250",
+                "R;0;0;0",
                 "START;1;0;S",
                 "LANE;1",
                 "LANE;1;1;+T",
                 "LANE;1;2;=t",
                 "LANE;1;3;+P",
-                "LANE;1;4;T",
             });
             DRCAccessGlobals.Instance.CurrentMeetGlobalsCtx.PoolConfig.SetEightLanes();
             var timer = new QuantumTimer("SyreDor.Tests", TfConnectionType.Tcp, 5, false);
@@ -69,20 +68,29 @@ namespace SyreDor.Tests
             Play(simulator, file);
             Assert.Equal("Simulation", simulator.Name);
             Stopwatch wait = Stopwatch.StartNew();
-            while (wait.ElapsedMilliseconds < 5000 && pulses.Count + platforms.Count < 5)
+            while (wait.ElapsedMilliseconds < 5000 && pulses.Count + platforms.Count < 4)
                 Thread.Sleep(20);
             Thread.Sleep(100);
 
             lock (pulses)
             {
-                Assert.Equal(new[] { Tuple.Create(TfInputID.StartHA1, true), Tuple.Create((TfInputID)9, true), Tuple.Create((TfInputID)10, false), Tuple.Create((TfInputID)12, true) },
-                             pulses.Select(p => Tuple.Create(p.Item1, p.Item2)).OrderBy(p => p.Item1).ToArray());
-                long lane1 = pulses.Single(p => p.Item1 == (TfInputID)9).Item3;
-                Assert.InRange(lane1 - pulses.Single(p => p.Item1 == (TfInputID)12).Item3, 150000L, 400000L);
-                Assert.InRange(pulses.Single(p => p.Item1 == (TfInputID)10).Item3 - lane1, 400000L, 900000L);
+                Assert.Equal(new[] { Tuple.Create(TfInputID.StartHA1, true), Tuple.Create((TfInputID)9, true), Tuple.Create((TfInputID)10, false) },
+                             pulses.Select(p => Tuple.Create(p.Item1, p.Item2)).ToArray());
+                Assert.InRange(pulses[1].Item3 - pulses[0].Item3, 400000L, 900000L);
+                Assert.InRange(pulses[2].Item3 - pulses[1].Item3, 400000L, 900000L);
                 Assert.Equal((TfTsInputID)3, platforms.Single().Item1);
-                Assert.InRange(platforms[0].Item2 - lane1, -100000L, 100000L);
+                Assert.InRange(platforms[0].Item2 - pulses[0].Item3, 400000L, 900000L);
+                pulses.Clear();
             }
+
+            // An event without time flags comes after the file's default delay (R: on, low, high in ms).
+            File.WriteAllLines(file, new[] { "R;0;250;250", "START;1;0;S", "LANE;1;1;T", "LANE;1;2;+T" });
+            Play(new SimulatorSW(timer), file);
+            wait.Restart();
+            while (wait.ElapsedMilliseconds < 5000 && pulses.Count < 3)
+                Thread.Sleep(20);
+            lock (pulses)
+                Assert.InRange(pulses.Single(p => p.Item1 == (TfInputID)10).Item3 - pulses.Single(p => p.Item1 == (TfInputID)9).Item3, 150000L, 400000L);
         }
     }
 }
