@@ -59,6 +59,8 @@ namespace SyreDor.Tests
             StTime overDay = new StTime(StPrecision.Cs).FormatMyTimeString("25:00:01.5");
             Assert.Equal(9000150L, overDay.SignedTime);
             Assert.Equal("25:00:01.50", overDay.AQFormated());
+            Assert.Same(overDay, overDay.FormatMyTimeString("1:2x.45"));  // no time: the time kept
+            Assert.Same(overDay, overDay.FormatMyTimeString("12x45"));
 
             Ctx.TimingParams.Precision = "1/1000";
             Assert.Equal(12345L, new StTime(StPrecision.Ms).FormatMyTimeString("12345").SignedTime);

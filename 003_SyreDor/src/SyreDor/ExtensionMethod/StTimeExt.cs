@@ -81,12 +81,12 @@ namespace SyreDor.ExtensionMethod
                 // the first ten are used.
                 timeString = timeString.PadLeft(10, '0'); // Left pad with 0 up to 10 characters
                 string numbersOnlyText = string.Format("{4}{0}:{1}:{2}.{3}", timeString.Substring(0, 2), timeString.Substring(2, 2), timeString.Substring(4, 2), timeString.Substring(6, 4), sign);
-                StTime time = new StTime(value.Precision, numbersOnlyText, error);
-                return (string.IsNullOrEmpty(error)) ? time : value;
+                StTime time = new StTime(value.Precision);
+                return time.FromString(numbersOnlyText, error) ? time : value;
             }
             {
-                StTime time = new StTime(value.Precision, sign + timeString, error);
-                return (string.IsNullOrEmpty(error)) ? time : value;
+                StTime time = new StTime(value.Precision);
+                return time.FromString(sign + timeString, error) ? time : value;
             }
         }
     }
