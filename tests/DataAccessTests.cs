@@ -7,6 +7,7 @@ using DradeZa.Drc.Data.QuantumAQ;
 using DradeZa.Drc.DataDirectAcces;
 using SyreDor.Class;
 using SyreDor.DataAccess;
+using SyreDor.Events;
 using SyreDor.IOs;
 using SyreDor.ViewModels;
 using Xunit;
@@ -359,6 +360,17 @@ namespace SyreDor.Tests
                 Assert.NotEqual(first.SeqID.Value, second.SeqID.Value);
                 Assert.Equal(2, pulses.Count);
                 Assert.Equal(3, pulses[first.SeqID.Value].Lane.Value);
+
+                // Two armed start pulses, as after a restarted heat: the start is the latest.
+                var events = (TimingEvents)FormatterServices.GetUninitializedObject(typeof(TimingEvents));
+                events.DrcFile = file;
+                foreach (MvvmExtCstPoolEventsOnePulse start in pulses)
+                {
+                    start.Armed.Value = true;
+                    start.TimeOfPulse.Value = new DradeZa.Drc.StTime(DradeZa.Drc.StPrecision.Us, start.SeqID.Value);
+                }
+                events.RefreshStartTime();
+                Assert.Equal(second.SeqID.Value, events.StartSeqId);
 
                 Assert.True(pulses.Remove((ulong)first.SeqID.Value));
                 Assert.False(pulses.ContainsKey(first.SeqID.Value));

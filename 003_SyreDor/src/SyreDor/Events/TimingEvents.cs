@@ -460,11 +460,10 @@ namespace SyreDor.Events
                                                                             OrderByDescending(rawPulse => rawPulse.TimeOfPulse.Value.Time).
                                                                             OrderByDescending(rawPulse => rawPulse.SeqID.Value);
 
-      // Each pulse overwrites StartSeqId, so the id left behind is that of the last element in
-      // this order. StartSeqId is unchanged when there is no start pulse.
+      // The first element in this order, the latest start pulse, gives StartSeqId, as a live
+      // start does. StartSeqId is unchanged when there is no start pulse.
       if (startPulses.Count() > 0)
-        foreach (var startPulse in startPulses)
-          this.StartSeqId = startPulse.SeqID.Value;
+        this.StartSeqId = startPulses.First().SeqID.Value;
     }
 
     public MvvmExtCstPoolEventsOnePulse GetLatestStartPulse()
