@@ -15,10 +15,12 @@ namespace SyreDor.Tests
     [Collection("Current directory")]
     public class PrintAndBackupTests
     {
-        private static void Write(string path, DateTime lastAccess)
+        /// <summary>A file last written at lastWrite and read since.</summary>
+        private static void Write(string path, DateTime lastWrite)
         {
             File.WriteAllText(path, Path.GetFileName(path));
-            File.SetLastAccessTime(path, lastAccess);
+            File.SetLastWriteTime(path, lastWrite);
+            File.SetLastAccessTime(path, DateTime.Now);
         }
 
         private static void Run(AppBackupViewModel vm, string method, string backupDir)

@@ -190,9 +190,9 @@ namespace SyreDor.ViewModels
                 Boolean found = false;
                 foreach (var file in filePaths)
                 {
-                    // Files are matched by last access date, not write date, compared by day. They
-                    // are copied flat into the backup root.
-                    if (File.GetLastAccessTime(file).Date == this.Date.Value.Date)
+                    // Files are matched by last write date, compared by day. They are copied flat
+                    // into the backup root.
+                    if (File.GetLastWriteTime(file).Date == this.Date.Value.Date)
                     {
                         this.FileCopy(file, backupDir + "\\" + Path.GetFileName(file));
                         found = true;
@@ -313,7 +313,7 @@ namespace SyreDor.ViewModels
                 Boolean found = false;
                 foreach (var file in filePaths)
                 {
-                    if (File.GetLastAccessTime(file).Date == this.Date.Value.Date)
+                    if (File.GetLastWriteTime(file).Date == this.Date.Value.Date)
                     {
                         this.FileCopy(file, backupDir + "\\" + Path.GetFileName(file));
                         found = true;
