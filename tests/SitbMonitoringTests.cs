@@ -68,6 +68,20 @@ namespace SyreDor.Tests
             Assert.Equal("xyz", Next());
             Assert.Equal("end", Next());
             Assert.Null(Next());
+
+            // Started again (as the window does at each start): the new listener frames, and the
+            // closed one ends instead of spinning on its closed socket.
+            m_Stream.UDPListener(m_Port);
+            for (int i = 0; i < 60 && m_Received.Count == 0; i++)
+            {
+                Send(Encoding.ASCII.GetBytes("\u0001again\u0004"));
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.Equal("again", Next());
+            while (m_Received.TryTake(out _, 100)) { }
+            TimeSpan cpu = System.Diagnostics.Process.GetCurrentProcess().TotalProcessorTime;
+            System.Threading.Thread.Sleep(1000);
+            Assert.InRange((System.Diagnostics.Process.GetCurrentProcess().TotalProcessorTime - cpu).TotalMilliseconds, 0, 500);
         }
 
         [Fact]

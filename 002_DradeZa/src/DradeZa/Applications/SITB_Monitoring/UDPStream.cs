@@ -158,11 +158,14 @@ namespace DradeZa.Applications.SITB_Monitoring {
                     while(!StopListenning) {
                         try {
                             System.Net.IPEndPoint RemoteIpEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Any, PortNb);
-                            // Receive blocks. Disconnect closes the socket, which makes Receive
-                            // throw, and the loop then sees StopListenning and ends.
+                            // Receive blocks. Disconnect, or a new start, closes the socket, which
+                            // makes Receive throw; a closed socket ends the loop.
                             byte[] bytes = listener.Receive(ref RemoteIpEndPoint);
                             bool fLocal = false;
                             OnBytesReceivedEventHandler?.Invoke(bytes, fLocal);
+                        }
+                        catch(ObjectDisposedException) {
+                            break;
                         }
                         catch(Exception) {
                         }
