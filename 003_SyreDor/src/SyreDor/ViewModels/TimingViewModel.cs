@@ -402,14 +402,13 @@ namespace SyreDor.ViewModels
 
 			//Refresh start time
             TimingEvents timingEvent = SyreDor.DataAccess.TimingEventsManager.Instance.OnRaceTimingEvents;
-            if (timingEvent != null)
-                timingEvent.RefreshStartTime();
+            if (timingEvent == null)
+                return;
+            timingEvent.RefreshStartTime();
 
             //getting the delay for a relay (used to determine if we have to add waiting for a BX)
             int relayDelay = CurrentMeetGlobalsCtx.TimingParams.ReactionHalfWindow;
 
-            // This loop runs even when timingEvent is null, because the null check above guards
-            // only RefreshStartTime.
             foreach (MvvmExtCstPoolEventsOnePulse pulse in timingEvent.MyPoolEventMvvmTree)
             {
                 pulse.UpdatePartialMembers(heat, heat.MyPoolConfig);
@@ -1233,8 +1232,8 @@ namespace SyreDor.ViewModels
                                 return;
 
                             MvvmExtCstPoolEventsOnePulse pulse = timingEvent.GetPulse(seqId);
-                            // GetPulse can return nothing here, and there is no check before
-                            // NetTime is read.
+                            if (pulse == null)
+                                return;
                             RunningTime.Value = pulse.NetTime.Value.AQFormated();
                         }
                         break;
