@@ -47,7 +47,8 @@ namespace DradeZa.Quantum.UILib.Converter
         }
 
         /// <summary>
-        /// Returns the enum named by the parameter, whatever value is passed in.
+        /// Returns the enum named by the parameter when the control is checked ("!Idle" when it is
+        /// unchecked); otherwise the source keeps its value.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -55,6 +56,17 @@ namespace DradeZa.Quantum.UILib.Converter
             if (parameterString == null)
             {
                 return DependencyProperty.UnsetValue;
+            }
+
+            bool inverted = parameterString.StartsWith("!");
+            if (inverted)
+            {
+                parameterString = parameterString.Remove(0, 1);
+            }
+
+            if (!(value is bool) || (bool)value == inverted)
+            {
+                return Binding.DoNothing;
             }
 
             return Enum.Parse(targetType, parameterString);
