@@ -380,6 +380,8 @@ namespace SyreDor.Class
 
                 ShowImportProgress(100);
                 Progressing.Value = false;
+                // The start list import's heat count message is no error.
+                return ExceptionList.Count() == 1;
             }
 
             return ExceptionList.Count() == 0;

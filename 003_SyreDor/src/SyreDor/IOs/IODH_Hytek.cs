@@ -223,9 +223,9 @@ namespace SyreDor.IOs
 				ImportStartListInternal(DHImportOption.ImportOneMeetAndStartList, raceAndRoundId, heatId, currentDHDir);
 				Progressing.Value = false;
 			}
-			// Success means nothing was added to ExceptionList, and that includes the heat count
-			// message from the start list import.
-			return (ExceptionList.Count() == 0);
+			// Success means nothing was added to ExceptionList but the start list import's heat
+			// count message.
+			return (ExceptionList.Count() == (op == DHImportOption.ImportOneMeetAndStartList ? 1 : 0));
 		}
 		
 		private bool ImportStartListInternal(DHImportOption op, string raceAndRoundId, string heatIdStr, string currentDHDir)
