@@ -222,10 +222,10 @@ namespace SyreDor.IOs
 				ShowImportProgress(50);
 				ImportStartListInternal(DHImportOption.ImportOneMeetAndStartList, raceAndRoundId, heatId, currentDHDir);
 				Progressing.Value = false;
+				// The start list import's heat count message is no error.
+				return (ExceptionList.Count() == 1);
 			}
-			// Success means nothing was added to ExceptionList but the start list import's heat
-			// count message.
-			return (ExceptionList.Count() == (op == DHImportOption.ImportOneMeetAndStartList ? 1 : 0));
+			return (ExceptionList.Count() == 0);
 		}
 		
 		private bool ImportStartListInternal(DHImportOption op, string raceAndRoundId, string heatIdStr, string currentDHDir)
